@@ -1,0 +1,56 @@
+using Welletec.ComplexValues;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Welletec.Vertical.Core
+{
+    /// <summary>
+    /// Атрибут технологического объекта
+    /// </summary>
+    public interface ITechObjectAttribute
+    {
+        /// <summary>
+        /// Технологический объект владелец
+        /// </summary>
+        ITechObject Object { get; }
+        /// <summary>
+        /// Тип атрибута тех. объекта
+        /// </summary>
+        ITechObjectTypeAttribute ObjectTypeAttribute { get; }
+        /// <summary>
+        /// Идентификатор в базе данных
+        /// </summary>
+        int Id { get; }
+        /// <summary>
+        /// Значение
+        /// </summary>
+        ComplexValue Value { get; }
+        /// <summary>
+        /// Отображаемое значение
+        /// </summary>
+        string DisplayValue { get; }
+        /// <summary>
+        /// Уникальный внешний идентификатор атрибута (значащий атрибут)
+        /// </summary>
+        string ExternalId { get; }
+        /// <summary>
+        /// Атрибут доступен только для чтения
+        /// </summary>
+        bool IsReadOnly { get; }
+        /// <summary>
+        /// Задать значение атрибута
+        /// </summary>
+        /// <param name="value">Новое значение атрибута</param>
+        /// <param name="cancellationToken">Токен отмены</param>
+        Task SetValue(ComplexValue value, CancellationToken cancellationToken);
+        /// <summary>
+        /// Очистить значение атрибута
+        /// </summary>
+        /// <param name="cancellationToken">Токен отмены</param>
+        Task ClearValue(CancellationToken cancellationToken);
+        /// <summary>
+        /// Возвращает dto-представление атрибута технологического объекта
+        /// </summary>
+        TechObjectAttributeDto ToDto();
+    }
+}

@@ -1,0 +1,58 @@
+using Welletec.Vertical.Api.DataModels;
+using Welletec.Vertical.Core.DataModels;
+using System.Linq;
+
+namespace Welletec.Vertical.Core.Implementations;
+
+/// <summary>
+/// An attribute of an object type. It resolves its attribute type and marker types through the
+/// owner's model.
+/// </summary>
+internal class TechObjectTypeAttribute : ITechObjectTypeAttribute, ITechMarkerOwner
+{
+    public TechObjectTypeAttribute(TechObjectTypeAttributeDto data, ITechObjectType owner)
+    {
+        ObjectType = owner;
+        // The owner's Model must already be set. An unknown attribute type id throws.
+        AttributeType = owner.Model.AttributesTypes.GetById(data.AttributeTypeId) ?? throw new IntegrityCorruptedException();
+        IsValueRequired = data.IsValueRequired;
+        IsSystem = data.IsSystem;
+        Binding = new TechObjectTypeAttributeBinding(data.Binding, this);
+        Restrictions = new TechAttributeRestrictions(data.Restrictions);
+        Markers = new TechMarkerEnumeration(data.Markers
+            .Select(markerData => new TechMarker(markerData, this, owner.Model.MarkersTypes.GetById(markerData.MarkerTypeId) ?? throw new IntegrityCorruptedException())));
+        VariativeTechnologyOptions = new TechObjectTypeAttributeVariativeTechnologyOptions(data.VariativeTechnologyOptions);
+        // Permissions are scoped to the owning object type, not to this attribute.
+        Permissions = new TechPermissionsSet(data.Permissions, owner);
+    }
+
+    public ITechObjectType ObjectType { get; }
+
+    public ITechAttributeType AttributeType { get; }
+
+    public bool IsValueRequired { get; }
+
+    public bool IsSystem { get; }
+
+    public ITechObjectTypeAttributeBinding Binding { get; }
+
+    public ITechAttributeRestrictions Restrictions { get; }
+
+    public ITechMarkerEnumeration Markers { get; }
+
+    public ITechObjectTypeAttributeVariativeTechnologyOptions VariativeTechnologyOptions { get; }
+
+    public ITechPermissionsSet Permissions { get; }
+
+    public TechObjectTypeAttributeDto ToDto() => new TechObjectTypeAttributeDto
+    {
+        AttributeTypeId = AttributeType.Id,
+        IsValueRequired = IsValueRequired,
+        IsSystem = IsSystem,
+        Binding = Binding.ToDto(),
+        Restrictions = Restrictions.ToDto(),
+        Markers = Markers.Select(item => item.ToDto()).ToList(),
+        VariativeTechnologyOptions = VariativeTechnologyOptions.ToDto(),
+        Permissions = Permissions.ToDto()
+    };
+}

@@ -1,0 +1,17 @@
+namespace Welletec.Vertical.Core
+{
+    /// <summary>
+    /// Тип параметра правила динамического режима.
+    /// </summary>
+    public enum TechDataDynamicModeRuleParameterType
+    {
+        /// <summary>
+        /// Состояние версии объекта.
+        /// </summary>
+        VersionState = 0,
+        /// <summary>
+        /// Значение атрибута.
+        /// </summary>
+        Attribute = 1,
+    }
+}

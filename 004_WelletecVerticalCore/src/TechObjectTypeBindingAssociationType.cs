@@ -1,0 +1,17 @@
+namespace Welletec.Vertical.Core
+{
+    /// <summary>
+    /// Типы связи объекта с объектом.
+    /// </summary>
+    public enum TechObjectTypeBindingAssociationType
+    {
+        /// <summary>
+        /// Связь объекта с объектом "один к одному".
+        /// </summary>
+        OneToOne = 1,
+        /// <summary>
+        /// Связь объекта с объектом "много к одному".
+        /// </summary>
+        ManyToOne = 2,
+    }
+}

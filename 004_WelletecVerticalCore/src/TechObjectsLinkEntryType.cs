@@ -1,0 +1,17 @@
+namespace Welletec.Vertical.Core
+{
+    /// <summary>
+    /// Типы вхождения связей.
+    /// </summary>
+    public enum TechObjectsLinkEntryType
+    {
+        /// <summary>
+        /// Служебная связь.
+        /// </summary>
+        Service = 0,
+        /// <summary>
+        /// Обычная дискретная связь.
+        /// </summary>
+        Discrete = 1,
+    }
+}

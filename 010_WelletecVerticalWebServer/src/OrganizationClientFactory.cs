@@ -1,0 +1,60 @@
+using System.Net.Http.Headers;
+using Welletec.Common;
+using Welletec.Common.Web.Client;
+using Welletec.Vertical.Web.Server.Configuration;
+using Microsoft.Extensions.Options;
+
+namespace Welletec.Vertical.Web.Server;
+
+/// <summary>
+/// Фабрика клиентов Организации.
+/// </summary>
+public class OrganizationClientFactory
+{
+    #region Методы
+
+    /// <summary>
+    /// Создаёт клиент Организации для текущего запроса.
+    /// </summary>
+    /// <param name="serviceProvider">Поставщик служб.</param>
+    /// <returns>
+    /// Клиент Организации.
+    /// </returns>
+    public static OrganizationClient Create(IServiceProvider serviceProvider)
+    {
+        // Получаем текущие параметры сервера
+        var serverConfig = serviceProvider.GetService<IServerConfig>();
+
+        // Если получить параметры не удалось
+        if (serverConfig == null)
+            // Выбрасываем исключение
+            throw new InvalidOperationException(Resources.FailedToGetServerParameters);
+
+        // Получаем данные текущего запроса
+        var httpContextAccessor = serviceProvider.GetService<IHttpContextAccessor>();
+
+        // Если контекст получить не удалось
+        if (httpContextAccessor?.HttpContext == null)
+            // Выбрасываем исключение
+            throw new InvalidOperationException(Resources.FailedToGetHttpContext);
+
+        // Создаём экземпляр клиента HTTP
+        var httpClient = new HttpClient();
+            
+        // Задаём адрес обращения
+        httpClient.BaseAddress = new Uri(serverConfig.CommonServer.RemoteAddress);
+        
+        // Получаем данные авторизации
+        var authorization = httpContextAccessor.HttpContext.GetAuthorization();
+
+        // Если есть данные авторизации
+        if (!String.IsNullOrEmpty(authorization))
+            // Задаём в клиенте заголовок данных авторизации
+            httpClient.DefaultRequestHeaders.Add(Globals.CommonAuthHeader, authorization);
+
+        // Создаём и возвращаем клиент
+        return new OrganizationClient(httpClient);
+    }
+
+    #endregion
+}
