@@ -22,5 +22,13 @@ namespace Welletec.Vertical.ReferenceData
         /// defaultValue.
         /// </summary>
         private static string GetString(string resourceKey, string defaultValue = null) => ResourceManager.GetString(resourceKey, Culture) ?? defaultValue;
+
+        public static string ThreadingLengthGroup_None => GetString("ThreadingLengthGroup_None", string.Empty);
+
+        public static string ThreadingLengthGroup_Small => GetString("ThreadingLengthGroup_Small", string.Empty);
+
+        public static string ThreadingLengthGroup_Normal => GetString("ThreadingLengthGroup_Normal", string.Empty);
+
+        public static string ThreadingLengthGroup_Large => GetString("ThreadingLengthGroup_Large", string.Empty);
     }
 }
