@@ -115,7 +115,7 @@ namespace Welletec.Vertical.Loodsman
         /// Lists the states defined for the type with the given id. This overload cannot be
         /// cancelled.
         /// </summary>
-        public Task<System.Collections.Generic.ICollection<GetTypeStatesOutputDto>> GetTypeStatesAsync(int typeId)
+        public Task<System.Collections.Generic.ICollection<GetStateListOutputDto>> GetTypeStatesAsync(int typeId)
         {
             return GetTypeStatesAsync(typeId, CancellationToken.None);
         }
@@ -124,12 +124,12 @@ namespace Welletec.Vertical.Loodsman
         /// Sends a GET to "get-type-states?typeId=N". The id is formatted with the invariant
         /// culture and then escaped.
         /// </summary>
-        public async Task<System.Collections.Generic.ICollection<GetTypeStatesOutputDto>> GetTypeStatesAsync(int typeId, CancellationToken cancellationToken)
+        public async Task<System.Collections.Generic.ICollection<GetStateListOutputDto>> GetTypeStatesAsync(int typeId, CancellationToken cancellationToken)
         {
             System.Text.StringBuilder urlBuilder_ = new System.Text.StringBuilder();
             urlBuilder_.Append(UrlHelpers.Concat(BaseUrl, "get-type-states?")).Append(System.Uri.EscapeDataString("typeId") + "=").Append(System.Uri.EscapeDataString(ConvertToString(typeId, System.Globalization.CultureInfo.InvariantCulture)));
 
-            return await HttpGetAsync<System.Collections.Generic.ICollection<GetTypeStatesOutputDto>>(urlBuilder_.ToString(), cancellationToken).ConfigureAwait(false);
+            return await HttpGetAsync<System.Collections.Generic.ICollection<GetStateListOutputDto>>(urlBuilder_.ToString(), cancellationToken).ConfigureAwait(false);
         }
 
         /// <summary>

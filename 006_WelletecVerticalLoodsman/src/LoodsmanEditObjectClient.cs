@@ -631,5 +631,14 @@ namespace Welletec.Vertical.Loodsman
             // collection.
             return await HttpPostAsync<System.Collections.Generic.IReadOnlyCollection<SetIndependentLinkAttributesOutputDto>>(UrlHelpers.Concat(BaseUrl, "set-independent-link-attributes"), body, cancellationToken).ConfigureAwait(false);
         }
+
+        /// <summary>
+        /// Очищает у связей объекта служебные свойства с заданными именами.
+        /// </summary>
+        /// <exception cref="LoodsmanClientException">A server side error occurred.</exception>
+        public async Task UpdateLinkValuesForObjectAsync(UpdateLinkValuesInputDto body, CancellationToken cancellationToken)
+        {
+            await HttpPostAsync(UrlHelpers.Concat(BaseUrl, "update-link-values-for-object"), body, cancellationToken).ConfigureAwait(false);
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace Welletec.Vertical.Loodsman
         /// <summary>
         /// Waits for the cancellable overload and returns its result.
         /// </summary>
-        public async Task<object> GetInfoAboutCurrentBaseAsync(int mode)
+        public async Task<ICollection<object?>> GetInfoAboutCurrentBaseAsync(int mode)
         {
             return await GetInfoAboutCurrentBaseAsync(mode, CancellationToken.None);
         }
@@ -47,7 +47,7 @@ namespace Welletec.Vertical.Loodsman
         /// are returned as objects, so callers must cast them to the DTO type of the mode they
         /// asked for.
         /// </summary>
-        public async Task<object> GetInfoAboutCurrentBaseAsync(int mode, CancellationToken cancellationToken) 
+        public async Task<ICollection<object?>> GetInfoAboutCurrentBaseAsync(int mode, CancellationToken cancellationToken) 
         {
             var url_ = new StringBuilder();
             url_.Append(UrlHelpers.Concat(BaseUrl, "get-info-about-current-base?"));

@@ -1,4 +1,3 @@
-using Welletec.Vertical.Loodsman.DataModels;
 namespace Welletec.Vertical.Loodsman
 {
     /// <summary>

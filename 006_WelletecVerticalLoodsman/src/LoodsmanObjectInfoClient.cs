@@ -28,7 +28,7 @@ namespace Welletec.Vertical.Loodsman
         /// <summary>Получить атрибуты связи с указанным идентификатором</summary>
         /// <param name="idLink">Идентификатор связи</param>
         /// <returns></returns>
-        public System.Threading.Tasks.Task<ICollection<GetLinkAttributesOutputDto>> GetLinkAttributesAsync(int idLink)
+        public System.Threading.Tasks.Task<ICollection<GetLinkAttributes2OutputDto>> GetLinkAttributesAsync(int idLink)
         {
             // Convenience overload with no cancellation; every short overload below follows the
             // same pattern.
@@ -38,14 +38,14 @@ namespace Welletec.Vertical.Loodsman
         /// <summary>Получить атрибуты связи с указанным идентификатором</summary>
         /// <param name="idLink">Идентификатор связи</param>
         /// <returns></returns>
-        public async System.Threading.Tasks.Task<ICollection<GetLinkAttributesOutputDto>> GetLinkAttributesAsync(int idLink, System.Threading.CancellationToken cancellationToken)
+        public async System.Threading.Tasks.Task<ICollection<GetLinkAttributes2OutputDto>> GetLinkAttributesAsync(int idLink, System.Threading.CancellationToken cancellationToken)
         {
             var urlBuilder_ = new System.Text.StringBuilder();
             // InvariantCulture keeps numbers free of culture-specific formatting, so the server
             // always gets plain digits such as "1234".
             urlBuilder_.Append(UrlHelpers.Concat(BaseUrl, "get-link-attributes?")).Append(Uri.EscapeDataString("linkId") + "=").Append(Uri.EscapeDataString(ConvertToString(idLink, System.Globalization.CultureInfo.InvariantCulture)));
     
-            return await HttpGetAsync<ICollection<GetLinkAttributesOutputDto>>(urlBuilder_.ToString(), cancellationToken);
+            return await HttpGetAsync<ICollection<GetLinkAttributes2OutputDto>>(urlBuilder_.ToString(), cancellationToken);
         }
     
         /// <summary>Возвращает атрибуты связи<para>Режим == 0 генерируется все значения</para><para>Режим == 1 Генерируется только значения которые найдены в базе</para></summary>
@@ -94,14 +94,14 @@ namespace Welletec.Vertical.Loodsman
     
         /// <summary>Получение быстрым запросом связанных объектов</summary>
         /// <returns></returns>
-        public System.Threading.Tasks.Task<ICollection<GetLinkedFastOutputDto>> GetLinkedFastAsync(int? idVersion, string linkType, bool? inverse)
+        public System.Threading.Tasks.Task<ICollection<GetLinkedFast2OutputDto>> GetLinkedFastAsync(int? idVersion, string linkType, bool? inverse)
         {
             return GetLinkedFastAsync(idVersion, linkType, inverse, System.Threading.CancellationToken.None);
         }
     
         /// <summary>Получение быстрым запросом связанных объектов</summary>
         /// <returns></returns>
-        public async System.Threading.Tasks.Task<ICollection<GetLinkedFastOutputDto>> GetLinkedFastAsync(int? idVersion, string linkType, bool? inverse, System.Threading.CancellationToken cancellationToken)
+        public async System.Threading.Tasks.Task<ICollection<GetLinkedFast2OutputDto>> GetLinkedFastAsync(int? idVersion, string linkType, bool? inverse, System.Threading.CancellationToken cancellationToken)
         {
             var urlBuilder_ = new System.Text.StringBuilder();
             urlBuilder_.Append(UrlHelpers.Concat(BaseUrl, "get-linked-fast?")).Append(Uri.EscapeDataString("idVersion") + "=").Append(Uri.EscapeDataString(ConvertToString(idVersion, System.Globalization.CultureInfo.InvariantCulture))).Append("&");
@@ -110,7 +110,7 @@ namespace Welletec.Vertical.Loodsman
             urlBuilder_.Append(Uri.EscapeDataString("linkType") + "=").Append(Uri.EscapeDataString(linkType)).Append("&");
             urlBuilder_.Append(Uri.EscapeDataString("inverse") + "=").Append(Uri.EscapeDataString(ConvertToString(inverse, System.Globalization.CultureInfo.InvariantCulture)));
     
-            return await HttpGetAsync<ICollection<GetLinkedFastOutputDto>>(urlBuilder_.ToString(), cancellationToken);
+            return await HttpGetAsync<ICollection<GetLinkedFast2OutputDto>>(urlBuilder_.ToString(), cancellationToken);
         }
     
         /// <summary>Получение быстрым запросом связанных объектов под связь(2)</summary>
@@ -391,7 +391,7 @@ namespace Welletec.Vertical.Loodsman
         /// <param name="idLink">Идентификатор связи  шагает по атрибутам</param>
         /// <returns>Успешный запрос</returns>
         /// <exception cref="LoodsmanClientException">Сервер возвращает состояние с кодом: "500". Описание: "Внутренняя ошибка сервера". </exception>
-        public async System.Threading.Tasks.Task<ICollection<GetAttrImageValueByIdDto>> GetAttrImageValueByIdAsync(int idVersion, string attrName, int idLink)
+        public async System.Threading.Tasks.Task<ICollection<GetAttrBlobValueByIdDto>> GetAttrImageValueByIdAsync(int idVersion, string attrName, int idLink)
         {
             return await GetAttrImageValueByIdAsync(idVersion, attrName, idLink, System.Threading.CancellationToken.None);
         }
@@ -403,7 +403,7 @@ namespace Welletec.Vertical.Loodsman
         /// <param name="cancellationToken">Токен, управляющий отменой операции</param>
         /// <returns>Успешный запрос</returns>
         /// <exception cref="LoodsmanClientException">Сервер возвращает состояние с кодом: "500". Описание: "Внутренняя ошибка сервера". </exception>
-        public async System.Threading.Tasks.Task<ICollection<GetAttrImageValueByIdDto>> GetAttrImageValueByIdAsync(int idVersion, string attrName, int idLink, System.Threading.CancellationToken cancellationToken)
+        public async System.Threading.Tasks.Task<ICollection<GetAttrBlobValueByIdDto>> GetAttrImageValueByIdAsync(int idVersion, string attrName, int idLink, System.Threading.CancellationToken cancellationToken)
         {
             var urlBuilder_ = new System.Text.StringBuilder();
             urlBuilder_.Append(UrlHelpers.Concat(BaseUrl, "get-attr-image-value-by-id?"));
@@ -413,7 +413,7 @@ namespace Welletec.Vertical.Loodsman
             urlBuilder_.Append(Uri.EscapeDataString("attrName") + "=").Append(Uri.EscapeDataString(attrName)).Append("&");
             urlBuilder_.Append(Uri.EscapeDataString("idLink") + "=").Append(Uri.EscapeDataString(ConvertToString(idLink, System.Globalization.CultureInfo.InvariantCulture)));
             
-            return await HttpGetAsync<ICollection<GetAttrImageValueByIdDto>>(urlBuilder_.ToString(), cancellationToken);
+            return await HttpGetAsync<ICollection<GetAttrBlobValueByIdDto>>(urlBuilder_.ToString(), cancellationToken);
         }
         
         /// <summary>Выгрузка связанных объектов для массива id объектов</summary>

@@ -8,7 +8,7 @@ namespace Welletec.Vertical.Loodsman
     public class SaveFilesErrorOutputDto
     {
         [JsonPropertyName("fileInfoList")]
-        public ICollection<FileInfoDto> FileInfoList { get; set; }
+        public ICollection<FileInfo> FileInfoList { get; set; }
 
         [JsonPropertyName("errorCode")]
         public int? ErrorCode { get; set; }

@@ -1,0 +1,25 @@
+using System.Text.Json.Serialization;
+
+namespace Welletec.Vertical.Loodsman
+{
+    /// <summary>
+    /// Значение атрибута связи.
+    /// </summary>
+    public class GetLinkAttributes2OutputDto
+    {
+        [JsonPropertyName("id")]
+        public int Id { get; set; }
+
+        [JsonPropertyName("name")]
+        public string Name { get; set; } = string.Empty;
+
+        [JsonPropertyName("value")]
+        public string Value { get; set; } = string.Empty;
+
+        [JsonPropertyName("unitGuid")]
+        public string UnitGuid { get; set; } = string.Empty;
+
+        [JsonPropertyName("location")]
+        public string Location { get; set; } = string.Empty;
+    }
+}
