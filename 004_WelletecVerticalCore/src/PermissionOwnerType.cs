@@ -21,8 +21,10 @@ public enum PermissionOwnerType
     /// Конкретный профиль комплектации.
     /// </summary>
     Role = 4,
+    UserGroup = Role,
     /// <summary>
     /// Конкретная учетная запись пользователя.
     /// </summary>
     User = 8,
+    Organization = 16,
 }

@@ -922,6 +922,11 @@ namespace Welletec.Vertical.Core
         /// <summary>
         /// Key matches the property name. The text is empty when the current culture has no entry.
         /// </summary>
+        public static string Canceled => GetString("Canceled", string.Empty);
+
+        /// <summary>
+        /// Key matches the property name. The text is empty when the current culture has no entry.
+        /// </summary>
         public static string Assembly => GetString("Assembly", string.Empty);
 
         /// <summary>

@@ -6,8 +6,10 @@ namespace Welletec.Vertical.Core
     public enum ServerMessageType
     {
         ModelSaved = 1,
+        ModelChanged = ModelSaved, TechModel = ModelSaved,
 
         GlobalSettingsSaved = 2,
+        GlobalSettingsChanged = GlobalSettingsSaved, Settings = GlobalSettingsSaved,
 
         #region Чекаут объекта
 
@@ -16,8 +18,11 @@ namespace Welletec.Vertical.Core
         /// </summary>
         CheckoutCreated = 10,
         CheckoutSaved = 11,
+        CheckoutSaveChanges = CheckoutSaved,
         CheckoutSavedReturned = 12,
+        CheckoutApplyChanges = CheckoutSavedReturned,
         CheckoutRejected = 13,
+        CheckoutRejectChanges = CheckoutRejected,
 
         #endregion
 

@@ -9,13 +9,16 @@ namespace Welletec.Vertical.Core
         /// Привязка запрещена.
         /// </summary>
         Forbidden = 0,
+        None = Forbidden, MetadataPermissions = Forbidden,
         /// <summary>
         /// Сильная привязка (неразрывная))
         /// </summary>
         Strong = 1,
+        Dependent = Strong,
         /// <summary>
         /// Слабая привязка.
         /// </summary>
         Weak = 2,
+        AttributeOverride = Weak,
     }
 }

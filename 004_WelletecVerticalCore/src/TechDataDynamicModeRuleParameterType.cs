@@ -9,6 +9,7 @@ namespace Welletec.Vertical.Core
         /// Состояние версии объекта.
         /// </summary>
         VersionState = 0,
+        Property = VersionState,
         /// <summary>
         /// Значение атрибута.
         /// </summary>

@@ -13,9 +13,11 @@ namespace Welletec.Vertical.Core
         /// Запись (и чтение).
         /// </summary>
         ReadWrite = 2,
+        Change = ReadWrite,
         /// <summary>
         ///  Полный доступ.
         /// </summary>
         FullAccess = 3,
+        FullRights = FullAccess,
     }
 }

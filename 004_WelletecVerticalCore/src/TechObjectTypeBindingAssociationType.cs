@@ -9,6 +9,7 @@ namespace Welletec.Vertical.Core
         /// Связь объекта с объектом "один к одному".
         /// </summary>
         OneToOne = 1,
+        Static = OneToOne, OneToMany = OneToOne, File = OneToOne, MainSpecData = OneToOne, ObjectBindingAttribute = OneToOne,
         /// <summary>
         /// Связь объекта с объектом "много к одному".
         /// </summary>

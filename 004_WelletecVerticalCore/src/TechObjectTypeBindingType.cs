@@ -9,13 +9,16 @@ namespace Welletec.Vertical.Core
         /// Привязка запрещена.
         /// </summary>
         Forbidden = 0,
+        Independent = Forbidden,
         /// <summary>
         /// Привязка обязательна.
         /// </summary>
         Required = 1,
+        OnlyStrongRules = Required, Object = Required, Konstr = Required, Document = Required, Left = Required, TypedBinding = Required,
         /// <summary>
         /// Привязка возможна.
         /// </summary>
         Possible = 2,
+        StrongAnyInheritanceRules = Possible, Polynom = Possible, Doc = Possible, File = Possible, Right = Possible,
     }
 }

@@ -9,9 +9,11 @@ namespace Welletec.Vertical.Core
         /// Служебная связь.
         /// </summary>
         Service = 0,
+        ProductConfigurationBinding = Service,
         /// <summary>
         /// Обычная дискретная связь.
         /// </summary>
         Discrete = 1,
+        Konstr = Discrete, Assembled = Discrete,
     }
 }

@@ -5,6 +5,7 @@ namespace Welletec.Vertical.Core
     /// </summary>
     public enum TechObjectsTreeModelItemFilterType
     {
+        None = -1,
         /// <summary>
         /// Объект попадает под фильтр, если он получен фильтром.
         /// </summary>
@@ -13,9 +14,11 @@ namespace Welletec.Vertical.Core
         /// Объект попадает под фильтр, если его тип указан в присланном фильтре.
         /// </summary>
         TypesIds,
+        ObjectType = TypesIds, ObjectTypes = TypesIds,
         /// <summary>
         /// Объект попадает под фильтр, если на него существует связь с провереным типом.
         /// </summary>
-        LinkedTypes
+        LinkedTypes,
+        LinkType = LinkedTypes, LinkTypeAndObjectType = LinkedTypes,
     }
 }

@@ -1,0 +1,7 @@
+namespace {Namespace}
+{
+    public static class {ClassName}
+    {
+{ClassMemebers}
+    }
+}
