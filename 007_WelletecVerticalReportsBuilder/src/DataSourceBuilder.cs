@@ -91,7 +91,7 @@ internal partial class DataSourceBuilder
 	/// The switch has no default arm, so a state value outside these six throws
 	/// SwitchExpressionException.
 	/// </summary>
-	private static TemplateObjectState MapState(TechObjectTemplatedStates state) =>
+	internal static TemplateObjectState MapState(TechObjectTemplatedStates state) =>
 		state switch
 		{
 			TechObjectTemplatedStates.None => TemplateObjectState.Original,
@@ -106,7 +106,7 @@ internal partial class DataSourceBuilder
 	/// Reads an optional leading integer and then a comma-separated id list up to ']'; for "3[10,
 	/// 20]" this gives (3, [10, 20]). Any non-numeric id makes int.Parse throw.
 	/// </summary>
-	private static (int?, int[]) ParseFilter(string filter)
+	internal static (int?, int[]) ParseFilter(string filter)
 	{
 		var indexText = string.Concat(filter.TakeWhile(char.IsDigit));
 		int? index = !string.IsNullOrEmpty(indexText) ? int.Parse(indexText) : null;

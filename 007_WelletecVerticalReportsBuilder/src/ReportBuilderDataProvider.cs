@@ -34,7 +34,7 @@ namespace Welletec.Vertical.Reports.Builder
             context.Repository.Model.Constants.FillConstantFieldsValues(this);
         }
 
-        public async Task<ExtensionsContext> GetExtensionsContext(Logger logger, CancellationToken cancellationToken)
+        public async Task<ExtensionsContext> GetExtensionsContext(Welletec.Reports.Logger logger, CancellationToken cancellationToken)
         {
             BinaryValue? attributeValue = null;
             var context = new ExtensionsContext();
@@ -55,7 +55,7 @@ namespace Welletec.Vertical.Reports.Builder
             return context;
         }
 
-        public async Task<ReportBuilderConfiguration> GetConfiguration(Logger logger, CancellationToken cancellationToken)
+        public async Task<ReportBuilderConfiguration> GetConfiguration(Welletec.Reports.Logger logger, CancellationToken cancellationToken)
         {
             // A null JSON string is parsed as empty. Any failure in reading or parsing,
             // cancellation included, falls back to a default configuration.
@@ -70,7 +70,7 @@ namespace Welletec.Vertical.Reports.Builder
             }
         }
 
-        public Task<ReportBuilderParameters> GetParameters(Logger logger, CancellationToken cancellationToken)
+        public Task<ReportBuilderParameters> GetParameters(Welletec.Reports.Logger logger, CancellationToken cancellationToken)
         {
             var parameters = new ReportBuilderParameters();
             FillParameters(parameters);
@@ -82,7 +82,7 @@ namespace Welletec.Vertical.Reports.Builder
         /// Templates that cannot be found or loaded are skipped with a warning, so the result may
         /// be shorter than Parameters.Templates. Order follows the links.
         /// </summary>
-        public async Task<List<Document>> GetTemplates(Logger logger, CancellationToken cancellationToken)
+        public async Task<List<Document>> GetTemplates(Welletec.Reports.Logger logger, CancellationToken cancellationToken)
         {
             var templates = new List<Document>();
 
@@ -137,7 +137,7 @@ namespace Welletec.Vertical.Reports.Builder
         /// <summary>
         /// Reads the configuration again on every call. A failed read yields defaults here too.
         /// </summary>
-        public async Task<DataSource?> GetDataSource(Logger logger, CancellationToken cancellationToken)
+        public async Task<DataSource?> GetDataSource(Welletec.Reports.Logger logger, CancellationToken cancellationToken)
         {
             var configuration = await GetConfiguration(logger, cancellationToken);
 
