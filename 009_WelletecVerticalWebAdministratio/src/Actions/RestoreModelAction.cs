@@ -83,9 +83,8 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 		_CancellationTokenSource.Cancel();
 		Steps.Clear();
 
-		// Task.Dispose throws if the task has not completed, so this call can fail while the
-		// restore is still running.
-		_Task.Dispose();
+		// The task itself is not disposed: Task.Dispose throws while the restore is still
+		// running.
 		Dispose();
 	}
 

@@ -78,7 +78,6 @@ internal class RestorePresentationModelsAction : IAction, IDisposable
         _CancellationTokenSource.Cancel();
 
         Steps.Clear();
-        _Task.Dispose();
 
         Dispose();
     }

@@ -78,7 +78,6 @@ internal class RestoreSettingsAction : IAction, IDisposable, ISettingsSavedNotif
         _CancellationTokenSource.Cancel();
 
         Steps.Clear();
-        _Task.Dispose();
 
         Dispose();
     }
@@ -184,7 +183,7 @@ internal class RestoreSettingsAction : IAction, IDisposable, ISettingsSavedNotif
         {
             // The Default parameter is created with an empty string when absent and then set, so
             // the components text lands in an existing or new parameter alike.
-            ProfileNode profileNode = await lProfile.EnsureParameterAsync([databaseName, "Components"], new ProfileParameterDto { Name = "Default", Value = string.Empty, ValueType = ProfileParameterValueType.String }, cancellationToken);
+            ProfileParameter profileNode = await lProfile.EnsureParameterAsync([databaseName, "Components"], new ProfileParameterDto { Name = "Default", Value = string.Empty, ValueType = ProfileParameterValueType.String }, cancellationToken);
             await profileNode.SetValueAsync(components, cancellationToken);
         }
         catch

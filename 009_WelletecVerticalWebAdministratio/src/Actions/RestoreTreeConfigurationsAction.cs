@@ -79,7 +79,6 @@ internal class RestoreTreeConfigurationsAction : IAction {
 
         _CancellationTokenSource.Cancel();
         Steps.Clear();
-        _Task.Dispose();
         Dispose();
     }
 

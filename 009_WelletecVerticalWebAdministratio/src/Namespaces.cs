@@ -1,0 +1,2 @@
+// Namespaces that usings of the first commit name and that hold no type of their own.
+namespace Welletec.Vertical.Web.Shared.Models { internal static class NamespaceMarker { } }
