@@ -15,12 +15,12 @@ namespace Welletec.Vertical.Core
         /// Шаблонный прототипный техпроцесс.
         /// </summary>
         Template = 1,
-        Prototype = Template, Templated = Template, TemplatedObject = Template, Multiple = Template, RootTechnology = Template, Original = Template, Regular = Template,
+        Prototype = Template, Templated = Template, Multiple = Template, RootTechnology = Template, Original = Template, Regular = Template,
         /// <summary>
         /// Вариативный техпроцесс без шаблона.
         /// </summary>
         Single = 2,
-        Variative = Single, VariativeTechnolgy = Single, Variant = Single, Child = Single, Active = Single, Instance = Single, Operation = Single, SingleTechnology = Single, Subtechnology = Single, AttributesFields = Single,
+        Variative = Single, VariativeTechnolgy = Single, TemplatedObject = Single, Variant = Single, Child = Single, Active = Single, Instance = Single, Operation = Single, SingleTechnology = Single, Subtechnology = Single, AttributesFields = Single,
         Equipment = 3,
     }
 }

@@ -6,8 +6,6 @@ using Welletec.Vertical;
 using Welletec.Vertical.Core.DataTransferObjects;
 using Welletec.Vertical.Core.Extensions;
 using Welletec.Vertical.Core.Loodsman.Internals;
-using Welletec.Vertical.Core.Resources;
-using Welletec.Vertical.Core.TechScriptEngine;
 using Welletec.Vertical.Loodsman;
 using ComplexValueFactory = Welletec.Vertical.Core.Loodsman.Internals.ComplexValueFactory;
 
@@ -106,13 +104,13 @@ internal class TechBatchOperations : ITechBatchOperations
         // parent.
         if (links.Any(item => item.Object1.Id != links[0].Object1.Id))
         {
-            throw new ArgumentException(Resources.Resources.AllLinksShouldHaveSameObject1, nameof(links));
+            throw new ArgumentException(Resources.AllLinksShouldHaveSameObject1, nameof(links));
         }
 
         var rootObject = await _Repository.Objects.GetById(_Repository.Context.ObjectId, cancellationToken);
         if (rootObject is null)
         {
-            throw new ArgumentException(Resources.Resources.NotFoundRootObject);
+            throw new ArgumentException(Resources.NotFoundRootObject);
         }
 
         // The per-attribute CanChange check applies only when the root object is a technology
@@ -367,7 +365,7 @@ internal class TechBatchOperations : ITechBatchOperations
         return result;
     }
 
-    public async Task UpdateLinksAttributes(IReadOnlyList<(ITechObjectsLinkAttribute Attribute, ComplexValue newValue)> attributes, CancellationToken cancellationToken)
+    public async Task UpdateLinksAttributes(IReadOnlyList<(ITechObjectsLinkAttribute attribute, ComplexValue value)> attributes, CancellationToken cancellationToken)
     {
         if (attributes.Count == 0)
         {
@@ -477,7 +475,7 @@ internal class TechBatchOperations : ITechBatchOperations
             typeLink.Attributes.All(attr => attr.AttributeType.Name != _POSITION_CONTROL_LINK_ATTR))
             .Select(typeLink => typeLink.ObjectType2.DisplayName).ToList().Any())
         {
-            throw new InvalidOperationException(Resources.Resources.OperationOrderNotSetInModel);
+            throw new InvalidOperationException(Resources.OperationOrderNotSetInModel);
         }
     }
 
@@ -488,7 +486,7 @@ internal class TechBatchOperations : ITechBatchOperations
             operationsOrderValues.All(value => value.IdLink.ToString() != item.Id.ToString())).ToList().Any()
             || operationsOrderValues.Any(item => item.Value == "0"))
         {
-            throw new InvalidOperationException(string.Format(Resources.Resources.OperationOrderNotFilled));
+            throw new InvalidOperationException(string.Format(Resources.OperationOrderNotFilled));
         }
     }
 
@@ -605,7 +603,7 @@ internal class TechBatchOperations : ITechBatchOperations
         }
 
         // Если доступ к объекту InformationOnly
-        if (accessLevel < (int)ObjectAccess.WriteRead)
+        if (accessLevel < (int)TechObjectAccessLevel.ReadWrite)
         {
             return true;
         }
@@ -620,7 +618,7 @@ internal class TechBatchOperations : ITechBatchOperations
         // reference through it.
         if (newControlObjType.Attributes.All(attr => attr.AttributeType.Name != _COMMON_STEP_TEXT_PARAM_ATTR))
         {
-            throw new InvalidOperationException(Resources.Resources.TextAttributeNotSetInModel);
+            throw new InvalidOperationException(Resources.TextAttributeNotSetInModel);
         }
 
         var parameterType = _Repository.Model.ObjectsTypes.GetByName(_COMMON_PARAMETR_TYPE);

@@ -84,7 +84,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
             foreach (var allowState in allowStates)
             {
-                ITechStateType? newState = Repository.Model.StatesTypes.GetById(allowState.IdState);
+                ITechStateType? newState = Repository.Model.StatesTypes.FirstOrDefault(item => item.ExternalId == allowState.IdState);
                 if (newState != null && !states.Contains(newState))
                 {
                     states.Add(newState);
@@ -96,14 +96,14 @@ namespace Welletec.Vertical.Core.Loodsman
 
         public async Task<IReadOnlyList<ITechObject>> GetAllVersions(CancellationToken cancellationToken)
         {
-            return (await Repository.LoodsmanClient.ObjectInfo.GetVersionList2Async(Type.Id, Name, cancellationToken))
+            return (await Repository.LoodsmanClient.ObjectInfo.GetVersionList2Async(Type.ExternalId, Name, cancellationToken))
                 .Select(item => new TechObject(ConvertDto(item), null, Repository)).ToList();
         }
 
         public async Task<IReadOnlyList<ITechObject>> GetAllParentVersions(CancellationToken cancellationToken)
         {
             // ToDictionary throws on duplicate IdVersion values in the version list.
-            var objects = (await Repository.LoodsmanClient.ObjectInfo.GetVersionList2Async(Type.Id, Name, cancellationToken))
+            var objects = (await Repository.LoodsmanClient.ObjectInfo.GetVersionList2Async(Type.ExternalId, Name, cancellationToken))
                 .ToDictionary(item => item.IdVersion, item => item);
 
             var result = new List<ITechObject>();
@@ -140,7 +140,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
         public async Task<ITechObject?> GetParentVersion(CancellationToken cancellationToken)
         {
-            var objects = (await Repository.LoodsmanClient.ObjectInfo.GetVersionList2Async(Type.Id, Name, cancellationToken))
+            var objects = (await Repository.LoodsmanClient.ObjectInfo.GetVersionList2Async(Type.ExternalId, Name, cancellationToken))
                 .ToDictionary(item => item.IdVersion, item => item);
 
             // A version that is not in its own name's version list has no known parent.

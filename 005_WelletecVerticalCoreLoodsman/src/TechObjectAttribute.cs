@@ -69,6 +69,7 @@ namespace Welletec.Vertical.Core.Loodsman
             switch (ObjectTypeAttribute.AttributeType.ValueType)
             {
                 // These types are stored as their plain string form with no unit.
+                case ComplexValueType.String:
                 case ComplexValueType.Checkbox:
                 case ComplexValueType.Calculated:
                 case ComplexValueType.SystemBoolean:

@@ -125,7 +125,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
                 var accessLevel =
                     attrMaps.FirstOrDefault(item =>
-                        item.Id == attributeType.AttributeType.ExternalId && item.StateId == _Owner.State.Id);
+                        item.Id == attributeType.AttributeType.ExternalId && item.StateId == _Owner.State.ExternalId);
 
                 // проверяем ReadOnly объекта
                 if (accessLevel == null)
@@ -289,6 +289,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
                 // These types are rebuilt from their string form through the internal factory; a
                 // null string becomes empty.
+                case ComplexValueType.String:
                 case ComplexValueType.Checkbox:
                 case ComplexValueType.Calculated:
                 case ComplexValueType.SystemBoolean:

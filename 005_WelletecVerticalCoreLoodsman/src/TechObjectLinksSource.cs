@@ -150,7 +150,7 @@ internal class TechObjectLinksSource : ITechObjectLinksSource
 
         // A freshly created link always starts with no maximum quantity and with its quantity
         // marked as not set.
-        return new TechObjectsLink(id, new TechObject(object1.ToDto(), repository: _Repository), new TechObject(object2.ToDto(), id, _Repository), objectsTypeLink, quantityIsSet, maxQuantity, _Repository);
+        return new TechObjectsLink(id, new TechObject(object1.ToDto(), null, _Repository), new TechObject(object2.ToDto(), id, _Repository), objectsTypeLink, quantityIsSet, maxQuantity, _Repository);
     }
 
     public async Task<IReadOnlyList<ITechObjectsLink>> GetAllRecursive(CancellationToken cancellationToken)

@@ -200,7 +200,7 @@ namespace Welletec.Vertical.Core.Loodsman
             {
                 return linkedObjects.Any();
             }
-            return linkedObjects.Any(obj => typeNamesFilter.Any(typeName => IsInstanceOf(obj.TypeId, typeName)));
+            return linkedObjects.Any(obj => typeNamesFilter.Any(typeName => IsInstanceOf(Repository.Model.ObjectsTypes.GetByExternalId(obj.TypeId)?.Id ?? 0, typeName)));
         }
         //--------------------------------------------------------------------------------
         //----- Dynamic --------------------------------------------------------------------
@@ -280,7 +280,7 @@ namespace Welletec.Vertical.Core.Loodsman
                     {
                         Id = attrTypeId,
                         Type = (TechDataDynamicModeRuleParameterType)param.ParamType,
-                        DefaultValue = param.ValueType == (int)TechAttributeType.Date && param.DefaultValueType == 1 ? DateTime.Now.ToString("d") : param.DefaultValue,
+                        DefaultValue = param.ValueType == (int)ComplexValueType.DateTime && param.DefaultValueType == 1 ? DateTime.Now.ToString("d") : param.DefaultValue,
                         IsAnyValue = componentParams?.IsAnyValue == 1,
                         IsHaveValue = componentParams?.IsNoValue != true
                     });

@@ -87,7 +87,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 {
                     // A role applies only when it names this attribute and matches the current
                     // state of the first object.
-                    var role = roles.FirstOrDefault(item => item.AttributeName == attrType.AttributeType.Name && item.StateId == _Owner.Object1.State.Id);
+                    var role = roles.FirstOrDefault(item => item.AttributeName == attrType.AttributeType.Name && item.StateId == _Owner.Object1.State.ExternalId);
 
                     if (role == null)
                     {

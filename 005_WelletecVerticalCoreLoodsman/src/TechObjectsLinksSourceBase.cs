@@ -65,7 +65,7 @@ namespace Welletec.Vertical.Core.Loodsman;
                     {
                         maxQuantity = generalDataSource?.FirstOrDefault(item => item.Id == id)?.MaxQuantity;
                     }
-                    result.Add(new TechObjectsLink(item.IdLink, parent, techChild, objectTypesLink, isDerived: default, maxQuantity, Repository));
+                    result.Add(new TechObjectsLink(item.IdLink, parent, techChild, objectTypesLink, isExternal: default, maxQuantity, Repository));
                 }
             }
 
@@ -126,7 +126,7 @@ namespace Welletec.Vertical.Core.Loodsman;
             if (copyAttrs is not null)
             {
                 // Фильтруем их
-                attributes = attributes?.Where(item => copyAttrs.Contains(item.ObjectsTypesLinkAttribute.AttributeType.Id)).ToList();
+                attributes = attributes?.Where(item => copyAttrs.Contains(item.ObjectsTypesLinkAttribute.AttributeType.ExternalId)).ToList();
             }
             // Если у старого ребра есть атрибуты, которые надо скопировать
             if (attributes?.Count > 0)

@@ -867,7 +867,7 @@ namespace Welletec.Vertical.Core.Loodsman
             {
                 ITechObject parent = link.Object1;
                 // Parents above the Readable access level end the prefix.
-                if (parent.AccessLevel > ObjectAccessLevel.Readable)
+                if (parent.AccessLevel > TechObjectAccessLevel.ReadOnly)
                 {
                     break;
                 }
@@ -1001,7 +1001,7 @@ namespace Welletec.Vertical.Core.Loodsman
             List<int>? copyAttrs = attrTyped?.Where(item => item.OnCreateVersion == 1).Select(item => item.Id).ToList();
             if (copyAttrs != null)
             {
-                attributes = attributes?.Where(item => copyAttrs.Contains(item.ObjectsTypesLinkAttribute.AttributeType.Id)).ToList();
+                attributes = attributes?.Where(item => copyAttrs.Contains(item.ObjectsTypesLinkAttribute.AttributeType.ExternalId)).ToList();
             }
 
             if (attributes?.Count > 0)
@@ -1156,7 +1156,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 return true;
             }
             // Anything below Modifiable access is read-only.
-            if (accessLevel < (int)ObjectAccessLevel.Modifiable)
+            if (accessLevel < (int)TechObjectAccessLevel.ReadWrite)
             {
                 return true;
             }
@@ -1319,7 +1319,7 @@ namespace Welletec.Vertical.Core.Loodsman
             return await GetAllByType(type, cancellationToken);
         }
 
-        async Task<IReadOnlyList<ITechObject>> ITechObjectsSource.GetAllByType(ITechObjectType type, IEnumerable<(string key, string value)>? attributes, CancellationToken cancellationToken)
+        async Task<IReadOnlyList<ITechObject>> ITechObjectsSource.GetAllByType(ITechObjectType type, IEnumerable<(string attributeName, string? attributeValue)> attributes, CancellationToken cancellationToken)
         {
             return await GetAllByType(type, attributes, cancellationToken);
         }

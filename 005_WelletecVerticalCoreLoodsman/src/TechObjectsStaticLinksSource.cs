@@ -255,7 +255,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
                     // This matches model link types by Id against the TypeId values of the
                     // returned rows.
-                    var links = Repository.Model.LinksTypes.Where(link => linksIds.Contains(link.Id)).ToList();
+                    var links = Repository.Model.ObjectsTypes.Where(link => linksIds.Contains(link.ExternalId)).ToList();
 
                     return links.Any(link => IsInstanceOf(link.Id, typeName));
                 })))

@@ -178,7 +178,8 @@ namespace Welletec.Vertical.Core.Loodsman
                         // A child counts as changed if its change date is the same as or later
                         // than the original's, so a child saved at the same instant also counts as
                         // Changed.
-                        var changedChildrenIds = propObjects2.Where(item => item.ChangeDate >= originalData.ChangeDate).Select(item => item.IdVersion);
+                        var originalChangeDate = (await _Repository.LoodsmanClient.ObjectInfo.GetPropObjectsAsync(originalObject.Id.ToString(), 0, cancellationToken)).FirstOrDefault()?.ChangeDate;
+                        var changedChildrenIds = propObjects2.Where(item => item.ChangeDate >= originalChangeDate).Select(item => item.IdVersion);
 
                         if (changedChildrenIds.Any())
                         {

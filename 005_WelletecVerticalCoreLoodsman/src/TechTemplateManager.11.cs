@@ -11,7 +11,7 @@ internal partial class TechTemplateManager : ITechTemplateManager
     #region public methods
 
     /// <inheritdoc cref="ITechTemplateManager.CheckTechnologiesForLinks" />
-    public async Task<List<TechTemplatedType>> CheckTechnologiesForLinks(
+    public async Task<List<TechTemplatedType>> GetTechnologiesTemplatedTypes(
         List<ITechObject> technologies,
         CancellationToken cancellationToken)
     {

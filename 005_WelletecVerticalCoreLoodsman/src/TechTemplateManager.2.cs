@@ -371,7 +371,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 return await GetExternalObjectTemplatedStatesByVariants(link, variantsIds, cancellationToken);
             }
 
-            return await GetNotExternalObjectTemplatedStatesByVariants(link, variantsIds, cancellationToken);
+            return await GetTechObjectStatesByVariants(link, variantsIds, cancellationToken);
         }
 
         //Метод получения шаблонных состояний справочных объектов
@@ -462,7 +462,7 @@ namespace Welletec.Vertical.Core.Loodsman
             var originalLinkAttrType = _Repository.Model.AttributesTypes.GetByName(_PROTOTYPE_ORIGINAL_LINK_ATTR);
 
             //Берем связи, у которых значение прототипной ссылки = EntityId
-            var attributes = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(originalLinkAttrType?.Id.ToString() ?? "-1", 2,
+            var attributes = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(originalLinkAttrType?.ExternalId.ToString() ?? "-1", 2,
                                                                                                     0, cancellationToken);
             // Keeps only tree nodes whose link carries this link's original-link id. When the link
             // has no such value, originalLinkId stays -1, so normally no node survives and every

@@ -16,24 +16,6 @@ namespace Welletec.Vertical.Core.Loodsman
     internal partial class TechTemplateManager : ITechTemplateManager
     {
         /// <summary>
-        /// Репозиторий работы со структурой данных технологий.
-        /// </summary>
-        private readonly TechDataRepository _Repository;
-
-        #region константы
-
-        [TechConstant]
-        private readonly string _COMMON_TECHNOLOGY_TYPE;
-
-        /// <summary>
-        /// Название атрибута для определения положения состава в технологии.
-        /// </summary>
-        [TechConstant]
-        private readonly string _POSITION_CONTROL_LINK_ATTR;
-
-        #endregion
-
-        /// <summary>
         /// Изменяет позицию (порядок) состава в технологии.
         /// </summary>
         /// <param name="link">Состав технологии, порядок которого необходимо поменять.</param>

@@ -270,7 +270,7 @@ namespace Welletec.Vertical.Core.Loodsman
         {
             // An access level above ReadWrite means the variative technology cannot get a new
             // version; in that case the existing link is only moved to the new object.
-            if (variativeTechnology.AccessLevel > TechAccessLevel.ReadWrite)
+            if (variativeTechnology.AccessLevel > TechObjectAccessLevel.ReadWrite)
             {
                 await _Repository.LoodsmanClient.EditObject.MoveLinkToVersionAsync(new MoveLinkToVersionDto
                 {
@@ -373,7 +373,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
             if (copyAttrs != null)
             {
-                attributes = attributes?.Where(item => copyAttrs.Contains(item.ObjectsTypesLinkAttribute.AttributeType.Id)).ToList();
+                attributes = attributes?.Where(item => copyAttrs.Contains(item.ObjectsTypesLinkAttribute.AttributeType.ExternalId)).ToList();
             }
 
             if (attributes?.Count > 0)
@@ -393,7 +393,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 var targetObject = link.Object1;
                 // Each break stops at the first parent that cannot be edited, so the result is
                 // always a leading prefix of links, and it may be empty.
-                if (targetObject.AccessLevel > TechAccessLevel.ReadWrite)
+                if (targetObject.AccessLevel > TechObjectAccessLevel.ReadWrite)
                     break;
 
                 if (targetObject.CheckoutId != _Repository.Context.CheckoutId && targetObject.CheckoutId != 0)

@@ -92,7 +92,7 @@ namespace Welletec.Vertical.Core.Loodsman
                                 if (originalLink != null && originalLink.ObjectsTypesLink.LinkType.Name == link.ObjectsTypesLink.LinkType.Name)
                                 {
                                     var changeParent = await FindActualChangedNotExternalObjectByOriginalObject(originalLink.Object1, variativeTechnology, cancellationToken);
-                                    if ((changeParent is not null) && !changeParents.Any(x => AreComplexLongIdEqual(x.ComplexLongId, changeParent.ComplexLongId)))
+                                    if ((changeParent is not null) && !changeParents.Any(x => x.Id == changeParent.Id))
                                     {
                                         changeParents.Add(changeParent);
                                         originalLinks.Add(originalLink);
@@ -157,7 +157,7 @@ namespace Welletec.Vertical.Core.Loodsman
             // beneath them.
             foreach (var changedObjLink in changesLinks)
             {
-                await _Repository.Objects.Delete(changedObjLink, is_delete_all_linked_children: true, cancellationToken);
+                await _Repository.Objects.Delete(changedObjLink, recursive: true, cancellationToken);
             }
 
             // Clears the variative data of changed and excluded children of the restored object.
@@ -181,7 +181,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 return variativeTechnology;
             }
 
-            var objectsVariativeData = await GetObjectsVariativeData(new() { originalObject.Id }, cancellationToken);
+            var objectsVariativeData = await GetObjectsVariativeData([originalObject.Id], cancellationToken);
             var customData = objectsVariativeData[0];
             var versions = await GetSortedListObjectVersions(variativeTechnology.Type.ExternalId, variativeTechnology.Name, cancellationToken);
             
@@ -245,7 +245,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
             var changedObj = link.Object1;
 
-            var objVariativeDatadata = await GetObjectsVariativeData(new() { changedObj.Id }, cancellationToken);
+            var objVariativeDatadata = await GetObjectsVariativeData([changedObj.Id], cancellationToken);
             var customData = objVariativeDatadata[0];
             // In state Original the link passed in is already the current original link. Any other
             // state except Changed leaves the original link null, and the code below throws.
@@ -297,7 +297,7 @@ namespace Welletec.Vertical.Core.Loodsman
             if (actualChangeLink is null)
             {
                 // find changed link
-                var objParentVariativeData = await GetObjectsVariativeData(new() { actualOriginalLink.Object1.Id }, cancellationToken);
+                var objParentVariativeData = await GetObjectsVariativeData([actualOriginalLink.Object1.Id], cancellationToken);
                 var dataOriginalParent = objParentVariativeData[0];
                 var versionsVarTechnology = await GetSortedListObjectVersions(variativeTechnology.Type.ExternalId, variativeTechnology.Name, cancellationToken) ?? new();
                 // Takes the last entry of VariativeObjects whose key is one of the variant
@@ -362,7 +362,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
             var changedObj = link.Object1;
 
-            var objVariativeDatadata = await GetObjectsVariativeData(new() { changedObj.Id }, cancellationToken);
+            var objVariativeDatadata = await GetObjectsVariativeData([changedObj.Id], cancellationToken);
             var customData = objVariativeDatadata[0];
             if (customData.TemplatedState == TechObjectTemplatedStates.Original)
             {
@@ -410,7 +410,7 @@ namespace Welletec.Vertical.Core.Loodsman
             if (actualChangeLink is null)
             {
                 // find changed link
-                var objParentVariativeData = await GetObjectsVariativeData(new() { actualOriginalLink.Object1.Id }, cancellationToken);
+                var objParentVariativeData = await GetObjectsVariativeData([actualOriginalLink.Object1.Id], cancellationToken);
                 var dataOriginalParent = objParentVariativeData[0];
                 var versionsVarTechnology = await GetSortedListObjectVersions(variativeTechnology.Type.ExternalId, variativeTechnology.Name, cancellationToken) ?? new();
                 var changeObjTechExternalData = dataOriginalParent.VariativeObjects.LastOrDefault(item => versionsVarTechnology.Select(ver => ver.IdVersion).Contains(item.Key)).Value;
@@ -441,14 +441,14 @@ namespace Welletec.Vertical.Core.Loodsman
         private async Task<int?> GetLinkIdByOriginalLinkId(int objectId1, int objectId2, int originalLinkId, CancellationToken cancellationToken)
         {
             int? id = null;
-            var links = await FindAllLinksPaths(objectId1, objectId2, cancellationToken);
+            var links = await _Repository.ObjectsLinks.FindAllLinksPaths(objectId1, objectId2, cancellationToken);
             if (links is not null)
             {
                 foreach (var linksElements in links)
                 {
                     if (linksElements is null)
                         continue;
-                    var links1 = await GetAllByDirection(linksElements.Last().Object2, cancellationToken);
+                    var links1 = await linksElements.Last().Object2.Links.GetAllByDirection(TechObjectsTypesLinkDirection.Reverse, cancellationToken);
 
                     // Reads the attribute synchronously through .Result, which blocks the thread
                     // until the task ends. The first link that carries the attribute decides the
@@ -506,7 +506,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 return null;
             }
 
-            var links = await GetAllByDirection(actualObj, cancellationToken);
+            var links = await actualObj.Links.GetAllByDirection(TechObjectsTypesLinkDirection.Direct, cancellationToken);
 
             foreach (var link in links)
             {
@@ -520,6 +520,23 @@ namespace Welletec.Vertical.Core.Loodsman
 
             }
 
+            return null;
+        }
+
+        /// <summary>
+        /// Последняя версия семейства, входящая в технологию (или сама технология), либо null.
+        /// </summary>
+        private async Task<ITechObject?> GetLastObjByFamily(int familyId, int technologyId, CancellationToken cancellationToken)
+        {
+            var versionsIds = await GetSortedListObjectVersions(familyId, cancellationToken);
+            versionsIds.Reverse();
+            foreach (var versionId in versionsIds)
+            {
+                if (versionId == technologyId || (await _Repository.ObjectsStaticLinks.FindObjectsPath(technologyId, versionId, cancellationToken)).Count > 0)
+                {
+                    return await _Repository.Objects.GetById(versionId, cancellationToken);
+                }
+            }
             return null;
         }
 

@@ -1,5 +1,3 @@
-using Welletec.Common.Models;
-using Welletec.Vertical.Core.Resources;
 using Welletec.Vertical.Loodsman;
 using System;
 using System.Collections.Generic;

@@ -276,7 +276,7 @@ namespace Welletec.Vertical.Core.Loodsman
             var listIds = new List<GetFullTreeOutputDto>();
             // The walk starts at the node whose child id equals the external id of the original,
             // which must parse as an int.
-            var root = allNodes.FirstOrDefault(item => item.IdChild == int.Parse(originalChildObj.ExternalId!));
+            var root = allNodes.FirstOrDefault(item => item.IdChild == originalChildObj.Id);
             if (root != null)
                 listIds.Add(root);
 
@@ -302,9 +302,9 @@ namespace Welletec.Vertical.Core.Loodsman
 
             // Keeps objects that either changed in this variative technology, or list this
             // original as an excluded child while having no change for the technology.
-            dataListN = dataListN.Where(data => data != null && data.ChangedObjects != null &&
-            (data.ChangedObjects.Any(change => change.Key == variativeTechnologyId) ||
-            (data.ExcludedChildrenObjects.Values.Contains(originalChildObj.Id) && !data.ChangedObjects.ContainsKey(variativeTechnologyId)))).ToList();
+            dataListN = dataListN.Where(data => data != null && data.VariativeObjectsFamilies != null &&
+            (data.VariativeObjectsFamilies.Any(change => change.Key == variativeTechnologyId) ||
+            (data.ExcludedChildrenObjects.Any(item => item.Value == originalChildObj.Id) && !data.VariativeObjectsFamilies.Any(change => change.Key == variativeTechnologyId)))).ToList();
 
             foreach (var data in dataListN)
             {
@@ -316,13 +316,13 @@ namespace Welletec.Vertical.Core.Loodsman
                     await _Repository.LoodsmanClient.EditObject.UpdateLinkValuesForObjectAsync(new UpdateLinkValuesInputDto()
                     {
                         Consumer = "Вертикаль",
-                        VersionId = data.ObjectId,
+                        VersionId = data.SourceObjectId,
                         ClearPropertyNameList = ["IdProductDependentRight", "IdProdDepRightCopy", "IdProductDependentLeft", "IdProdDepLeftCopy"]
                     }, cancellationToken);
 
                     // The object is looked up among the converted link ends by id. First throws if
                     // it is not among them.
-                    await SetObjectVariativeData(childrenObjects.First(item => item.Id == data.ObjectId), data, cancellationToken);
+                    await SetObjectVariativeData(childrenObjects.First(item => item.Id == data.SourceObjectId), data, cancellationToken);
                 }, cancellationToken).ContinueWith(_ => semaphore.Release()));
             }
             await Task.WhenAll(tasks);

@@ -1,10 +1,6 @@
 using System.Collections.Concurrent;
 using Welletec.Common;
-using Welletec.Vertical.CAD;
-using Welletec.Vertical.CAD.Plugin.Tools;
 using Welletec.Vertical.Core.DataTransferObjects;
-using Welletec.Vertical.Core.Helpers;
-using Welletec.Vertical.Helpers;
 using Welletec.Vertical.Loodsman;
 
 namespace Welletec.Vertical.Core.Loodsman;

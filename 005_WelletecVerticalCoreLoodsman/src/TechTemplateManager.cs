@@ -11,9 +11,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Common;
-using Welletec.Polynom;
 using Welletec.Vertical.Loodsman;
-using Polynom;
 using System.Text.Json;
 
 internal partial class TechTemplateManager : ITechTemplateManager

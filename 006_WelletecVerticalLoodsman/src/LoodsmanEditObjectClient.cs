@@ -519,6 +519,15 @@ namespace Welletec.Vertical.Loodsman
             return await HttpPostAsync<System.Collections.Generic.ICollection<AddLinkEntriesOutputDto>>(UrlHelpers.Concat(BaseUrl, "links-entries"), body, cancellationToken).ConfigureAwait(false);
         }
 
+        /// <summary>
+        /// Изменяет свойства записей структуры связей (PUT на тот же путь "links-entries").
+        /// </summary>
+        /// <exception cref="LoodsmanClientException">A server side error occurred.</exception>
+        public async Task UpdateLinkEntriesAsync(System.Collections.Generic.ICollection<UpdateLinkEntriesInputDto> body, CancellationToken cancellationToken)
+        {
+            await HttpPutAsync(UrlHelpers.Concat(BaseUrl, "links-entries"), body, cancellationToken).ConfigureAwait(false);
+        }
+
         /// <remarks>
         /// Пример вызова: http://localhost/tpdm/_requestproc.asp?METHOD=abs-entries
         /// </remarks>

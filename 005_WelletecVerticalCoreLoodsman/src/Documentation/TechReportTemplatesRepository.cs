@@ -285,7 +285,7 @@ namespace Welletec.Vertical.Core.Loodsman.Documentation
             // taken.
             var links = await templatesPackageObject.Links.Find(
                 _REPORTS_TEMPLATES_SET_ITEMS_LINK_TYPE,
-                Vertical.Loodsman.TechObjectsTypesLinkDirection.Inbound,
+                TechObjectsTypesLinkDirection.Inbound,
                 _REPORTS_TEMPLATE_TYPE,
                 cancellationToken);
 
