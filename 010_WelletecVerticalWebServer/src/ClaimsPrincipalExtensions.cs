@@ -30,4 +30,9 @@ internal static class ClaimsPrincipalExtensions
 	{
 		return principal.Claims.FirstOrDefault(claim => claim.Type == "name")?.Value;
 	}
+
+	public static string? GetClaim(this ClaimsPrincipal principal, string type)
+	{
+		return principal.FindFirst(type)?.Value;
+	}
 }

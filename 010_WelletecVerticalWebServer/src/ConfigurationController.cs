@@ -611,14 +611,14 @@ namespace Welletec.Vertical.Web.Server
 
                 // Читаем признак системности
                 parameter = childParameters.FirstOrDefault(item => item.Name == "IsSystem");
-                if (parameter != null && parameter.ValueType == ProfileParameterValueType.Int)
+                if (parameter != null && parameter.ValueType == ProfileParameterValueType.Integer)
                 {
                   var isSystem = parameter.GetValueAs<int>();
 
                   // Читаем признак доступности для выбора
                   var isVisible = 1;
                   parameter = childParameters.FirstOrDefault(item => item.Name == "IsVisible");
-                  if (parameter != null && parameter.ValueType == ProfileParameterValueType.Int)
+                  if (parameter != null && parameter.ValueType == ProfileParameterValueType.Integer)
                   {
                     isVisible = parameter.GetValueAs<int>();
                   }

@@ -20,6 +20,7 @@ namespace Welletec.Vertical.Web.Server
         public static readonly string LoodsmanAuthHeader = "web-loodsman-session";
         public static readonly string LoodsmanDatabaseHeader = "x-loodsman-db-name";
         public static readonly string VerticalContextHeader = "tech-data-context";
+        public static readonly string WebServerRolesClaim = "role";
 
         public static readonly int BatchSize = 10;
 

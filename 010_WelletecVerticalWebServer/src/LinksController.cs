@@ -408,8 +408,8 @@ internal class LinksController : ControllerBase
         // every bound attribute of the link type.
         List<ITechObjectsTypesLinkAttribute> attributesTypes = data.Names.Any()
             ? link.ObjectsTypesLink.Attributes.Where(item => data.Names.Contains(item.AttributeType.Name)
-            && item.Binding.Type != TechObjectsTypesLinkAttributeBindingType.None).ToList()
-            : link.ObjectsTypesLink.Attributes.Where(item => item.Binding.Type != TechObjectsTypesLinkAttributeBindingType.None).ToList();
+            && item.Binding.Type != TechAttributeTypeBindingType.None).ToList()
+            : link.ObjectsTypesLink.Attributes.Where(item => item.Binding.Type != TechAttributeTypeBindingType.None).ToList();
 
         var commonOperObjectType = _Repository.Model.ObjectsTypes.GetByName(_COMMON_OPERATION_TYPE);
         if (commonOperObjectType is not null && link.Object2.Type.IsDerivedFrom(commonOperObjectType) && attributesTypes.Any())

@@ -263,8 +263,8 @@ public class ObjectAttributesController : ControllerBase
         // An empty name list means every attribute not bound as independent; independent
         // attributes are never filled from external data, even when named.
         var attributesTypes = data.Names.Any() ? 
-            obj.Type.Attributes.Where(item => data.Names.Contains(item.AttributeType.Name) && item.Binding.Type != TechObjectTypeBindingType.Independent).ToList() :
-            obj.Type.Attributes.Where(item => item.Binding.Type != TechObjectTypeBindingType.Independent).ToList();
+            obj.Type.Attributes.Where(item => data.Names.Contains(item.AttributeType.Name) && item.Binding.Type != TechAttributeTypeBindingType.None).ToList() :
+            obj.Type.Attributes.Where(item => item.Binding.Type != TechAttributeTypeBindingType.None).ToList();
 
         var operType = _Repository.Model.ObjectsTypes.GetByName(_COMMON_OPERATION_TYPE);
 

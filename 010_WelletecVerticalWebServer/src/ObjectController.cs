@@ -354,7 +354,7 @@ public class ObjectController : ControllerBase
             return Problem(statusCode: StatusCodes.Status404NotFound);
         }
 
-        var verifyResult = await obj.Verify(new VerificationMode[]{VerificationMode.Object, VerificationMode.Links}, false, cancellationToken);   
+        var verifyResult = await obj.VerifyAsync();   
 
         var dtos = new List<TechVerificationMessageDto>(verifyResult.Count);
 
@@ -718,7 +718,7 @@ public class ObjectController : ControllerBase
         // The parent-version comparison is attempted only when the technology is writable beyond
         // Read and has at least one incoming change link of the configured type. Otherwise the
         // result comes from the default index and the model limit.
-        if (technology.AccessLevel > AccessLevel.Read)
+        if (technology.AccessLevel > TechObjectAccessLevel.ReadOnly)
         {
             var changeLinks = await technology.Links.Find(_COMMON_OBJECT_CHANGE_LINK_TYPE, TechObjectsTypesLinkDirection.Backward, _COMMON_CHANGE_TYPE, cancellationToken);
             if (changeLinks.Any())

@@ -44,7 +44,7 @@ namespace Welletec.Vertical.Web.Server
 		[Produces("application/json")]
 		[ProducesResponseType(200)]
 		[ProducesResponseType(typeof(ProblemDetails), 404)]
-		public async Task<ActionResult<ICollection<GetPermissionResponseDto>>> GetAll([FromRoute][Required] int id, CancellationToken cancellationToken)
+		public async Task<ActionResult<ICollection<UpdatePermissionsRequestDto>>> GetAll([FromRoute][Required] int id, CancellationToken cancellationToken)
 		{
 			var obj = await _Repository.Objects.GetById(id, cancellationToken);
 			if (obj == null) return Problem(Resources.NotFoundObjectById, statusCode: StatusCodes.Status404NotFound);
@@ -137,9 +137,9 @@ namespace Welletec.Vertical.Web.Server
 			};
 		}
 
-		private GetPermissionResponseDto ConvertDto(TechObjectGetPermissionResult from)
+		private UpdatePermissionsRequestDto ConvertDto(TechObjectGetPermissionResult from)
 		{
-			return new GetPermissionResponseDto()
+			return new UpdatePermissionsRequestDto()
 			{
 				Owner = new EntityDto()
 				{

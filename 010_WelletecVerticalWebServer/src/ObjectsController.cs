@@ -172,7 +172,7 @@ namespace Welletec.Vertical.Web.Server
 
             // The links must form a valid chain before any attributes are read; otherwise 422 is
             // returned and nothing is fetched.
-            if (!_Repository.BatchOperations.IsHierarchyValid(links))
+            if (!_Repository.BatchOperations.IsHierarchyValid(links, true))
             {
                 return Problem(Resources.IncorrectSequenceOfLinks, statusCode: StatusCodes.Status422UnprocessableEntity);
             }

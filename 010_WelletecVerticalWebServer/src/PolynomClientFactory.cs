@@ -1,7 +1,7 @@
 using System.Net.Http.Headers;
 using Welletec.Vertical.Core.Loodsman;
 using Welletec.Vertical.Polynom;
-using Resources = Welletec.Vertical.Web.Resources;
+using Resources = Welletec.Vertical.Web.Server.Resources;
 
 namespace Welletec.Vertical.Web.Server;
 

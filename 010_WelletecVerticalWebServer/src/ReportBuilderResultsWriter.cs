@@ -57,8 +57,8 @@ internal class ReportBuilderResultsWriter
 	{
 		// Both lookups throw NotFoundException instead of returning null, so later steps can use
 		// the found types without checks.
-		ITechObjectType FindObjectType(string typeName) => _Repository.Model.ObjectsTypes.GetByName(typeName) ?? throw new NotFoundException(string.Format(Data.Resources.NotFoundTypeInModel, typeName));
-		ITechLinkType FindLinkType(string linkName) => _Repository.Model.LinksTypes.GetByName(linkName) ?? throw new NotFoundException(string.Format(Data.Resources.NotFoundLinkTypeInModel, linkName));
+		ITechObjectType FindObjectType(string typeName) => _Repository.Model.ObjectsTypes.GetByName(typeName) ?? throw new NotFoundException(string.Format(Resources.NotFoundTypeInModel, typeName));
+		ITechLinkType FindLinkType(string linkName) => _Repository.Model.LinksTypes.GetByName(linkName) ?? throw new NotFoundException(string.Format(Resources.NotFoundLinkTypeInModel, linkName));
 
 		// These fields are filled here, not in the constructor, so they are null until
 		// WriteResults has run CheckCanWrite.
@@ -66,20 +66,20 @@ internal class ReportBuilderResultsWriter
 		_DocumentsLinkType = FindLinkType(_REPORTS_DOCUMENTS_LINK_TYPE);
 
 		if (_Target.PackageObject.IsReadOnly)
-			throw new InvalidOperationException(string.Format(Data.Resources.Object_IsReadonly, _Target.PackageObject.Name));
+			throw new InvalidOperationException(string.Format(Resources.Object_IsReadonly, _Target.PackageObject.Name));
 
 		if (_Target.EssentialsAttribute == null)
-			throw new InvalidOperationException(string.Format(Data.Resources.Object_Attribute_NotFound, _REPORTS_ESSENTIALS_ATTR, _Target.PackageObject.Name));
+			throw new InvalidOperationException(string.Format(Resources.Object_Attribute_NotFound, _REPORTS_ESSENTIALS_ATTR, _Target.PackageObject.Name));
 		if (_Target.EssentialsAttribute.IsReadOnly)
-			throw new InvalidOperationException(string.Format(Data.Resources.Attribute_IsReadonly, _Target.EssentialsAttribute.ObjectTypeAttribute.AttributeType.Name));
+			throw new InvalidOperationException(string.Format(Resources.Attribute_IsReadonly, _Target.EssentialsAttribute.ObjectTypeAttribute.AttributeType.Name));
 		if (_Target.ConfigAttribute == null)
-			throw new InvalidOperationException(string.Format(Data.Resources.Object_Attribute_NotFound, _REPORTS_PARAMETERS_CONTENT_ATTR, _Target.PackageObject.Name));
+			throw new InvalidOperationException(string.Format(Resources.Object_Attribute_NotFound, _REPORTS_PARAMETERS_CONTENT_ATTR, _Target.PackageObject.Name));
 		if (_Target.ConfigAttribute.IsReadOnly)
-			throw new InvalidOperationException(string.Format(Data.Resources.Attribute_IsReadonly, _Target.ConfigAttribute.ObjectTypeAttribute.AttributeType.Name));
+			throw new InvalidOperationException(string.Format(Resources.Attribute_IsReadonly, _Target.ConfigAttribute.ObjectTypeAttribute.AttributeType.Name));
 		if (_Target.Technology == null)
-			throw new InvalidOperationException(Data.Resources.TechnologyToDocumentsPackageLinkExpected);
+			throw new InvalidOperationException(Resources.TechnologyToDocumentsPackageLinkExpected);
 		if (_Target.Technology.IsReadOnly)
-			throw new InvalidOperationException(string.Format(Data.Resources.Object_IsReadonly, _Target.Technology.Name));
+			throw new InvalidOperationException(string.Format(Resources.Object_IsReadonly, _Target.Technology.Name));
 	}
 
 	/// <summary>
@@ -120,7 +120,7 @@ internal class ReportBuilderResultsWriter
 	private async Task<ITechObjectsLink> CreateReportDocument(string reportName, string templateKey, ITechObject mainObject, CancellationToken cancellationToken)
 	{
 		if (!_Repository.Objects.CanCreate(_ReportType))
-			throw new InvalidOperationException(string.Format(Data.Resources.NoAccessToCreateObjectOfTypeInDefaultState, _ReportType));
+			throw new InvalidOperationException(string.Format(Resources.NoAccessToCreateObjectOfTypeInDefaultState, _ReportType));
 
 		// Document names are built as "<package> - <report>"; when that name exists a new Guid is
 		// appended, so a second run never fails on a duplicate name.
@@ -142,7 +142,7 @@ internal class ReportBuilderResultsWriter
 		{
 			var templateKeyAttribute = await report.Attributes.GetByName(_REPORTS_TEMPLATE_KEY_ATTR, cancellationToken);
 			if (templateKeyAttribute is { IsReadOnly: true })
-				throw new InvalidOperationException(string.Format(Data.Resources.CantChangeAttributeType, _REPORTS_TEMPLATE_KEY_ATTR));
+				throw new InvalidOperationException(string.Format(Resources.CantChangeAttributeType, _REPORTS_TEMPLATE_KEY_ATTR));
 			if (templateKeyAttribute?.Value is StringValue)
 				await templateKeyAttribute.SetValue(new StringValue { Value = templateKey }, cancellationToken);
 		}
@@ -154,7 +154,7 @@ internal class ReportBuilderResultsWriter
 	{
 		// A previous package document is one in the technology's family with no template key.
 		// FirstOrDefault on no match gives null, and reading .Link from that null throws.
-		return _Target.PreviousReports.FirstOrDefault(link => link.Family == _Target.Technology?.FamilyId && string.IsNullOrEmpty(link.TemplateKey)).Link;
+		return _Target.PreviousReports.FirstOrDefault(link => link.mainDocId == _Target.Technology?.FamilyId && string.IsNullOrEmpty(link.templateKey)).reportObjectLink;
 	}
 
 	/// <summary>
@@ -246,7 +246,7 @@ internal class ReportBuilderResultsWriter
 	{
 		if (_PackageParameters?.GeneratePackage != true)
 		{
-			throw new NotImplementedException(Data.Resources.UnComplectReportsSavingNotImplemented);
+			throw new NotImplementedException(Resources.UnComplectReportsSavingNotImplemented);
 		}
 
 		await _Repository.DocumentationManager.UpdateDocumentsPackageParameters(_Target.PackageObject, _PackageParameters, cancellationToken);
@@ -263,7 +263,7 @@ internal class ReportBuilderResultsWriter
 
 		// Starts as every previous report link; the one reused or created for this run is taken
 		// out, and whatever is left is deleted as outdated.
-		var previousLinks = _Target.PreviousReports.Select(r => r.Link).ToList();
+		var previousLinks = _Target.PreviousReports.Select(r => r.reportObjectLink).ToList();
 
 		// записываем отчеты
 		if (reports.Count > 0)
@@ -284,7 +284,7 @@ internal class ReportBuilderResultsWriter
 				if (complectObject != null)
 				{
 					if (complectObject.IsReadOnly)
-						throw new InvalidOperationException(string.Format(Data.Resources.HaveNotAccessLevelForObject, complectObject.DisplayName));
+						throw new InvalidOperationException(string.Format(Resources.HaveNotAccessLevelForObject, complectObject.DisplayName));
 
 					// Сохраняем в документ файлы отчетов
 					await SaveReportFile(complectObject, reportName, cancellationToken);

@@ -14,6 +14,7 @@ using Welletec.Vertical.Web.Server.Data;
 using Welletec.Reports;
 
 using LogEntry = Welletec.LogEntry;
+using ReportBuilder = Welletec.Vertical.Reports.Builder.ReportBuilder;
 
 namespace Welletec.Vertical.Web.Server;
 

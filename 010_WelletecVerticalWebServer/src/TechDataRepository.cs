@@ -5,7 +5,7 @@ using Welletec.Vertical.Core.Loodsman;
 using Welletec.Vertical.Loodsman;
 using Welletec.Vertical.Polynom;
 using Welletec.Vertical.Web.Server.Common;
-using Resources = Welletec.Vertical.Web.Resources;
+using Resources = Welletec.Vertical.Web.Server.Resources;
 
 namespace Welletec.Vertical.Web.Server;
 
@@ -57,7 +57,7 @@ internal class TechDataRepository : ITechDataRepository
             throw new InvalidOperationException(Resources.FailedToDetermineDatabaseName);
 
         // Получаем модель
-        var model = modelsManager.GetAsync(databaseName).Result;
+        var model = modelsManager.GetAsync(databaseName, CancellationToken.None).Result;
 
         // Если модель не найдена
         if (model == null)
@@ -83,7 +83,7 @@ internal class TechDataRepository : ITechDataRepository
         _SourceRepository.DataChanged += async (_, args) =>
         {
             // Передаём клиентам
-            await clientsNotificationService.SendMessage(args.Data);
+            await clientsNotificationService.SendMessage(args.Data, CancellationToken.None);
         };
     }
     

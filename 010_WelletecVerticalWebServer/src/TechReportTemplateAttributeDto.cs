@@ -7,7 +7,7 @@ namespace Welletec.Vertical.Web.Server
 	public class TechReportTemplateAttributeDto
 	{
 		[JsonPropertyName("valueType")]
-		public TechReportTemplateAttributeValueType ValueType { get; set; }
+		public Welletec.Reports.TechReportBuilderAttributeValueType ValueType { get; set; }
 
 		[JsonPropertyName("name")]
 		public string Name { get; set; } = string.Empty;

@@ -1,7 +1,7 @@
 // Stand-in for the maker's licence client (Protect), which no registry serves, and for the licence
 // server it talks to. There is no licence server here, so it ALWAYS refuses: Login and GetStatus
 // return a failure status and no key, setting or environment variable changes that. ProtectStatus
-// has no success value at all.
+// names success (Ok) only so that callers can compare against it; nothing here ever returns it.
 namespace Welletec;
 
 /// <summary>State of a product licence; the default value is a failure too.</summary>
@@ -17,6 +17,8 @@ public enum ProtectStatus
     LicensePeriodIsOver,
     /// <summary>All connections the licence allows are taken.</summary>
     NoFreeConnections,
+    /// <summary>The licence was granted: never returned by this stand-in.</summary>
+    Ok,
 }
 
 /// <summary>Client of the licence server for one product.</summary>
