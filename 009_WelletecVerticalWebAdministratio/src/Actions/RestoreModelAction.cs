@@ -206,7 +206,7 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 		}
 	}
 
-	private static async Task<TechModelDto> LoadAsync(Profile profile, string databaseName, CancellationToken cancellationToken)
+	internal static async Task<TechModelDto> LoadAsync(Profile profile, string databaseName, CancellationToken cancellationToken)
 	{
 		if (profile == null)
 			throw new InvalidDataException(Resources.CantGetModelFromStorage);
@@ -231,7 +231,7 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 		}
 	}
 
-	private async Task AddModelAsync(Profile profile, string database, TechModelDto data, CancellationToken cancellationToken)
+	internal static async Task AddModelAsync(Profile profile, string database, TechModelDto data, CancellationToken cancellationToken)
 	{
 		if (profile == null)
 			return;

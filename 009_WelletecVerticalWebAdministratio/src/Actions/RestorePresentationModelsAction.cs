@@ -104,7 +104,7 @@ internal class RestorePresentationModelsAction : IAction, IDisposable
 
     #endregion
 
-    private static async Task SavePresentationModelsAsync(ActionExecutionContext actionContext, JsonArray presentationModels, string databaseName, CancellationToken cancellationToken)
+    internal static async Task SavePresentationModelsAsync(ActionExecutionContext actionContext, JsonArray presentationModels, string databaseName, CancellationToken cancellationToken)
     {
         Profile? lProfile = await Profile.OpenAsync(new ProfilesClient(actionContext.CreateHttpClient(cancellationToken)), VerticalEnvironment.ApplicationId, cancellationToken: cancellationToken);
         if (lProfile is null)

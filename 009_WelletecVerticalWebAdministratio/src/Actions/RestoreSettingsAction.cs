@@ -162,7 +162,7 @@ internal class RestoreSettingsAction : IAction, IDisposable, ISettingsSavedNotif
         }
     }
 
-    private async Task SaveSettingsAsync(
+    internal async Task SaveSettingsAsync(
         ActionExecutionContext actionContext,
         JsonNode settingsObj,
         string databaseName,

@@ -40,6 +40,9 @@ public static partial class PdmRoutes
             return session.Id;
         });
 
+        // The seeded database first, then the others of database.json.
+        api.Get("Auth/databases", call => call.Pdm.Database.Others.Prepend(call.Pdm.Database.Name).Select(name => new DatabaseOutputDto { Name = name }).ToList());
+
         // A new checkout holding the named version (locked by it), or an empty one when no type is named; its id as a string.
         api.Get("CheckOut/check-out", call =>
         {

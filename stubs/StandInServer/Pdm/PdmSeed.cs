@@ -5,10 +5,12 @@ using Welletec.Vertical.Loodsman;
 
 namespace StandInServer.Pdm;
 
-/// <summary>database.json: the database's name (the x-loodsman-db-name header) and its parameters (get-info-about-current-base mode 1).</summary>
+/// <summary>database.json: the database's name (the x-loodsman-db-name header), its parameters (get-info-about-current-base mode 1)
+/// and the names of the server's other databases, which Auth/databases lists but no call can name.</summary>
 public class PdmDatabaseSeed
 {
     public string Name { get; set; } = string.Empty;
+    public List<string> Others { get; set; } = [];
     public List<GetInfoAboutCurrentBaseInfoMode1OutputDto> Params { get; set; } = [];
 }
 
