@@ -38,7 +38,13 @@ internal class Startup(IConfiguration configuration)
         services.AddScoped<JwtTokenEvents>();
         services.AddAuthorization();
 
-        services.AddControllers(options => options.InputFormatters.Insert(0, new TextPlainInputFormatter()))
+        // The DTOs were written without nullable annotations: a non-nullable reference property
+        // (a model's JSON-ignored Assembly, an Icon) is not implicitly required.
+        services.AddControllers(options =>
+            {
+                options.InputFormatters.Insert(0, new TextPlainInputFormatter());
+                options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
+            })
             .ConfigureApplicationPartManager(manager => manager.FeatureProviders.Add(new InternalControllerFeatureProvider()));
         services.AddSignalR();
         services.AddSwaggerGen(options =>
