@@ -9,7 +9,7 @@ namespace Welletec.Vertical.Core
         /// Привязка запрещена.
         /// </summary>
         Forbidden = 0,
-        None = Forbidden, MetadataPermissions = Forbidden,
+        None = Forbidden,
         /// <summary>
         /// Сильная привязка (неразрывная))
         /// </summary>
@@ -20,5 +20,10 @@ namespace Welletec.Vertical.Core
         /// </summary>
         Weak = 2,
         AttributeOverride = Weak,
+        /// <summary>
+        /// Права на изменение атрибута берутся из метаданных (не привязка: своё значение, которого
+        /// нет у атрибутов без привязки).
+        /// </summary>
+        MetadataPermissions = 3,
     }
 }

@@ -194,7 +194,7 @@ namespace Welletec.Vertical.Core.Loodsman
             if (attributes.Any(item => ((IntegerValue)item.Value).Value == targetLinkAttrValue))
             {
                 var filteredAttributes = attributes.Where(item => ((IntegerValue)item.Value).Value >= targetLinkAttrValue &&
-                    !(item.Id == curLinkAttribute.Id)).ToList();
+                    !(item.Link.Id == curLinkAttribute.Link.Id)).ToList();
                 foreach (var attribute in filteredAttributes)
                 {
                     // Проверка аттрибута "Порядок" у смещаемой связи. Можно ли его изменять?

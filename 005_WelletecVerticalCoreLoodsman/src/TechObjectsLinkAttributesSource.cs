@@ -92,15 +92,15 @@ namespace Welletec.Vertical.Core.Loodsman
                     if (role == null)
                     {
                         // With no role, editability follows the first object's read-only flag, and
-                        // an attribute whose binding type is None is never read-only.
-                        attribute.IsReadOnly = _Owner.Object1.IsReadOnly && attrType.Binding.Type != TechAttributeTypeBindingType.None;
+                        // an attribute bound to metadata permissions is never read-only (as for object attributes).
+                        attribute.IsReadOnly = _Owner.Object1.IsReadOnly && attrType.Binding.Type != TechAttributeTypeBindingType.MetadataPermissions;
                     }
                     else
                     {
-                        // With a role, editing needs a binding other than None, an access level
+                        // With a role, editing needs a binding other than metadata permissions, an access level
                         // above 1, an active checkout in the context, and the first object being
                         // either not checked out or checked out in that same checkout.
-                        var isAllowed = attrType.Binding.Type != TechAttributeTypeBindingType.None && role.AccessLevelByRole > 1 && _Owner.Repository.Context.CheckoutId != 0 &&
+                        var isAllowed = attrType.Binding.Type != TechAttributeTypeBindingType.MetadataPermissions && role.AccessLevelByRole > 1 && _Owner.Repository.Context.CheckoutId != 0 &&
                                         (_Owner.Object1.CheckoutId == 0 || _Owner.Object1.CheckoutId == _Owner.Repository.Context.CheckoutId);
                         attribute.IsReadOnly = !isAllowed;
                     }

@@ -73,7 +73,7 @@ internal partial class TechTemplateManager : ITechTemplateManager
             var objectsInFamily =
                 uniqueNames.FirstOrDefault(item => item.ProductName == technology.Name && item.TypeName == technology.Type.Name);
 
-            // Null when no family came back for this technology, which leads to Undefined rather
+            // Null when no family came back for this technology, which leads to Template rather
             // than TemplatedObject.
             var objectsInFamilyIds = objectsInFamily?.ObjectVersions.Select(item => item.IdVersion).ToList();
 
@@ -85,8 +85,8 @@ internal partial class TechTemplateManager : ITechTemplateManager
                 continue;
             }
 
-            // прочие случаи проверки, тип техн. объекта не определен
-            result.Add(TechTemplatedType.Undefined);
+            // прочие случаи: техн. объект связан с изделиями, но не является вариантом, то есть это шаблон (прототип)
+            result.Add(TechTemplatedType.Template);
         }
 
         return result;

@@ -31,8 +31,11 @@ internal static class ClaimsPrincipalExtensions
 		return principal.Claims.FirstOrDefault(claim => claim.Type == "name")?.Value;
 	}
 
+	/// <summary>
+	/// Значение утверждения. Утверждения токена не переименовываются, поэтому имя (ClaimTypes.Name) берётся из утверждения имени ("name").
+	/// </summary>
 	public static string? GetClaim(this ClaimsPrincipal principal, string type)
 	{
-		return principal.FindFirst(type)?.Value;
+		return principal.FindFirst(type)?.Value ?? (type == ClaimTypes.Name ? principal.Identity?.Name : null);
 	}
 }

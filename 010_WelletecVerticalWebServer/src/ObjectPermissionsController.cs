@@ -119,6 +119,8 @@ namespace Welletec.Vertical.Web.Server
 				PermissionOwnerType.Post => EntityType.Post,
 				PermissionOwnerType.User => EntityType.User,
 				PermissionOwnerType.UserGroup => EntityType.UserGroup,
+				// A subject the organization server did not find (a warning of CreateSetPermissionRequest) has no type.
+				PermissionOwnerType.Unknown => default,
 				_ => throw new ArgumentOutOfRangeException(nameof(ownerType), ownerType, null)
 			};
 		}

@@ -200,10 +200,8 @@ public static partial class PdmRoutes
         api.Post("EditObject/set-main-spec-info-by-type-id-and-key-attr", call =>
         {
             var body = call.Body<SetMainSpecInfoByTypeIdAndKeyAttrInputDto>();
-            var family = call.Family(call.Pdm.Type(body.TypeId).Id, body.KeyAttr);
-            if (family.Count == 0)
-                throw PdmStore.NotFound($"No object '{body.KeyAttr}' of the type {body.TypeId} exists.");
-            family.ForEach(call.Writable);
+            // A key naming no object keeps data of the type itself (the report builder's configuration).
+            call.Family(call.Pdm.Type(body.TypeId).Id, body.KeyAttr).ForEach(call.Writable);
             call.Data.MainSpecInfo[SpecInfoKey(body.Consumer, body.TypeId, body.KeyAttr)] = body.SpecInfo;
             return null;
         });
@@ -308,27 +306,50 @@ public static partial class PdmRoutes
             return created.Id;
         });
 
-        // Fills attributes from the reference-data object at the location: per attribute its name and the error, if any.
+        // Fills attributes from the reference-data object at the location (the value keeps the location): per attribute its name and the error, if any.
         api.Post("EditObject/set-independent-attributes", call =>
         {
             var body = call.Body<SetIndependentAttributesInputDto>();
-            var type = call.Pdm.Type(call.Version(body.VersionId).TypeId);
-            return body.AttributeNames.Select(name => new SetIndependentAttributesOutputDto
+            var version = call.Version(body.VersionId);
+            var type = call.Pdm.Type(version.TypeId);
+            var values = call.State.Classifier.FirstOrDefault(item => item.Item.Location == body.Location).Item?.Values ?? [];
+            return body.AttributeNames.Select(name =>
             {
-                Name = name,
-                Error = type.Attributes.Any(item => item.Name == name) ? IndependentValueError(call, body.Location, name) : $"The type '{type.Name}' has no attribute '{name}'.",
+                var known = type.Attributes.Any(item => item.Name == name);
+                if (known && values.TryGetValue(name, out var value))
+                {
+                    call.SetValue(version, name, value, string.Empty);
+                    if (version.Attributes.TryGetValue(name, out var stored))
+                        stored.Location = body.Location;
+                }
+                return new SetIndependentAttributesOutputDto
+                {
+                    Name = name,
+                    Error = !known ? $"The type '{type.Name}' has no attribute '{name}'." : values.ContainsKey(name) ? null : IndependentValueError(call, body.Location, name),
+                };
             }).ToList();
         });
 
+        // The same for the attributes of a link.
         api.Post("EditObject/set-independent-link-attributes", call =>
         {
             var body = call.Body<SetIndependentLinkAttributesInputDto>();
             var link = call.Link(body.LinkId);
             var typeLink = call.Pdm.TypeLink(call.Version(link.ParentId).TypeId, call.Version(link.ChildId).TypeId, link.LinkTypeId);
-            return body.AttributeNames.Select(name => new SetIndependentLinkAttributesOutputDto
+            var values = call.State.Classifier.FirstOrDefault(item => item.Item.Location == body.Location).Item?.Values ?? [];
+            return body.AttributeNames.Select(name =>
             {
-                Name = name,
-                Error = typeLink?.Attributes.Any(item => item.Name == name) == true ? IndependentValueError(call, body.Location, name) : $"The link {link.Id} has no attribute '{name}'.",
+                var known = typeLink?.Attributes.Any(item => item.Name == name) == true;
+                if (known && values.TryGetValue(name, out var value))
+                {
+                    SetLinkValue(call, link, name, value, string.Empty);
+                    link.Attributes[name].Location = body.Location;
+                }
+                return new SetIndependentLinkAttributesOutputDto
+                {
+                    Name = name,
+                    Error = !known ? $"The link {link.Id} has no attribute '{name}'." : values.ContainsKey(name) ? null : IndependentValueError(call, body.Location, name),
+                };
             }).ToList();
         });
 

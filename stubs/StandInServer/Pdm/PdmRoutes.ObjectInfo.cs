@@ -394,7 +394,7 @@ public static partial class PdmRoutes
             call.Ints("ids").Distinct().Select(id => new GetSpecInfoForLinksOutputDto { Id = id, SpecInfo = call.Link(id).SpecInfo.GetValueOrDefault(call.Query("consumer")) }).ToList());
 
         // SchemeSearch: <FIND><FilterStep><TypeList><Type name=""/></TypeList><AttrList><Attribute AttrName="" AttrValue="name = 'value'"/></AttrList><ObjName mask=""/>...
-        // All versions of the listed types whose attributes have the values and whose product is the mask (when one is given).
+        // All versions of the listed types whose attributes have the values and whose product matches the mask (when one is given; * any text, ? one character).
         api.Post("ObjectSearch/find-objects-in-context-2", call =>
         {
             XElement scheme;
@@ -417,8 +417,9 @@ public static partial class PdmRoutes
                 return (Name: (string?)item.Attribute("AttrName") ?? string.Empty, Value: condition[(start + 1)..end]);
             }).ToList();
             var mask = (string?)scheme.Descendants("ObjName").FirstOrDefault()?.Attribute("mask") ?? string.Empty;
+            var pattern = "^" + System.Text.RegularExpressions.Regex.Escape(mask).Replace("\\*", ".*").Replace("\\?", ".") + "$";
             return call.Data.Versions.Values
-                .Where(version => typeIds.Contains(version.TypeId) && (mask.Length == 0 || version.Product == mask))
+                .Where(version => typeIds.Contains(version.TypeId) && (mask.Length == 0 || System.Text.RegularExpressions.Regex.IsMatch(version.Product, pattern)))
                 .Where(version => conditions.All(condition => call.Values(version).Any(item => item.Attribute.Name == condition.Name && item.Value.Value == condition.Value)))
                 .OrderBy(version => version.Id)
                 .Select(version => new FindObjectsInContext2OutputDto

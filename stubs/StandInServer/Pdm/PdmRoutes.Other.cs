@@ -71,7 +71,7 @@ public static partial class PdmRoutes
             }).ToList();
         });
 
-        // A form: objectId and the file; a new revision following the object's last one; its id.
+        // A form: objectId and the file; a new revision numbered after the object's last one (a revision has no parent view); its id.
         api.Post("SecondaryView/save-secondary-view", call =>
         {
             var form = call.Form ?? throw PdmStore.Bad("The request is not a form.");
@@ -84,7 +84,6 @@ public static partial class PdmRoutes
             {
                 Id = call.Pdm.NewId(),
                 ObjectId = version.Id,
-                ParentId = previous?.Id,
                 Number = ((int.TryParse(previous?.Number, out var number) ? number : 0) + 1).ToString(CultureInfo.InvariantCulture),
                 UserId = call.User.Id,
                 Created = DateTimeOffset.UtcNow,

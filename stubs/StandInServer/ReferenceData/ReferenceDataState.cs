@@ -41,6 +41,8 @@ namespace StandInServer.ReferenceData
         public string Location { get; set; } = string.Empty;
         /// <summary>Absolute codes of the concepts the object realizes.</summary>
         public List<string> Concepts { get; set; } = [];
+        /// <summary>Values of attributes the object gives (set-independent-attributes), by attribute name.</summary>
+        public Dictionary<string, string> Values { get; set; } = [];
         public List<ClassifierSeed> Children { get; set; } = [];
     }
 
