@@ -76,7 +76,7 @@ public class ModelAndSettingsJobsTests(ServerFixture server) : IClassFixture<Ser
         var names = model["types"]!.AsArray().Select(type => (string?)type!["name"]).ToList();
         Assert.Equal(["Технология", "Операция"], names.Take(2));
         Assert.Contains("Документ комплекта ТД", names);
-        Assert.Contains(model["constants"]!.AsArray(), constant => (string?)constant!["name"] == "TECHNOLOGY_OPER_LINK_TYPE");
+        Assert.Contains(model["constants"]!.AsArray(), constant => (string?)constant!["name"] == "COMMON_TECHNOLOGY_OPER_LINK_TYPE");
 
         Assert.Equal("2", await StateAsync(admin, ServerFixture.ImportModelAction));
         Assert.Equal(1, (await NextMessageAsync(messages)).GetProperty("type").GetInt32());
