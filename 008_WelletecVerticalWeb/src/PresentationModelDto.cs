@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using Welletec.Vertical.Core.DataModels;
 
 namespace Welletec.Vertical.Web;
 
@@ -25,18 +26,9 @@ public class PresentationModelDto
     [JsonPropertyName("isVisible")]
     public bool IsVisible { get; set; }
 
+    /// <summary>
+    /// Элементы: фильтр связей (например "[1]" или "1[2]") и вложенные элементы.
+    /// </summary>
     [JsonPropertyName("items")]
-    public List<PresentationModelItemDto> Items { get; set; } = new();
-}
-
-/// <summary>
-/// Элемент модели представления: фильтр связей (например "[1]" или "1[2]") и вложенные элементы.
-/// </summary>
-public class PresentationModelItemDto
-{
-    [JsonPropertyName("filter")]
-    public string Filter { get; set; } = string.Empty;
-
-    [JsonPropertyName("items")]
-    public List<PresentationModelItemDto> Items { get; set; } = new();
+    public List<TechObjectsTreeModelItemDto> Items { get; set; } = new();
 }

@@ -1,3 +1,6 @@
+// The presentation model item that the first commit names here is the core's tree model item.
+global using PresentationModelItemDto = Welletec.Vertical.Core.DataModels.TechObjectsTreeModelItemDto;
+
 // Namespaces that usings of the first commit name and that hold no type of their own.
 namespace Welletec.Vertical.Web.Administration.Identity { internal static class NamespaceMarker { } }
 

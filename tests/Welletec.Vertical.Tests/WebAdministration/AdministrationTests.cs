@@ -100,7 +100,7 @@ public class RestoreFilesTests
         Assert.Contains("\"name\":\"0:KeyAttribute\"", JsonSerializer.Serialize(column));
     }
 
-    private static IEnumerable<PresentationModelItemDto> Flatten(PresentationModelItemDto item) => item.Items.SelectMany(Flatten).Prepend(item);
+    private static IEnumerable<TechObjectsTreeModelItemDto> Flatten(TechObjectsTreeModelItemDto item) => item.Items.SelectMany(Flatten).Prepend(item);
 }
 
 /// <summary>

@@ -84,7 +84,7 @@ namespace Welletec.Applications.Configurator.Actions
 					Description = description,
 					IsSystem = isSystem != 0,
 					IsVisible = (GetInteger(parameters, "IsVisible") ?? 1) != 0,
-					Items = JsonSerializer.Deserialize<List<PresentationModelItemDto>>(items) ?? [],
+					Items = JsonSerializer.Deserialize<List<TechObjectsTreeModelItemDto>>(items) ?? [],
 				});
 			}
 			return result;
