@@ -62,8 +62,6 @@ public class PdmVersion
     public int MainId { get; set; }
     public int ParentVersionId { get; set; }
     public int StateId { get; set; }
-    /// <summary>0 none, 1 read, 2 write and read, 3 full.</summary>
-    public int AccessLevel { get; set; } = 3;
     /// <summary>Id of the checkout holding the version, 0 when free.</summary>
     public int IdLock { get; set; }
     /// <summary>Location of the reference-data object the version stands for (create-bo-object).</summary>
@@ -73,7 +71,7 @@ public class PdmVersion
     public DateTime Modified { get; set; }
     public Dictionary<string, PdmValue> Attributes { get; set; } = [];
     public List<PdmFile> Files { get; set; } = [];
-    /// <summary>Access of users (type 0), posts (1) and units (2).</summary>
+    /// <summary>Access of users (type 0), posts (1) and units (2): 0 none, 1 read, 2 write and read, 3 full.</summary>
     public List<PdmPrivilege> Privileges { get; set; } = [];
     /// <summary>Change groups the version has, with their "basic" flag.</summary>
     public Dictionary<int, bool> ChangeGroups { get; set; } = [];

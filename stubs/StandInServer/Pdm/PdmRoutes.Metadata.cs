@@ -1,7 +1,8 @@
 // Part of the stand-in for the document-management (PDM) server: the routes that answer from the
 // seeded metadata and organization (Metadata, MetaDataCustom, ConfMetaData, Measure,
 // ExternalObjects, OrgStructure), and the current-base information of Metadata (its parameters
-// and its checkouts).
+// and its checkouts). The seed stores no rights on attributes, so an attribute's AccessLevel is
+// full (3) for every caller; the rights on objects are their versions' (PdmCall.Access).
 using Welletec.Vertical.Loodsman;
 
 namespace StandInServer.Pdm;

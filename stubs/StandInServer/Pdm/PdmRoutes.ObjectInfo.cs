@@ -13,7 +13,7 @@ public static partial class PdmRoutes
     private static void MapObjectInfo(RouteGroupBuilder api)
     {
         api.Get("ObjectInfo/get-prop-objects-2", call =>
-            call.Ints("ids").Distinct().Select(id => call.Data.Versions.GetValueOrDefault(id)).OfType<PdmVersion>().Select(PropObject).ToList());
+            call.Ints("ids").Distinct().Select(id => call.Data.Versions.GetValueOrDefault(id)).OfType<PdmVersion>().Select(version => PropObject(call, version)).ToList());
 
         api.Get("ObjectInfo/get-version-list-2", call =>
         {
@@ -27,7 +27,7 @@ public static partial class PdmRoutes
                     IdParentVersion = item.ParentVersionId,
                     IdType = item.TypeId,
                     IdState = item.StateId,
-                    AccessLevel = item.AccessLevel,
+                    AccessLevel = call.Access(item),
                     IdLock = item.IdLock,
                     Product = item.Product,
                     Version = item.Version,
@@ -46,7 +46,7 @@ public static partial class PdmRoutes
                     DateOfCreate = item.Created,
                     StateId = item.StateId,
                     LockId = item.IdLock,
-                    AccessLevel = item.AccessLevel,
+                    AccessLevel = call.Access(item),
                     ParentVersionId = item.ParentVersionId,
                     OwnerUserId = item.CreatorId,
                     LastChangedDate = item.Modified,
@@ -161,7 +161,7 @@ public static partial class PdmRoutes
                 LinkTypeId = pair.Link.LinkTypeId,
                 MinQuantity = pair.Link.MinQuantity,
                 MaxQuantity = pair.Link.MaxQuantity,
-                AccessLevel = pair.Other.AccessLevel,
+                AccessLevel = call.Access(pair.Other),
                 LockId = pair.Other.IdLock,
             }).ToList();
         });
@@ -178,7 +178,7 @@ public static partial class PdmRoutes
                 MinQuantity = pair.Link.MinQuantity,
                 MaxQuantity = pair.Link.MaxQuantity,
                 LockId = pair.Other.IdLock,
-                AccessLevel = pair.Other.AccessLevel,
+                AccessLevel = call.Access(pair.Other),
                 Product = pair.Other.Product,
                 Version = pair.Other.Version,
             }).ToList();
@@ -204,7 +204,7 @@ public static partial class PdmRoutes
                     IdParent = id,
                     MinQuantity = pair.Link.MinQuantity,
                     MaxQuantity = pair.Link.MaxQuantity,
-                    AccessLevel = pair.Other.AccessLevel,
+                    AccessLevel = call.Access(pair.Other),
                     IdLock = pair.Other.IdLock,
                     LinkTypeName = linkType.Name,
                     Document = call.Pdm.Type(pair.Other.TypeId).IsDocument ? 1 : 0,
@@ -224,7 +224,7 @@ public static partial class PdmRoutes
                 ["idObjectType"] = item.TypeId,
                 ["idState"] = item.StateId,
                 ["idLock"] = item.IdLock,
-                ["accessLevel"] = item.AccessLevel,
+                ["accessLevel"] = call.Access(item),
                 ["product"] = item.Product,
                 ["version"] = item.Version,
                 ["label"] = 0,
@@ -429,20 +429,20 @@ public static partial class PdmRoutes
                     IdState = version.StateId,
                     Product = version.Product,
                     Version = version.Version,
-                    AccessLevel = version.AccessLevel,
+                    AccessLevel = call.Access(version),
                     IdLock = version.IdLock,
                 }).ToList();
         });
     }
 
-    private static GetPropObjects2OutputDto PropObject(PdmVersion version) => new()
+    private static GetPropObjects2OutputDto PropObject(PdmCall call, PdmVersion version) => new()
     {
         IdVersion = version.Id,
         IdType = version.TypeId,
         IdState = version.StateId,
         Product = version.Product,
         Version = version.Version,
-        AccessLevel = version.AccessLevel,
+        AccessLevel = call.Access(version),
         IdLock = version.IdLock,
         MainId = version.MainId,
         Location = version.Location,
@@ -451,7 +451,7 @@ public static partial class PdmRoutes
 
     private static List<CheckUniqueNameOutputDto> UniqueName(PdmCall call, string typeName, string product) =>
         call.Family(call.Pdm.Type(typeName).Id, product)
-            .Select(item => new CheckUniqueNameOutputDto { IdVersion = item.Id, AccessLevel = item.AccessLevel, Version = item.Version, Product = item.Product }).ToList();
+            .Select(item => new CheckUniqueNameOutputDto { IdVersion = item.Id, AccessLevel = call.Access(item), Version = item.Version, Product = item.Product }).ToList();
 
     /// <summary>The links of a version, to its children (or to its parents when inverse), of the link types if given, with the version at their other end.</summary>
     private static List<(PdmLink Link, PdmVersion Other)> Linked(PdmCall call, int versionId, bool inverse, ICollection<int>? linkTypeIds) =>
@@ -519,7 +519,7 @@ public static partial class PdmRoutes
                         Product = child?.Product ?? string.Empty,
                         Version = child?.Version ?? string.Empty,
                         IdLock = child?.IdLock ?? 0,
-                        AccessLevel = child?.AccessLevel ?? 0,
+                        AccessLevel = child is null ? 0 : call.Access(child),
                         LabelName = string.Empty,
                     };
                 }));

@@ -249,7 +249,7 @@ public static partial class PdmRoutes
                         PassedVersions = passed.Count,
                         LinkedVersionId = item.Other.Id,
                         IdState = item.Other.StateId,
-                        AccessLevel = item.Other.AccessLevel,
+                        AccessLevel = call.Access(item.Other),
                         IdLock = item.Other.IdLock,
                     };
                 }).ToList();

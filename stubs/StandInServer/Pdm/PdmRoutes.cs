@@ -301,6 +301,11 @@ public sealed class PdmCall
             throw new PdmException(409, $"The object '{version.Product}' (version {version.Id}) is locked in the checkout {version.IdLock}.");
     }
 
+    /// <summary>The caller's access to the version: the highest right stored for him, his posts or his units (0 when none is); full (3) when the version stores no rights.</summary>
+    public int Access(PdmVersion version) => version.Privileges.Count == 0 ? 3 : version.Privileges
+        .Where(item => item.SubjectType switch { 0 => item.SubjectId == User.Id, 1 => User.Posts.Contains(item.SubjectId), 2 => User.Units.Contains(item.SubjectId), _ => false })
+        .Select(item => item.Access).DefaultIfEmpty(0).Max();
+
     /// <summary>Marks the version changed by the caller.</summary>
     public void Touch(PdmVersion version) => version.Modified = DateTime.UtcNow;
 

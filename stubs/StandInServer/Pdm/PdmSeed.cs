@@ -132,6 +132,9 @@ public class PdmUserSeed
     public string Login { get; set; } = string.Empty;
     public string FullName { get; set; } = string.Empty;
     public Guid SsoGuid { get; set; }
+    /// <summary>Ids of the posts the user holds and of the units he is in.</summary>
+    public List<int> Posts { get; set; } = [];
+    public List<int> Units { get; set; } = [];
 }
 
 public class PdmSubjectSeed

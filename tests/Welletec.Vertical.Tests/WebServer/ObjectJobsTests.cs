@@ -225,6 +225,22 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
                 .Select(item => (item.GetProperty("owner").GetProperty("id").GetString(), item.GetProperty("owner").GetProperty("type").GetInt32(), item.GetProperty("permissions").GetInt32()));
     }
 
+    [Fact]
+    public async Task ReadOnlyRightsShowTheObjectReadOnlyToTheUser()
+    {
+        var (admin, context, technology, checkout) = await TechnologyInCheckoutAsync("П-Ч");
+        await PostAsync(admin, $"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = UserGuid, value = 1 } }, context);
+        using (var pdm = await PdmAsync(admin))
+            (await pdm.PostAsJsonAsync("api/v4/CheckOut/check-in-2", new { checkOutName = checkout.ToString() })).EnsureSuccessStatusCode();
+
+        // The user takes the technology in a checkout of his own, yet may only read it.
+        using var user = await server.LoginAsync("user", "user");
+        using var userPdm = await PdmAsync(user);
+        var userCheckout = (await userPdm.GetStringAsync("api/v4/CheckOut/check-out?typeName=Технология&productName=П-Ч&versionNumber=1")).Trim('"');
+        var source = (await PostAsync(user, "api/objects/get-by-id", technology, new { checkoutId = int.Parse(userCheckout), objectId = technology, typeId = 1 })).Body.GetProperty("sourceObject");
+        Assert.Equal((1, true), (source.GetProperty("accessLevel").GetInt32(), source.GetProperty("isReadOnly").GetBoolean()));
+    }
+
     #endregion
 
     #region ObjectSecondaryViewsController
