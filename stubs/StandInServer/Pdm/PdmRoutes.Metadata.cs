@@ -11,11 +11,11 @@ public static partial class PdmRoutes
 {
     private static void MapMetadata(RouteGroupBuilder api)
     {
-        // Mode 1: the database's parameters; 2: the root objects of the checkouts; 21: the checkouts.
+        // Mode 1: the database's parameters; 2: the root objects of the caller's checkouts; 21: the checkouts.
         api.Get("Metadata/get-info-about-current-base", call => call.Int("mode") switch
         {
             1 => call.Pdm.Database.Params,
-            2 => call.Pdm.Checkouts.Values.SelectMany(checkout => checkout.Roots.Select(root => new GetInfoAboutCurrentBaseInfoMode2OutputDto
+            2 => call.Pdm.Checkouts.Values.Where(checkout => checkout.UserId == call.User.Id).SelectMany(checkout => checkout.Roots.Select(root => new GetInfoAboutCurrentBaseInfoMode2OutputDto
             {
                 CheckoutName = checkout.Id,
                 IdVersion = root,

@@ -207,6 +207,8 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
         Assert.NotNull((string?)technologyInWork["checkoutDate"]);
         // The other user's technology is fully accessible to the admin: no collective development.
         Assert.Empty(inWork["collectiveDevelopTechnologies"]!.AsArray());
+        // The admin's checkouts are not the user's work.
+        Assert.Empty((await PostAsync("api/client/technologies/get-all-in-work", null, client: user))!["inWork"]!.AsArray());
 
         // The recent list goes to the user's profile and back, in its order; the users' lists are apart.
         Assert.Empty((await PostAsync("api/client/technologies/get-recent", null))!.AsArray());
