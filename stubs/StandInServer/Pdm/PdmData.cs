@@ -1,7 +1,8 @@
 // Part of the stand-in for the document-management (PDM) server: the data its calls create and
-// change. The master database is one PdmData; a checkout works on its own copy, taken when it is
-// created, and its changes reach the master when it is saved or checked in (a change made in the
-// checkout wins over the master's; what the checkout did not touch keeps the master's value).
+// change. The master database is one PdmData; a checkout works on its own copy, in which what the
+// checkout did not touch is the master's as it is now (taken anew at each call in the checkout),
+// and its changes reach the master when it is saved or checked in (a change made in the checkout
+// wins over the master's).
 using System.Text.Json;
 
 namespace StandInServer.Pdm;

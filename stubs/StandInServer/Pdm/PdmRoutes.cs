@@ -228,6 +228,8 @@ public sealed class PdmCall
         else
             Session = session;
         Checkout = pdm.Checkouts.GetValueOrDefault(Session.CheckoutId);
+        // What the checkout did not touch is read from the master as it is now.
+        Checkout?.Refresh(pdm.Master);
         Data = Checkout?.Data ?? pdm.Master;
     }
 

@@ -52,7 +52,7 @@ namespace StandInServer.Pdm
         public bool UseCurrentConfig { get; set; }
     }
 
-    /// <summary>A checkout: its root objects and its copy of the data (Original: the copy as it was at creation or at the last save).</summary>
+    /// <summary>A checkout: its root objects and its copy of the data (Original: the master as the copy last took it, at creation, at the last save or at the last call).</summary>
     public class PdmCheckout
     {
         public int Id { get; init; }
@@ -62,6 +62,15 @@ namespace StandInServer.Pdm
         public List<int> Roots { get; } = [];
         public PdmData Data { get; set; } = new();
         public PdmData Original { get; set; } = new();
+
+        /// <summary>Takes the master as it is now, with the checkout's changes over it.</summary>
+        public void Refresh(PdmData master)
+        {
+            var data = master.Clone();
+            data.Merge(Original, Data);
+            Data = data;
+            Original = master.Clone();
+        }
     }
 
     public class PdmStore
