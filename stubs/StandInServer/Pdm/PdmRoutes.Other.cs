@@ -265,7 +265,8 @@ public static partial class PdmRoutes
     /// <summary>
     /// Whether the version satisfies the rule (none: any version does): for each parameter, a state
     /// (ParamType 0) or an attribute (1) must have the value of the quick parameter of the same type
-    /// and name ([type, name, value, any]; any 1 takes every value) or else the parameter's default.
+    /// and name ([type, name, value, any]; a state's comes with an empty name; any 1 takes every
+    /// value) or else the parameter's default.
     /// </summary>
     private static bool Satisfies(PdmCall call, PdmRuleSeed? rule, IEnumerable<object> quickParams, PdmVersion version)
     {
@@ -276,7 +277,7 @@ public static partial class PdmRoutes
             .ToList();
         return rule.Params.All(parameter =>
         {
-            var given = quick.FirstOrDefault(item => item.Type == parameter.ParamType.ToString(CultureInfo.InvariantCulture) && item.Name == parameter.ParamName);
+            var given = quick.FirstOrDefault(item => item.Type == parameter.ParamType.ToString(CultureInfo.InvariantCulture) && item.Name == (parameter.ParamType == 0 ? string.Empty : parameter.ParamName));
             if (given.Any)
                 return true;
             var value = given.Name is null ? parameter.DefaultValue : given.Value;
