@@ -15,7 +15,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 throw new InvalidOperationException(Resources.ObjectIsExternal);
             }
 
-            // One entry per requested variant, all starting as None with zero ids, so every id
+            // One entry per requested variant, all starting as Undefined with zero ids, so every id
             // gets an answer even on early return; duplicate ids produce duplicate entries, and
             // only the first of each is updated below.
             List<TechObjectStatesByVariantsDto> result = new();
@@ -24,7 +24,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 result.Add(new TechObjectStatesByVariantsDto
                 {
                     VariantId = variantId,
-                    TemplatedState = TechObjectTemplatedStates.None,
+                    TemplatedState = TechObjectTemplatedStates.Undefined,
                     LinkId = 0,
                     ParentId = 0,
                     ObjectId = 0,
@@ -32,7 +32,7 @@ namespace Welletec.Vertical.Core.Loodsman
             }
 
             // The first requested variant is loaded as the prototype; with an empty list
-            // FirstOrDefault yields 0, and every early return hands back the all-None defaults.
+            // FirstOrDefault yields 0, and every early return hands back the all-Undefined defaults.
             ITechObject? prototypeTechnology = await _Repository.Objects.GetById(variantsIds.FirstOrDefault(), cancellationToken);
             if (prototypeTechnology == null) { return result; }
 
@@ -150,13 +150,13 @@ namespace Welletec.Vertical.Core.Loodsman
 
             // Only variants not resolved as Original are examined further, and only when variative
             // data exists for the original.
-            if (result.Any(item => item.TemplatedState == TechObjectTemplatedStates.None))
+            if (result.Any(item => item.TemplatedState == TechObjectTemplatedStates.Undefined))
             {
                 var originalData = (await GetDictionaryObjectsVariativeData([originalObject.Id], cancellationToken)).GetValueOrDefault(originalObject.Id);
 
                 if (originalData != null)
                 {
-                    var objectIds = result.Where(item => item.TemplatedState == TechObjectTemplatedStates.None).Select(item => item.VariantId);
+                    var objectIds = result.Where(item => item.TemplatedState == TechObjectTemplatedStates.Undefined).Select(item => item.VariantId);
 
                     var subTree = GetDictionaryTreeByRootIds(fullTree, objectIds);
 
@@ -203,10 +203,10 @@ namespace Welletec.Vertical.Core.Loodsman
                         }
 
                         // Unresolved variants become NotChanged only if their subtrees held at
-                        // least one child; if no subtree had children they stay None.
-                        if (result.Any(item => item.TemplatedState == TechObjectTemplatedStates.None))
+                        // least one child; if no subtree had children they stay Undefined.
+                        if (result.Any(item => item.TemplatedState == TechObjectTemplatedStates.Undefined))
                         {
-                            foreach (var item in result.Where(item => item.TemplatedState == TechObjectTemplatedStates.None))
+                            foreach (var item in result.Where(item => item.TemplatedState == TechObjectTemplatedStates.Undefined))
                             {
                                 item.TemplatedState = TechObjectTemplatedStates.NotChanged;
                             }

@@ -187,6 +187,30 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
     }
 
     [Fact]
+    public async Task ObjectStatesByVariantsTellChangedAndNotChanged()
+    {
+        await ConfigureAsync();
+        // A variant's children changed after the original count as changed: the parts and the
+        // other operation are made before it.
+        var parts = new List<int> { await CreateAsync("ДСЕ", "СВ-1"), await CreateAsync("ДСЕ", "СВ-2"), await CreateAsync("ДСЕ", "СВ-3") };
+        int op20 = await CreateAsync("Операция", "СВ-020"), op10 = await CreateAsync("Операция", "СВ-010");
+        var prototype = await CreateAsync("Технология", "СВ");
+        var link = (await LinkAsync(prototype, "Состоит из ...", op10, op20))[0];
+        var variants = new List<int>();
+        foreach (var part in parts)
+            variants.Add((int)(await PostAsync($"api/variative-technologies/prototypes/{prototype}/variants/create", new[] { new { dseId = part } }))![0]!["object"]!["id"]!);
+        async Task<int> LinkOf(int variant) => (int)(await PostAsync($"api/objects/{variant}/children/get-all", new { filter = "" }, new { objectId = variant, typeId = Tech }))!
+            .AsArray().Single(item => (int)item!["sourceObject"]!["id"]! == op10)!["linkId"]!;
+        var changed = (await PostAsync($"api/variative-technologies/variants/{variants[0]}/change-object", await LinkOf(variants[0])))!.AsArray().Single();
+        await PostAsync($"api/variative-technologies/variants/{variants[2]}/exclude-object", await LinkOf(variants[2]));
+
+        var states = (await PostAsync($"api/variative-technologies/prototypes/{prototype}/get-object-states-by-variants", new { linkId = link, variantsIds = variants }))!.AsArray();
+        // Changed with the copy's link, untouched Original, and where the object was excluded NotChanged (Original).
+        Assert.Equal([1, 0, 0], states.Select(item => (int)item!["templatedState"]!));
+        Assert.Equal((int)changed["linkId"]!, (int)states[0]!["linkId"]!);
+    }
+
+    [Fact]
     public async Task ClientListsTechnologiesInWorkAndKeepsRecentOnes()
     {
         await ConfigureAsync();
