@@ -24,12 +24,11 @@ namespace Welletec.Vertical.Core
         /// Новый техпроцесс.
         /// </summary>
         New = 2,
-        Added = New, Inserted = New,
+        Added = New, Inserted = New, ParentCreatedByVariativeChild = New,
         /// <summary>
         /// Техпроцесс без прототипа.
         /// </summary>
         NoPrototype = 3,
-        ParentCreatedByVariativeChild = NoPrototype,
         /// <summary>
         /// Исключённый техпроцесс.
         /// </summary>

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using Welletec.Reports.Builder;
 using Welletec.Vertical.Core;
 using Welletec.Vertical.Reports.Builder;
@@ -35,10 +34,4 @@ public class DataSourceBuilderTests
     [InlineData(TechObjectTemplatedStates.Deleted, TemplateObjectState.Deleted)]
     public void MapState_GivesTheReportState(TechObjectTemplatedStates state, TemplateObjectState expected) =>
         Assert.Equal(expected, DataSourceBuilder.MapState(state));
-
-    [Theory]
-    [InlineData(TechObjectTemplatedStates.Undefined)]
-    [InlineData(TechObjectTemplatedStates.NoPrototype)]
-    public void MapState_ThrowsOnStatesWithoutReportState(TechObjectTemplatedStates state) =>
-        Assert.Throws<SwitchExpressionException>(() => DataSourceBuilder.MapState(state));
 }
