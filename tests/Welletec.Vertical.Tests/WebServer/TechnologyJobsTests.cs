@@ -187,6 +187,55 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
     }
 
     [Fact]
+    public async Task ObjectStatesByVariantsTellChangedAndNotChanged()
+    {
+        await ConfigureAsync();
+        // A variant's children changed after the original count as changed: the parts and the
+        // other operation are made before it.
+        var parts = new List<int> { await CreateAsync("ДСЕ", "СВ-1"), await CreateAsync("ДСЕ", "СВ-2"), await CreateAsync("ДСЕ", "СВ-3") };
+        int op20 = await CreateAsync("Операция", "СВ-020"), op10 = await CreateAsync("Операция", "СВ-010");
+        var prototype = await CreateAsync("Технология", "СВ");
+        var link = (await LinkAsync(prototype, "Состоит из ...", op10, op20))[0];
+        var variants = new List<int>();
+        foreach (var part in parts)
+            variants.Add((int)(await PostAsync($"api/variative-technologies/prototypes/{prototype}/variants/create", new[] { new { dseId = part } }))![0]!["object"]!["id"]!);
+        async Task<int> LinkOf(int variant) => (int)(await PostAsync($"api/objects/{variant}/children/get-all", new { filter = "" }, new { objectId = variant, typeId = Tech }))!
+            .AsArray().Single(item => (int)item!["sourceObject"]!["id"]! == op10)!["linkId"]!;
+        var changed = (await PostAsync($"api/variative-technologies/variants/{variants[0]}/change-object", await LinkOf(variants[0])))!.AsArray().Single();
+        await PostAsync($"api/variative-technologies/variants/{variants[2]}/exclude-object", await LinkOf(variants[2]));
+
+        var states = (await PostAsync($"api/variative-technologies/prototypes/{prototype}/get-object-states-by-variants", new { linkId = link, variantsIds = variants }))!.AsArray();
+        // Changed with the copy's link, untouched Original, and where the object was excluded NotChanged (Original).
+        Assert.Equal([1, 0, 0], states.Select(item => (int)item!["templatedState"]!));
+        Assert.Equal((int)changed["linkId"]!, (int)states[0]!["linkId"]!);
+    }
+
+    [Fact]
+    public async Task DocumentationIsBuiltForVariantOfPrototypeWithoutProduct()
+    {
+        await ConfigureAsync();
+        // The documentation tree holds the technology's operations and its product.
+        var settings = $$"""
+            {"presentationModels":[{"id":"r","name":"ReportBuilderTree","displayName":"r","description":"","isSystem":true,"isVisible":false,
+              "items":[{"filter":"[{{Tech}}]","items":[{"filter":"{{Id("links", "Состоит из ...")}}[{{Id("types", "Операция")}}]","items":[]},{"filter":"{{Id("links", "Изготовление ДСЕ")}}[{{Id("types", "ДСЕ")}}]","items":[]}]}]}]}
+            """;
+        Assert.True((await _Admin.PostAsync("api/configuration/global/settings/update", new StringContent(settings, System.Text.Encoding.UTF8, "text/plain"))).IsSuccessStatusCode);
+        var prototype = await CreateAsync("Технология", "БП");
+        await LinkAsync(prototype, "Состоит из ...", await CreateAsync("Операция", "БП-010"));
+        var variant = (int)(await PostAsync($"api/variative-technologies/prototypes/{prototype}/variants/create", new[] { new { dseId = await CreateAsync("ДСЕ", "БП-Д") } }))![0]!["object"]!["id"]!;
+
+        var parameters = new { generatePackage = false, combineOperationalDocuments = false, useEndToEndNumbering = false, endToEndNumberingStart = 1,
+            fillChangesBlocks = false, createEndToEndDocument = false, renumberEndToEndDocument = false, templates = Array.Empty<object>() };
+        var state = (await PostAsync("api/documentation/builder/sessions/start", new { technologyId = variant, parameters }))!;
+        for (var i = 0; i < 300 && (int)state["state"]! is 0 or 1; i++)
+        {
+            await Task.Delay(100);
+            state = (await PostAsync($"api/documentation/builder/sessions/{state["id"]}/get-state", null))!;
+        }
+        Assert.Equal(2, (int)state["state"]!); // Completed
+    }
+
+    [Fact]
     public async Task ClientListsTechnologiesInWorkAndKeepsRecentOnes()
     {
         await ConfigureAsync();
