@@ -48,8 +48,8 @@ internal class ReportBuilderSession : IDisposable, ITechProcess
 		var reportBuilder = new ReportBuilder();
 
 		// The builder runs on the thread pool; state changes happen in the continuation. The
-		// returned task is not stored in _Task.
-		Task.Run(() => reportBuilder.StartBuildAsync(_ReportBuilderContext, _CancellationTokenSource.Token))
+		// returned task is stored in _Task.
+		_Task = Task.Run(() => reportBuilder.StartBuildAsync(_ReportBuilderContext, _CancellationTokenSource.Token))
 			.ContinueWith(async task =>
 			{
 				// Order of checks matters: a fault or cancel wins over the logged-error check, and
@@ -172,7 +172,7 @@ internal class ReportBuilderSession : IDisposable, ITechProcess
 		if (_CancellationTokenSource.IsCancellationRequested)
 			return;
 
-		// Stop only acts when _Task is set; Start never sets it.
+		// Stop only acts when _Task is set, that is after Start.
 		if (_Task == null)
 			return;
 
@@ -184,8 +184,8 @@ internal class ReportBuilderSession : IDisposable, ITechProcess
 		_CancellationTokenSource.Token.WaitHandle.WaitOne();
 
 		// Session data is deleted and the token source disposed after cancellation, so the session
-		// cannot be restarted afterwards.
-		_Task.Dispose();
+		// cannot be restarted afterwards. The task itself is not disposed: Task.Dispose throws while
+		// the build is still running.
 		_TaskLogEntries.Clear();
 
 		// очищаем сессию построения

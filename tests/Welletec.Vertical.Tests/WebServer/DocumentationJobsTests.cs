@@ -282,6 +282,23 @@ public class DocumentationJobsTests(ServerFixture server) : IClassFixture<Server
     }
 
     [Fact]
+    public async Task StopDeletesTheSessionsFiles()
+    {
+        var admin = await AdminAsync();
+        await ServerFixture.RunActionAsync(admin, ServerFixture.RestoreSettingsAction);
+        var technology = await CreateObject(admin, TechnologyType, "ТП-Стоп");
+        var id = (await StartAndWaitAsync(admin, new { technologyId = technology, parameters = Parameters(true) })).GetProperty("id").GetGuid();
+        var folder = Path.Combine(VerticalEnvironment.TemporaryPath, "Documentation", id.ToString("n"));
+        Assert.True(Directory.Exists(folder));
+
+        Assert.Equal(HttpStatusCode.OK, await Status(admin, $"api/documentation/builder/sessions/{id}/stop"));
+        // The files are deleted in the background.
+        for (var i = 0; i < 50 && Directory.Exists(folder); i++)
+            await Task.Delay(100);
+        Assert.False(Directory.Exists(folder));
+    }
+
+    [Fact]
     public async Task DailyCleanUpStopsOnlySessionsStartedMoreThanADayAgo()
     {
         var admin = await AdminAsync();
