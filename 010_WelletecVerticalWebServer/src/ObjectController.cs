@@ -281,12 +281,12 @@ public class ObjectController : ControllerBase
         {
             links = links.Where(link =>
             {
+                var objectToCheck = data.ReverseDirection
+                    ? link.Object1
+                    : link.Object2;
+
                 if (data.ObjectsTypes.Any())
                 {
-                    var objectToCheck = data.ReverseDirection
-                        ? link.Object1
-                        : link.Object2;
-
                     // The type filter checks the far end of the link: Object1 when traversing
                     // backward, Object2 when traversing forward.
                     if (!data.ObjectsTypes.Exists(objectType => objectToCheck.IsInstanceOf(objectType)))
@@ -295,9 +295,9 @@ public class ObjectController : ControllerBase
                     }
                 }
 
-                // The state filter checks the state of the requested object, not the linked
-                // object, and an object without a state always passes.
-                return !data.ObjectsStates.Any() || obj.State == null || data.ObjectsStates.Contains(obj.State.Name);
+                // The state filter checks the state of the linked object, and an object without a
+                // state always passes.
+                return !data.ObjectsStates.Any() || objectToCheck.State == null || data.ObjectsStates.Contains(objectToCheck.State.Name);
             }).ToList();
         }
 

@@ -114,6 +114,18 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/objects/{technology}/delete", new { objectId = technology }, context)).Status);
     }
 
+    [Fact]
+    public async Task LinkedObjectsAreFilteredByTheirOwnState()
+    {
+        var (admin, context, technology, _) = await TechnologyInCheckoutAsync("О-С");
+        var (approvedLink, approved) = await CreateChildAsync(admin, context, technology, 2, "О-С1", 1);
+        var (designLink, _) = await CreateChildAsync(admin, context, technology, 2, "О-С2", 1);
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/objects/{approved}/states/update", 2, context)).Status);
+
+        Assert.Equal([approvedLink], Ids(await PostAsync(admin, $"api/objects/{technology}/get-linked-objects", new { linksTypes = new[] { Consists }, objectsStates = new[] { "Утверждено" } }, context)));
+        Assert.Equal([designLink], Ids(await PostAsync(admin, $"api/objects/{technology}/get-linked-objects", new { linksTypes = new[] { Consists }, objectsStates = new[] { "Проектирование" } }, context)));
+    }
+
     #endregion
 
     #region ObjectAttributesController
