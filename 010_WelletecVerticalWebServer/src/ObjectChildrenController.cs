@@ -879,9 +879,9 @@ public class ObjectChildrenController : ControllerBase
             case TechObjectsTreeModelItemFilterType.ObjectTypes:
                 return filter.TypesIds.Contains(link.Object2.Type.Id);
             case TechObjectsTreeModelItemFilterType.LinkType:
-                // A link passes only when its link type id is equal to the filter's link id and is
-                // also among the filter's type ids.
-                return link.ObjectsTypesLink.LinkType.Id == filter.LinkId && filter.TypesIds.Contains(link.ObjectsTypesLink.LinkType.Id);
+                // A link passes only when its link type id is equal to the filter's link id and its
+                // child object's type id is among the filter's type ids.
+                return link.ObjectsTypesLink.LinkType.Id == filter.LinkId && filter.TypesIds.Contains(link.Object2.Type.Id);
             default:
                 return false;
         }

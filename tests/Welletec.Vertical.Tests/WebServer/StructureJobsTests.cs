@@ -90,6 +90,17 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/objects/999999/children/reorder", new { filter = "" }, context)).Status);
     }
 
+    [Fact]
+    public async Task ChildCreatedUnderALinkTypeFilterIsGivenWhenItsTypeFits()
+    {
+        var (admin, _, _, context, technology, _, _) = await TechnologyInCheckoutAsync("ТФ");
+
+        // "1[2]": an operation (type 2) under "Состоит из ..." (link type 1).
+        var (status, link) = await PostAsync(admin, $"api/objects/{technology}/children/create", new { typeId = 2, name = "ТФ-О1", linkTypeId = 1, filter = "1[2]" }, context);
+        Assert.Equal(HttpStatusCode.OK, status);
+        Assert.Equal(technology, link.GetProperty("objectId1").GetInt32());
+    }
+
     #endregion
 
     #region ObjectsGatheringController
