@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -74,7 +75,7 @@ internal class FillScructureByTemplateHelper
 		}
 		IReadOnlyList<ITechObjectsLink> operations = await _Repository.ObjectsStaticLinks.Find(templateRoot, _COMMON_TECHNOLOGY_OPER_LINK_TYPE, _COMMON_OPERATION_TYPE, TechObjectsTypesLinkDirection.Forward, cancellationToken);
 		List<TechObjectCopyResult> result = new List<TechObjectCopyResult>();
-		Dictionary<int, ITechObjectsLink> mapping = new Dictionary<int, ITechObjectsLink>();
+		ConcurrentDictionary<int, ITechObjectsLink> mapping = new ConcurrentDictionary<int, ITechObjectsLink>();
 		// At most Globals.BatchSize copies run at once; the loop waits for a free slot before
 		// starting the next operation.
 		SemaphoreSlim semaphore = new SemaphoreSlim(Globals.BatchSize, Globals.BatchSize);
