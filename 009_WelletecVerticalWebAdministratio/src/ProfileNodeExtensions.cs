@@ -102,13 +102,14 @@ internal static class ProfileNodeExtensions
                 configJson["displayName"]?.GetValue<string>() ?? string.Empty,
                 ProfileParameterValueType.String, cancellationToken);
 
-            // Columns and permissions are stored as raw JSON text, as "[]" when missing or null.
+            // Columns and permissions are stored as raw JSON text, as "[]" and "{}" when missing or
+            // null.
             string columnsJson = configJson["columns"]?.ToJsonString() ?? "[]";
             await AddParameterToNodeAsync(configNode, "Columns",
                 columnsJson,
                 ProfileParameterValueType.String, cancellationToken);
 
-            string permissionsJson = configJson["permissions"]?.ToJsonString() ?? "[]";
+            string permissionsJson = configJson["permissions"]?.ToJsonString() ?? "{}";
             await AddParameterToNodeAsync(configNode, "Permissions",
                 permissionsJson,
                 ProfileParameterValueType.String, cancellationToken);

@@ -145,6 +145,18 @@ public class ConfiguratorTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task TreeConfigurationWithoutPermissionsIsSavedWithNone()
+    {
+        var settings = JsonNode.Parse(File.ReadAllText(RestoreFile("Settings/Settings.json")))!;
+        settings["treeConfigurations"]![0]!.AsObject().Remove("permissions");
+        File.WriteAllText(Temp("loaded.json"), settings.ToJsonString());
+        await Run("--action", "5", "--file", Temp("loaded.json"), "--database", "Vertical");
+        await Run("--action", "4", "--file", Temp("settings.json"), "--database", "Vertical");
+
+        Assert.Equal("{}", JsonNode.Parse(File.ReadAllText(Temp("settings.json")))!["treeConfigurations"]![0]!["permissions"]!.ToJsonString());
+    }
+
+    [Fact]
     public async Task ConstantsMigrateToTheOtherDatabasesOfTheServer()
     {
         // The target's model lacks the first constant and has its own value of the second.
