@@ -198,7 +198,7 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 			// on (loading or notifying) stores that one again.
 			if (backup != null && profile != null && !string.IsNullOrEmpty(loodsmanMongo?.Database?.Configuration))
 			{
-				await AddModelAsync(profile, loodsmanMongo.Database.Configuration, backup, cancellationToken);
+				await AddModelAsync(profile, loodsmanMongo.Database.Configuration, backup, CancellationToken.None);
 			}
 			// The original exception is wrapped so callers always see a single restore-failure
 			// message.
