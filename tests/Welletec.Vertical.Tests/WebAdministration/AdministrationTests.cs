@@ -44,10 +44,10 @@ public class RestoreFilesTests
 
         var holder = new ConstantsHolder();
         model.Constants.FillConstantFieldsValues(holder);
-        var technology = model.ObjectsTypes.GetByName(holder.Technology);
+        // Technologies are of a type derived from the common technology type.
+        var technology = Assert.Single(model.ObjectsTypes, item => item.IsDerivedFrom(model.ObjectsTypes.GetByName(holder.Technology)));
         var operation = model.ObjectsTypes.GetByName(holder.Operation);
         var position = model.AttributesTypes.GetByName(holder.Position);
-        Assert.NotNull(technology);
         Assert.NotNull(operation);
         Assert.Equal(ComplexValues.ComplexValueType.Integer, position.ValueType);
         // The technology holds its operations through the named link type, which carries the order.

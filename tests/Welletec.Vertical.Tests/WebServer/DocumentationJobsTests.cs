@@ -15,7 +15,7 @@ namespace Welletec.Vertical.Tests.WebServer;
 /// </summary>
 public class DocumentationJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
-    private const int TechnologyType = 1, OperationType = 2, TemplatesPackageType = 5, ConsistsOfLink = 1;
+    private const int TechnologyType = 1, OperationType = 2, TemplatesPackageType = 6, ConsistsOfLink = 1;
 
     /// <summary>A template document in the format the report engine reads (Document.Load).</summary>
     private static byte[] TemplateContent(string name) => Encoding.UTF8.GetBytes(
@@ -204,7 +204,8 @@ public class DocumentationJobsTests(ServerFixture server) : IClassFixture<Server
         await CreateTemplate(admin, "МК-С", key, TemplateContent("МК-С"));
         var technology = await CreateObject(admin, TechnologyType, "ТП-С");
         var operation = await CreateObject(admin, OperationType, "005 Токарная");
-        await Read<JsonElement>(admin, "api/links/create", new { parentId = technology, childIds = new[] { operation }, linkTypeId = ConsistsOfLink });
+        // The technology is the context, the root the numerator of its operations renumbers them in.
+        await Read<JsonElement>(admin, "api/links/create", new { parentId = technology, childIds = new[] { operation }, linkTypeId = ConsistsOfLink }, new { objectId = technology });
         var parameters = Parameters(true, new { name = "МК-С", key, attributes = new[] { new { name = "Цех", value = "5" } } });
         var package = await Read<int>(admin, "api/documentation/packages/create", new { technologyId = technology, packageKeyAttribute = "КТД-С", parameters });
         var context = await CheckOutAsync(admin, technology, "ТП-С");

@@ -126,38 +126,57 @@ public class ModelAndSettingsJobsTests(ServerFixture server) : IClassFixture<Ser
         Assert.Contains((await PostAsync(admin, "api/model/attributes/get-all")).AsArray(), attribute => (string?)attribute!["name"] == "Порядок");
         Assert.Contains((await PostAsync(admin, "api/model/links/get-all")).AsArray(), link => (string?)link!["name"] == "Состоит из ...");
         Assert.Equal(model["typesLinks"]!.AsArray().Count, (await PostAsync(admin, "api/model/types-links/get-all")).AsArray().Count);
-        Assert.Equal([4], (await PostAsync(admin, "api/model/types-links/1:2:1/attributes/get-all")).AsArray().Select(attribute => (int)attribute!["attributeTypeId"]!));
+        Assert.Equal([4, 15], (await PostAsync(admin, "api/model/types-links/1:2:1/attributes/get-all")).AsArray().Select(attribute => (int)attribute!["attributeTypeId"]!));
         Assert.Equal(HttpStatusCode.BadRequest, (await admin.PostAsync("api/model/types-links/1:2/attributes/get-all", null)).StatusCode);
         Assert.Equal(HttpStatusCode.NotFound, (await admin.PostAsync("api/model/types-links/2:1:1/attributes/get-all", null)).StatusCode);
 
-        // A function on the operation type: the update compiles it, stores the model and tells the clients.
-        var operation = model["types"]!.AsArray().Single(type => (string?)type!["name"] == "Операция")!;
-        var sum = new JsonObject
+        // A function and a Verify script on the technology type: the update compiles them, stores the model and tells the clients.
+        const string Rename = "await obj.ChangeName(obj.Name + \"-F\", System.Threading.CancellationToken.None);";
+        var technology = model["types"]!.AsArray().Single(type => (string?)type!["name"] == "Технология")!;
+        var mark = new JsonObject
         {
-            ["id"] = 1, ["name"] = "Sum", ["returnType"] = "int", ["body"] = "return a + b;",
-            ["arguments"] = new JsonArray(new JsonObject { ["typeName"] = "int", ["name"] = "a" }, new JsonObject { ["typeName"] = "int", ["name"] = "b" }),
+            ["id"] = 2, ["name"] = "Mark", ["body"] = Rename,
+            ["arguments"] = new JsonArray(new JsonObject { ["typeName"] = "ITechObject", ["name"] = "obj" }),
         };
-        operation["functions"]!.AsArray().Add(sum);
+        technology["functions"]!.AsArray().Add(mark);
+        technology["verifyFunction"]!["body"] = "return new List<TechVerificationMessage> { new() { Type = TechVerificationMessageType.Warning, Text = obj.Name } };";
         Assert.Empty((await PostAsync(admin, "api/model/compile-scripts", model)).AsArray());
         (await admin.PostAsJsonAsync("api/model/update", model)).EnsureSuccessStatusCode();
         var message = await NextMessageAsync(messages);
         Assert.Equal((1, Database), (message.GetProperty("type").GetInt32(), message.GetProperty("message").GetString()));
         ForgetCachedModel();
-        var stored = (await PostAsync(admin, "api/model/types/get-all")).AsArray().Single(type => (string?)type!["name"] == "Операция")!;
-        Assert.Equal("return a + b;", (string?)stored["functions"]![0]!["body"]);
+        var stored = (await PostAsync(admin, "api/model/types/get-all")).AsArray().Single(type => (string?)type!["name"] == "Технология")!;
+        Assert.Equal(Rename, (string?)stored["functions"]![0]!["body"]);
+
+        // The scripts run on a technology in a checkout of the stand-in: the Verify script's message, the function's new name.
+        var id = (int)(await PostAsync(admin, "api/objects/create", new { typeId = 1, name = "М-Т" }))["id"]!;
+        using var pdm = new HttpClient { BaseAddress = server.StandInAddress };
+        pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
+        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        var context = JsonSerializer.Serialize(new { checkoutId = int.Parse((await pdm.GetStringAsync("api/v4/CheckOut/check-out?typeName=Технология&productName=М-Т&versionNumber=1")).Trim('"')), objectId = id, typeId = 1 });
+        async Task<HttpResponseMessage> InContextAsync(string path, object? body)
+        {
+            using var request = new HttpRequestMessage(HttpMethod.Post, path) { Content = JsonContent.Create(body) };
+            request.Headers.Add("tech-data-context", context);
+            return await admin.SendAsync(request);
+        }
+        var verified = JsonNode.Parse(await (await InContextAsync($"api/objects/{id}/verify", null)).Content.ReadAsStringAsync())!.AsArray().Single()!;
+        Assert.Equal((1, "М-Т"), ((int)verified["type"]!, (string?)verified["text"]));
+        Assert.Equal(HttpStatusCode.NoContent, (await InContextAsync($"api/objects/{id}/type-functions/execute-by-name", new { functionName = "Mark" })).StatusCode);
+        Assert.Equal("М-Т-F", (string?)JsonNode.Parse(await (await InContextAsync($"api/objects/{id}/get-info", null)).Content.ReadAsStringAsync())!["name"]);
 
         // A script that does not compile: the errors come back and the stored model stays.
-        sum["body"] = "return a + c;";
+        mark["body"] = "await obj.ChangeName(name, System.Threading.CancellationToken.None);";
         var errors = (await PostAsync(admin, "api/model/compile-scripts", model)).AsArray();
         var error = Assert.Single(errors)!;
-        Assert.Equal(("CS0103", "Операция", "Sum", (int)operation["id"]!), ((string?)error["code"], (string?)error["typeName"], (string?)error["functionName"], (int)error["typeId"]!));
+        Assert.Equal(("CS0103", "Технология", "Mark", 1), ((string?)error["code"], (string?)error["typeName"], (string?)error["functionName"], (int)error["typeId"]!));
         var refused = await admin.PostAsJsonAsync("api/model/update", model);
         Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
         var problem = JsonNode.Parse(await refused.Content.ReadAsStringAsync())!;
-        Assert.Equal(["Операция", "Sum"], problem["errors"]!["CS0103"]!.AsArray().Take(2).Select(item => (string?)item));
+        Assert.Equal(["Технология", "Mark"], problem["errors"]!["CS0103"]!.AsArray().Take(2).Select(item => (string?)item));
         ForgetCachedModel();
-        stored = (await PostAsync(admin, "api/model/types/get-all")).AsArray().Single(type => (string?)type!["name"] == "Операция")!;
-        Assert.Equal("return a + b;", (string?)stored["functions"]![0]!["body"]);
+        stored = (await PostAsync(admin, "api/model/types/get-all")).AsArray().Single(type => (string?)type!["name"] == "Технология")!;
+        Assert.Equal(Rename, (string?)stored["functions"]![0]!["body"]);
 
         // Everyone reads the model; only administrators change or compile it.
         using var user = await server.LoginAsync("user", "user");

@@ -2,18 +2,14 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
-using System.Text.Json.Nodes;
-using Microsoft.Extensions.Caching.Memory;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace Welletec.Vertical.Tests.WebServer;
 
 /// <summary>
 /// The object jobs of the web server (api/objects/...) through its host and the stand-in, grouped
 /// by controller. Once per fixture the shipped model is restored and the PDM metadata imported (all
-/// seed types, their ACLs), then the model update job gives the technology type a function and a
-/// Verify script, and adds two numerators. Edits run in a checkout of the technology taken in the
-/// stand-in, as the client takes it.
+/// seed types, their ACLs). Edits run in a checkout of the technology taken in the stand-in, as the
+/// client takes it.
 /// </summary>
 public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
@@ -46,7 +42,7 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
 
         // Technology → operation → material; the same objects are found from either end.
         var (operationLink, operation) = await CreateChildAsync(admin, context, technology, 2, "ОБ-О", 1);
-        var (materialLink, material) = await CreateChildAsync(admin, context, operation, 3, "ОБ-М", 1);
+        var (materialLink, material) = await CreateChildAsync(admin, context, operation, 4, "ОБ-М", 1);
         Assert.Equal([operation], Ids(await PostAsync(admin, "api/objects/find-linked-same-objects", new { objectsIds = new[] { technology }, linkType = Consists }, context)));
         Assert.Equal([operation], Ids(await PostAsync(admin, "api/objects/find-linked-same-objects", new { objectsIds = new[] { material }, linkType = Consists, reverse = true }, context)));
 
@@ -70,7 +66,7 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
     {
         var (admin, context, technology, checkout) = await TechnologyInCheckoutAsync("О-Т");
         var (operationLink, operation) = await CreateChildAsync(admin, context, technology, 2, "О-О", 1);
-        var (documentLink, document) = await CreateChildAsync(admin, context, technology, 7, "О-Д", 2);
+        var (documentLink, document) = await CreateChildAsync(admin, context, technology, 8, "О-Д", 2);
 
         var info = (await PostAsync(admin, $"api/objects/{technology}/get-info", null, context)).Body;
         Assert.Equal(("О-Т", "admin"), (info.GetProperty("name").GetString(), info.GetProperty("checkoutAction").GetProperty("authorName").GetString()));
@@ -83,11 +79,8 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         Assert.Empty(Ids(await PostAsync(admin, $"api/objects/{technology}/get-linked-objects", new { linksTypes = new[] { Consists }, objectsTypes = new[] { "Материал" } }, context)));
         Assert.Equal([technology], (await PostAsync(admin, $"api/objects/{operation}/get-parents", null, context)).Body.EnumerateArray().Select(item => item.GetProperty("sourceObject").GetProperty("id").GetInt32()));
 
-        // The type's Verify script and its function run on the object.
-        var message = (await PostAsync(admin, $"api/objects/{technology}/verify", null, context)).Body.EnumerateArray().Single();
-        Assert.Equal((1, "О-Т"), (message.GetProperty("type").GetInt32(), message.GetProperty("text").GetString()));
-        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/objects/{technology}/type-functions/execute-by-name", new { functionName = "Mark" }, context)).Status);
-        Assert.Equal("О-Т-F", (await PostAsync(admin, $"api/objects/{technology}/get-info", null, context)).Body.GetProperty("name").GetString());
+        // The shipped type has no Verify script and no functions.
+        Assert.Empty((await PostAsync(admin, $"api/objects/{technology}/verify", null, context)).Body.EnumerateArray());
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/objects/{technology}/type-functions/execute-by-name", new { functionName = "Missing" }, context)).Status);
 
         // States: the type's two, the object moved to the second; a state the model lacks is not found.
@@ -141,7 +134,7 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync(admin, $"api/objects/{technology}/attributes/update-by-name", new { name = "Наименование", value = "[1]" }, context)).Status);
 
         // The material's name is bound to the reference data: filled from the object at the location.
-        var (_, material) = await CreateChildAsync(admin, context, (await CreateChildAsync(admin, context, technology, 2, "А-О", 1)).Id, 3, "А-М", 1);
+        var (_, material) = await CreateChildAsync(admin, context, (await CreateChildAsync(admin, context, technology, 2, "А-О", 1)).Id, 4, "А-М", 1);
         var filled = (await PostAsync(admin, $"api/objects/{material}/attributes/fill-external-data", new { location = "/Materials/Steel 45", names = Array.Empty<string>() }, context)).Body.EnumerateArray().Single();
         Assert.True(filled.GetProperty("wasFilled").GetBoolean());
         named = (await PostAsync(admin, $"api/objects/{material}/attributes/get-by-names", new[] { "Наименование" }, context)).Body.EnumerateArray().Single();
@@ -192,10 +185,10 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
     public async Task NumeratorsAreSwitchedPerObject()
     {
         var (admin, context, technology, _) = await TechnologyInCheckoutAsync("Н-Т");
-        Assert.Equal([true, true], await EnabledAsync());
+        Assert.Equal([true], await EnabledAsync());
         // The list is the whole selection: the numerator left out is switched off.
-        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/objects/{technology}/numerators/update", new[] { 2 }, context)).Status);
-        Assert.Equal([false, true], await EnabledAsync());
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/objects/{technology}/numerators/update", Array.Empty<int>(), context)).Status);
+        Assert.Equal([false], await EnabledAsync());
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/objects/999999/numerators/get-all", null, context)).Status);
 
         async Task<IEnumerable<bool>> EnabledAsync() =>
@@ -233,7 +226,7 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
     public async Task SecondaryViewsOfADocumentAreListedAndRead()
     {
         var admin = await AdminAsync();
-        var document = (await PostAsync(admin, "api/objects/create", new { typeId = 7, name = "В-Д" })).Body.GetProperty("id").GetInt32();
+        var document = (await PostAsync(admin, "api/objects/create", new { typeId = 8, name = "В-Д" })).Body.GetProperty("id").GetInt32();
         var technology = (await PostAsync(admin, "api/objects/create", new { typeId = 1, name = "В-Т" })).Body.GetProperty("id").GetInt32();
         Assert.Empty((await PostAsync(admin, $"api/objects/{document}/secondary-views/get-all")).Body.EnumerateArray());
         Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/objects/{document}/secondary-views/get-current")).Status);
@@ -272,26 +265,12 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
         return await server.LoginAsync();
     }
 
-    /// <summary>Restore and import, then the model update job: a function and a Verify script of the technology type, two numerators.</summary>
+    /// <summary>Restore and import of the shipped model.</summary>
     private static async Task PrepareModelAsync(ServerFixture server)
     {
         using var admin = await server.LoginAsync();
         await ServerFixture.RunActionAsync(admin, ServerFixture.RestoreModelAction);
         await ServerFixture.RunActionAsync(admin, ServerFixture.ImportModelAction);
-        server.Services.GetRequiredService<IMemoryCache>().Remove("Model:Vertical");
-        var model = JsonNode.Parse((await PostAsync(admin, "api/model/get-all")).Body.GetRawText())!;
-        var technology = model["types"]!.AsArray().Single(type => (string?)type!["name"] == "Технология")!;
-        technology["functions"] = JsonNode.Parse("""
-            [{ "name": "Mark", "arguments": [{ "typeName": "ITechObject", "name": "obj" }],
-               "body": "await obj.ChangeName(obj.Name + \"-F\", System.Threading.CancellationToken.None);" }]
-            """);
-        technology["verifyFunction"]!["body"] = "return new List<TechVerificationMessage> { new() { Type = TechVerificationMessageType.Warning, Text = obj.Name } };";
-        model["numerators"] = JsonNode.Parse("""
-            [{ "id": 1, "name": "Positions", "displayName": "Позиции", "parentId": 1 },
-             { "id": 2, "name": "Steps", "displayName": "Переходы", "parentId": 1 }]
-            """);
-        model["assembly"] = null;
-        Assert.Equal(HttpStatusCode.OK, (await PostAsync(admin, "api/model/update", model)).Status);
     }
 
     /// <summary>A technology created by the objects job and checked out in the stand-in; the context of the calls made in that checkout.</summary>

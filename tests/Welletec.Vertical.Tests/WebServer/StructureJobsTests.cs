@@ -24,13 +24,13 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
 
         var link1 = await CreateChildAsync(admin, context, technology, "ТД-О1");
         var link2 = await CreateChildAsync(admin, context, technology, "ТД-О2");
-        // Each new child is put last and the children are numbered (start 10, step 10).
-        Assert.Equal([("ТД-О1", 10), ("ТД-О2", 20)], await ChildrenAsync(admin, context, technology));
+        // Each new child is put last and the children are numbered (start 5, step 5).
+        Assert.Equal([("ТД-О1", 5), ("ТД-О2", 10)], await ChildrenAsync(admin, context, technology));
 
         // Renumbering follows the position attribute: a smaller position goes first.
-        await PostAsync(admin, $"api/links/{link2}/attributes/update-by-name", new { name = "Порядок", value = "{\"value\":5}" }, context);
+        await PostAsync(admin, $"api/links/{link2}/attributes/update-by-name", new { name = "Порядок", value = "{\"value\":1}" }, context);
         Assert.Equal(HttpStatusCode.OK, (await PostAsync(admin, $"api/objects/{technology}/children/renumerate", new { filter = "" }, context)).Status);
-        Assert.Equal([("ТД-О2", 10), ("ТД-О1", 20)], await ChildrenAsync(admin, context, technology));
+        Assert.Equal([("ТД-О2", 5), ("ТД-О1", 10)], await ChildrenAsync(admin, context, technology));
 
         // Reordering gives positions 1, 2, ... in the order of the positions.
         await PostAsync(admin, $"api/links/{link2}/attributes/update-by-name", new { name = "Порядок", value = "{\"value\":50}" }, context);
@@ -52,7 +52,7 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         Assert.Equal(HttpStatusCode.OK, status);
         Assert.Equal(other, moved.GetProperty("objectId1").GetInt32());
         Assert.DoesNotContain(await ChildrenAsync(admin, context, technology), item => item.Name == "ТД-О1");
-        Assert.Equal([("ТД-О1", 10)], await ChildrenAsync(admin, context, other));
+        Assert.Equal([("ТД-О1", 5)], await ChildrenAsync(admin, context, other));
 
         // Dynamic mode: the children of the rule's links with their dynamic status.
         var approved = await GetAllAsync(admin, DynamicContext(context, 1), technology);
@@ -111,6 +111,13 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         // The source keeps its child.
         Assert.Equal(["ТС-О1"], (await ChildrenAsync(admin, context, technology)).Select(item => item.Name));
 
+        // The other entry, gathered into the child already gathered, joins its link; another kind of gathering is refused.
+        (status, links) = await PostAsync(admin, $"api/objects/{other}/children/add-gathering", new { linkIds = new[] { link }, linkTypeId = 1, gatheringAction = 0, entriesIds = new[] { entries[1] } }, context);
+        Assert.Equal(HttpStatusCode.OK, status);
+        Assert.Equal([gathered], links.EnumerateArray().Select(item => item.GetInt32()));
+        Assert.Equal(2, (await pdm.GetFromJsonAsync<JsonElement>($"api/v4/ObjectInfo/links-entries?linkIds={gathered}")).GetArrayLength());
+        Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync(admin, $"api/objects/{other}/children/add-gathering", new { linkIds = new[] { link }, linkTypeId = 1, gatheringAction = 1 }, context)).Status);
+
         Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync(admin, $"api/objects/{other}/children/add-gathering", new { linkIds = new[] { link }, linkTypeId = 1, gatheringAction = 5 }, context)).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/objects/{other}/children/add-gathering", new { linkIds = new[] { link }, linkTypeId = 999, gatheringAction = 0 }, context)).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/objects/999999/children/add-gathering", new { linkIds = new[] { link }, linkTypeId = 1, gatheringAction = 0 }, context)).Status);
@@ -150,7 +157,7 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/links/{link2}/attributes/update-by-name", new { name = "Порядок", value = "{\"value\":7}" }, context)).Status);
         var (_, attributes) = await PostAsync(admin, $"api/links/{link2}/attributes/get-by-names", new[] { "Порядок" }, context);
         Assert.Equal(7, Assert.Single(attributes.EnumerateArray()).GetProperty("value").GetProperty("value").GetInt32());
-        Assert.Equal(["Порядок"], (await PostAsync(admin, $"api/links/{link2}/attributes/get-by-names", Array.Empty<string>(), context)).Body.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
+        Assert.Equal(["Порядок", "Признак сборки"], (await PostAsync(admin, $"api/links/{link2}/attributes/get-by-names", Array.Empty<string>(), context)).Body.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
 
         // The position bound to the reference data is filled from the object at the location.
         await BindPositionAsync(admin);
@@ -209,10 +216,10 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
 
         var (status, attributes) = await PostAsync(admin, $"api/links/{link}/entries/{ids[0]}/attributes/get-all", null, context);
         Assert.Equal(HttpStatusCode.OK, status);
-        Assert.Equal(["Порядок"], attributes.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
+        Assert.Equal(["Порядок", "Признак сборки"], attributes.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
         Assert.Equal(HttpStatusCode.NoContent, (await PostAsync(admin, $"api/links/{link}/entries/{ids[0]}/attributes/update-by-name", new { name = "Порядок", value = "{\"value\":5}" }, context)).Status);
         (_, attributes) = await PostAsync(admin, $"api/links/{link}/entries/{ids[0]}/attributes/get-all", null, context);
-        Assert.Equal(5, Assert.Single(attributes.EnumerateArray()).GetProperty("value").GetProperty("value").GetInt32());
+        Assert.Equal(5, attributes[0].GetProperty("value").GetProperty("value").GetInt32());
 
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/links/999999/entries/1/attributes/get-all", null, context)).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/links/{link}/entries/999999/attributes/get-all", null, context)).Status);
@@ -240,8 +247,8 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
 
         var (status, item) = await PostAsync(admin, "api/client/objectsTree/get-item", new { linkId = link, columns = Columns }, context);
         Assert.Equal(HttpStatusCode.OK, status);
-        Assert.Equal(["ТД2-О1", "10", ""], item.GetProperty("columns").EnumerateArray().Select(column => column.GetString()));
-        Assert.Equal(10, item.GetProperty("order").GetInt32());
+        Assert.Equal(["ТД2-О1", "5", ""], item.GetProperty("columns").EnumerateArray().Select(column => column.GetString()));
+        Assert.Equal(5, item.GetProperty("order").GetInt32());
         (_, item) = await PostAsync(admin, "api/client/objectsTree/get-item", new { objectId = technology, columns = Columns }, context);
         Assert.Equal("ТД2", item.GetProperty("columns")[0].GetString());
 
@@ -294,8 +301,8 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
     #region Helpers
 
     /// <summary>
-    /// The model restored and imported, the presentation models restored, a numerator of the
-    /// technology's operations on the position attribute (start 10, step 10); a technology, a
+    /// The shipped model restored and imported (its numerator numbers the technology's operations
+    /// on the position attribute from 5 by 5), the presentation models restored; a technology, a
     /// second one and a material; a checkout of the technology taken in the stand-in. Gives the
     /// admin's client, a PDM client in a session connected to the checkout and the context.
     /// </summary>
@@ -305,17 +312,9 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         foreach (var action in new[] { ServerFixture.RestoreModelAction, ServerFixture.ImportModelAction, ServerFixture.RestoreSettingsAction })
             Assert.Equal("2", (await ServerFixture.RunActionAsync(admin, action)).GetProperty("state").ToString());
 
-        var model = JsonNode.Parse((await PostAsync(admin, "api/model/get-all", null)).Body.GetRawText())!;
-        int Id(string list, string itemName) => model[list]!.AsArray().First(item => (string?)item!["name"] == itemName)!["id"]!.GetValue<int>();
-        model["numerators"] = JsonNode.Parse($$"""
-            [{ "id": 1, "name": "Операции", "displayName": "Операции", "parentId": {{Id("types", "Технология")}}, "start": 10, "step": 10, "length": 1,
-               "parameters": [{ "attributeId": {{Id("attributes", "Порядок")}}, "linkTypesIds": [{{Id("links", "Состоит из ...")}}], "childrenIds": [{{Id("types", "Операция")}}] }] }]
-            """);
-        Assert.Equal(HttpStatusCode.OK, (await PostAsync(admin, "api/model/update", model)).Status);
-
         var technology = (await PostAsync(admin, "api/objects/create", new { typeId = 1, name })).Body.GetProperty("id").GetInt32();
         var other = (await PostAsync(admin, "api/objects/create", new { typeId = 1, name = name + "-2" })).Body.GetProperty("id").GetInt32();
-        var material = (await PostAsync(admin, "api/objects/create", new { typeId = 3, name = name + "-М" })).Body.GetProperty("id").GetInt32();
+        var material = (await PostAsync(admin, "api/objects/create", new { typeId = 4, name = name + "-М" })).Body.GetProperty("id").GetInt32();
 
         var pdm = new HttpClient { BaseAddress = server.StandInAddress };
         pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;

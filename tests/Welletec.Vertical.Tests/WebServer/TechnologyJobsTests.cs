@@ -8,9 +8,9 @@ namespace Welletec.Vertical.Tests.WebServer;
 
 /// <summary>
 /// The technology jobs of the web server (api/technologies, api/client/technologies,
-/// api/variative-technologies) through its host against the stand-in. The model is restored and
-/// imported by the admin actions, then given the template constants and options through
-/// api/model/update; objects and links are made through api/objects/create and api/links/create.
+/// api/variative-technologies) through its host against the stand-in, on the shipped model (its
+/// constants, variant options and numerator of the operations) restored and imported by the admin
+/// actions; objects and links are made through api/objects/create and api/links/create.
 /// </summary>
 public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
@@ -39,33 +39,13 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
 
     private int Tech => Id("types", "Технология");
 
-    /// <summary>
-    /// Restores and imports the model, then configures what the jobs read: the template, variant,
-    /// product and workshop constants, a numerator of the operations and the variant options.
-    /// </summary>
+    /// <summary>Restores and imports the shipped model; its ids are read back for the calls.</summary>
     private async Task ConfigureAsync()
     {
         _Admin = await server.LoginAsync();
         Assert.Equal("2", (await ServerFixture.RunActionAsync(_Admin, ServerFixture.RestoreModelAction)).GetProperty("state").ToString());
         Assert.Equal("2", (await ServerFixture.RunActionAsync(_Admin, ServerFixture.ImportModelAction)).GetProperty("state").ToString());
         _Model = (await PostAsync("api/model/get-all", null))!.AsObject();
-        foreach (var (group, name, value) in new[]
-                 {
-                     ("TEMPLATE", "LINK_TYPE", "Создана по шаблону"), ("TEMPLATE", "OPER_LINK_TYPE", "Создана по шаблонной операции"),
-                     ("PROTOTYPE", "VARIATIVE_LINK_TYPE", "Вариант"), ("COMMON", "TECHNOLOGY_PRODUCT_LINK_TYPE", "Изготовление ДСЕ"),
-                     ("COMMON", "WORKSHOP_TYPE", "Цех"), ("COMMON", "TECHNOLOGY_WORKSHOP_LINK_TYPE", "Состоит из ..."),
-                     ("COLLECTIVE", "DEVELOPMENT_TYPES", "Операция"),
-                 })
-            _Model["constants"]!.AsArray().Add(new JsonObject { ["groupName"] = group, ["name"] = name, ["displayName"] = name, ["value"] = value });
-        foreach (var type in _Model["types"]!.AsArray())
-            type!["variativeTechnologyOptions"] = JsonNode.Parse("""{"prototype":{"canCreate":true},"variant":{"canCreate":true,"canChange":true,"canChangeSource":true}}""");
-        foreach (var attribute in _Model["typesLinks"]!.AsArray().SelectMany(item => item!["attributes"]!.AsArray()))
-            attribute!["variativeTechnologyOptions"]!["variant"]!["canChange"] = true;
-        _Model["numerators"] = JsonNode.Parse($$"""
-            [{"id":1,"name":"Операции","parentId":{{Tech}},"start":5,"length":3,"step":5,"function":{"name":"Numerate","returnType":"String"},
-              "parameters":[{"attributeId":{{Id("attributes", "Порядок")}},"linkTypesIds":[{{Id("links", "Состоит из ...")}}],"childrenIds":[{{Id("types", "Операция")}}]}]}]
-            """);
-        await PostAsync("api/model/update", _Model);
     }
 
     private async Task<int> CreateAsync(string type, string name, HttpClient? client = null) =>
@@ -184,6 +164,15 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
         var restored = await PostAsync($"api/variative-technologies/variants/{variant}/restore-object", prototypeLinks[1]);
         Assert.Equal(op40, (int)restored!["objectId2"]!);
         Assert.Equal(new[] { copy, op40 }.Order(), (await ChildrenAsync()).Keys.Order());
+
+        // An operation linked into the prototype, in the prototype's context, is copied into the
+        // variant: the variant lists it, and the prototype's report finds it there, not excluded.
+        var op50 = await CreateAsync("Операция", "Оп-050");
+        var added = (int)(await PostAsync("api/links/create", new { parentId = prototype, childIds = new[] { op50 }, linkTypeId = Id("links", "Состоит из ...") }, new { objectId = prototype, typeId = Tech }))!["links"]![0]!["id"]!;
+        var variantLink = (await ChildrenAsync())[op50];
+        var state = (await PostAsync($"api/variative-technologies/prototypes/{prototype}/get-object-states-by-variants", new { linkId = added, variantsIds = new[] { variant } }))!.AsArray().Single();
+        Assert.Equal(variantLink, (int)state!["linkId"]!);
+        Assert.NotEqual(4, (int)state["templatedState"]!);
     }
 
     [Fact]
