@@ -361,7 +361,7 @@ internal partial class TechTemplateManager : ITechTemplateManager
                         // A child technology already taking part in a prototype/variant link is
                         // not copied, so the variant does not gain a second link into another
                         // template chain.
-                        if (child.Object2.IsInstanceOf(technologyType))
+                        if (child.Object2.Type.IsDerivedFrom(technologyType))
                         {
                             result = !await child.Object2.Links.Any(_PROTOTYPE_VARIATIVE_LINK_TYPE, TechObjectsTypesLinkDirection.Twoway, cancellationToken);
                         }

@@ -80,8 +80,8 @@ namespace Welletec.Vertical.Web.Server.WebApps.Client
 			var checkoutIds = checkouts.Select(item => item.ObjectId).ToList();
             var currentObjects = (await _Repository.Objects.GetByIds(checkoutIds, cancellationToken)).ToList();
             // Null entries are skipped because GetByIds may return fewer or null items; only
-            // objects of the common technology type or of a type derived from it count as in work.
-            var technologiesInWork = currentObjects.Where(item => item != null && item.IsInstanceOf(type)).ToList();
+            // objects derived from the common technology type count as in work.
+            var technologiesInWork = currentObjects.Where(item => item != null && item.Type.IsDerivedFrom(type)).ToList();
             var collectiveDevelopTechnologies = await GetCollectiveDevelopTechnologies(type, checkouts, cancellationToken);
 
             var allComplexes = new List<ITechObject>();
@@ -344,7 +344,7 @@ namespace Welletec.Vertical.Web.Server.WebApps.Client
 			// cycle among non-excluded links recurses without end.
 			foreach (var link in links)
 			{
-				if (link.Object1.IsInstanceOf(technologyType))
+				if (link.Object1.Type.IsDerivedFrom(technologyType))
 				{
 					return link.Object1;
 				}
