@@ -166,13 +166,13 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
         Assert.Equal(new[] { copy, op40 }.Order(), (await ChildrenAsync()).Keys.Order());
 
         // An operation linked into the prototype, in the prototype's context, is copied into the
-        // variant: the variant lists it, and the prototype's report finds it there, not excluded.
+        // variant: the variant lists it, and its state by variants is Original there, not excluded.
         var op50 = await CreateAsync("Операция", "Оп-050");
         var added = (int)(await PostAsync("api/links/create", new { parentId = prototype, childIds = new[] { op50 }, linkTypeId = Id("links", "Состоит из ...") }, new { objectId = prototype, typeId = Tech }))!["links"]![0]!["id"]!;
         var variantLink = (await ChildrenAsync())[op50];
         var state = (await PostAsync($"api/variative-technologies/prototypes/{prototype}/get-object-states-by-variants", new { linkId = added, variantsIds = new[] { variant } }))!.AsArray().Single();
         Assert.Equal(variantLink, (int)state!["linkId"]!);
-        Assert.NotEqual(4, (int)state["templatedState"]!);
+        Assert.Equal(0, (int)state["templatedState"]!);
     }
 
     [Fact]
