@@ -171,7 +171,6 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         Assert.Equal(["Порядок", "Признак сборки"], (await PostAsync(admin, $"api/links/{link2}/attributes/get-by-names", Array.Empty<string>(), context)).Body.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
 
         // The position bound to the reference data is filled from the object at the location.
-        await BindPositionAsync(admin);
         var (_, filled) = await PostAsync(admin, $"api/links/{link2}/attributes/fill-external-data", new { location = "/Standard parts/Fasteners/Bolt M10x50", names = new[] { "Порядок" } }, context);
         var result = Assert.Single(filled.EnumerateArray());
         Assert.True(result.GetProperty("wasFilled").GetBoolean());
@@ -202,8 +201,8 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/links/999999/attributes/get-by-names", Array.Empty<string>(), context)).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/links/{link}/attributes/update-by-name", new { name = "Масса", value = "{}" }, context)).Status);
         Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync(admin, $"api/links/{link}/attributes/update-by-name", new { name = "Порядок", value = "not json" }, context)).Status);
-        // No attribute of the link is filled from the reference data.
-        Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/links/{link}/attributes/fill-external-data", new { location = "", names = Array.Empty<string>() }, context)).Status);
+        // An attribute not bound to the reference data is not filled from it.
+        Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, $"api/links/{link}/attributes/fill-external-data", new { location = "", names = new[] { "Признак сборки" } }, context)).Status);
         Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync(admin, $"api/links/{link}/change-order", link, context)).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/links/999999/change-order", link, context)).Status);
         // The link of a technology to an operation has no quantity.
@@ -338,16 +337,6 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
     }
 
     private sealed record Setup(HttpClient Admin, HttpClient Pdm, string Checkout, string Context, int Technology, int Other, int Material);
-
-    /// <summary>Binds the position attribute of the technology's operations to the reference data (editable).</summary>
-    private static async Task BindPositionAsync(HttpClient admin)
-    {
-        var model = JsonNode.Parse((await PostAsync(admin, "api/model/get-all", null)).Body.GetRawText())!;
-        int Id(string list, string itemName) => model[list]!.AsArray().First(item => (string?)item!["name"] == itemName)!["id"]!.GetValue<int>();
-        var typesLink = model["typesLinks"]!.AsArray().First(item => (int)item!["objectTypeId1"]! == Id("types", "Технология") && (int)item!["objectTypeId2"]! == Id("types", "Операция"))!;
-        typesLink["attributes"]!.AsArray().First(item => (int)item!["attributeTypeId"]! == Id("attributes", "Порядок"))!["binding"] = JsonNode.Parse("{\"type\":2}");
-        Assert.Equal(HttpStatusCode.OK, (await PostAsync(admin, "api/model/update", model)).Status);
-    }
 
     /// <summary>Entries of a link, as the design side makes them: in the PDM server, in the checkout.</summary>
     private static async Task<List<int>> CreateEntriesAsync(HttpClient pdm, int link, int count)
