@@ -15,7 +15,7 @@ namespace Welletec.Vertical.Tests.WebServer;
 /// </summary>
 public class DocumentationJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
-    private const int TechnologyType = 1, OperationType = 2, TemplatesPackageType = 6, ConsistsOfLink = 1;
+    private const int TechnologyType = 1, OperationType = 2, TemplatesPackageType = 6, PartType = 9, ConsistsOfLink = 1, PartLink = 3;
 
     /// <summary>A template document in the format the report engine reads (Document.Load).</summary>
     private static byte[] TemplateContent(string name) => Encoding.UTF8.GetBytes(
@@ -297,6 +297,23 @@ public class DocumentationJobsTests(ServerFixture server) : IClassFixture<Server
         for (var i = 0; i < 50 && Directory.Exists(folder); i++)
             await Task.Delay(100);
         Assert.False(Directory.Exists(folder));
+    }
+
+    [Fact]
+    public async Task SessionBuildsTheVariantOfAPrototypeWithoutProduct()
+    {
+        var admin = await AdminAsync();
+        // The documentation tree holds the technology's operations and its product.
+        var settings = $$"""
+            {"presentationModels":[{"id":"r","name":"ReportBuilderTree","displayName":"r","description":"","isSystem":true,"isVisible":false,
+              "items":[{"filter":"[{{TechnologyType}}]","items":[{"filter":"{{ConsistsOfLink}}[{{OperationType}}]","items":[]},{"filter":"{{PartLink}}[{{PartType}}]","items":[]}]}]}]}
+            """;
+        Assert.True((await admin.PostAsync("api/configuration/global/settings/update", new StringContent(settings, Encoding.UTF8, "text/plain"))).IsSuccessStatusCode);
+        var prototype = await CreateObject(admin, TechnologyType, "БП");
+        await Read<JsonElement>(admin, "api/links/create", new { parentId = prototype, childIds = new[] { await CreateObject(admin, OperationType, "БП-010") }, linkTypeId = ConsistsOfLink }, new { objectId = prototype });
+        var variant = (await Read<JsonElement>(admin, $"api/variative-technologies/prototypes/{prototype}/variants/create", new[] { new { dseId = await CreateObject(admin, PartType, "БП-Д") } }))[0].GetProperty("object").GetProperty("id").GetInt32();
+
+        Assert.Equal(2, (await StartAndWaitAsync(admin, new { technologyId = variant, parameters = Parameters(false) })).GetProperty("state").GetInt32()); // Completed
     }
 
     [Fact]

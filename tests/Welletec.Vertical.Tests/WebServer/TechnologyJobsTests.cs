@@ -200,31 +200,6 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
     }
 
     [Fact]
-    public async Task DocumentationIsBuiltForVariantOfPrototypeWithoutProduct()
-    {
-        await ConfigureAsync();
-        // The documentation tree holds the technology's operations and its product.
-        var settings = $$"""
-            {"presentationModels":[{"id":"r","name":"ReportBuilderTree","displayName":"r","description":"","isSystem":true,"isVisible":false,
-              "items":[{"filter":"[{{Tech}}]","items":[{"filter":"{{Id("links", "Состоит из ...")}}[{{Id("types", "Операция")}}]","items":[]},{"filter":"{{Id("links", "Изготовление ДСЕ")}}[{{Id("types", "ДСЕ")}}]","items":[]}]}]}]}
-            """;
-        Assert.True((await _Admin.PostAsync("api/configuration/global/settings/update", new StringContent(settings, System.Text.Encoding.UTF8, "text/plain"))).IsSuccessStatusCode);
-        var prototype = await CreateAsync("Технология", "БП");
-        await LinkAsync(prototype, "Состоит из ...", await CreateAsync("Операция", "БП-010"));
-        var variant = (int)(await PostAsync($"api/variative-technologies/prototypes/{prototype}/variants/create", new[] { new { dseId = await CreateAsync("ДСЕ", "БП-Д") } }))![0]!["object"]!["id"]!;
-
-        var parameters = new { generatePackage = false, combineOperationalDocuments = false, useEndToEndNumbering = false, endToEndNumberingStart = 1,
-            fillChangesBlocks = false, createEndToEndDocument = false, renumberEndToEndDocument = false, templates = Array.Empty<object>() };
-        var state = (await PostAsync("api/documentation/builder/sessions/start", new { technologyId = variant, parameters }))!;
-        for (var i = 0; i < 300 && (int)state["state"]! is 0 or 1; i++)
-        {
-            await Task.Delay(100);
-            state = (await PostAsync($"api/documentation/builder/sessions/{state["id"]}/get-state", null))!;
-        }
-        Assert.Equal(2, (int)state["state"]!); // Completed
-    }
-
-    [Fact]
     public async Task ClientListsTechnologiesInWorkAndKeepsRecentOnes()
     {
         await ConfigureAsync();
