@@ -57,10 +57,10 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
             .AsArray().Select(item => (int)item!["id"]!).ToList();
 
     /// <summary>A checkout of the document-management server (holding the named version, if any), as its clients make it.</summary>
-    private async Task<int> CheckOutAsync(string query = "")
+    private async Task<int> CheckOutAsync(string query = "", HttpClient? client = null)
     {
         using var standIn = new HttpClient { BaseAddress = server.StandInAddress };
-        standIn.DefaultRequestHeaders.Authorization = _Admin.DefaultRequestHeaders.Authorization;
+        standIn.DefaultRequestHeaders.Authorization = (client ?? _Admin).DefaultRequestHeaders.Authorization;
         standIn.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
         return int.Parse((await standIn.GetStringAsync("api/v4/CheckOut/check-out" + query)).Trim('"'));
     }
@@ -197,6 +197,27 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
         // Changed with the copy's link, untouched Original, and where the object was excluded NotChanged (Original).
         Assert.Equal([1, 0, 0], states.Select(item => (int)item!["templatedState"]!));
         Assert.Equal((int)changed["linkId"]!, (int)states[0]!["linkId"]!);
+    }
+
+    [Fact]
+    public async Task CollectiveDevelopmentClimbsFromTheUsersOperationWithAChildToTheTechnology()
+    {
+        await ConfigureAsync();
+        // Admin's technology, which the user may read only, holds an operation with a material under it.
+        var technology = await CreateAsync("Технология", "ТП-Коллектив");
+        var operation = await CreateAsync("Операция", "Оп-Коллектив");
+        await LinkAsync(technology, "Состоит из ...", operation);
+        await LinkAsync(operation, "Состоит из ...", await CreateAsync("Материал", "М-Коллектив"));
+        // Read rights (1) for the seed's `user`, by his guid.
+        await PostAsync($"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = "8eb728a8-4b0b-4832-aa32-5c4d3b00182e", value = 1 } });
+        using var user = await server.LoginAsync("user", "user");
+        var checkout = await CheckOutAsync("?typeName=Операция&productName=Оп-Коллектив&versionNumber=1", user);
+
+        // The search climbs from the operation through its parents; a fault fails here instead of hanging.
+        using var limit = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+        using var answer = await user.PostAsync("api/client/technologies/get-all-in-work", JsonContent.Create<object?>(null), limit.Token);
+        var collective = JsonNode.Parse(await answer.Content.ReadAsStringAsync(limit.Token))!["collectiveDevelopTechnologies"]!.AsArray().Single()!;
+        Assert.Equal((technology, checkout), ((int)collective["id"]!, (int)collective["objectCheckoutId"]!));
     }
 
     [Fact]

@@ -335,9 +335,9 @@ namespace Welletec.Vertical.Web.Server.WebApps.Client
 		/// <param name="excludeLinkTypes">Типы связей, которые исключаются из поиска.</param>
 		private async Task<ITechObject?> GetTechnologyByObjectRecursive(ITechObject obj, ITechObjectType technologyType, List<ITechLinkType> excludeLinkTypes, CancellationToken cancellationToken)
 		{
-			// Links in both directions are taken, but only Object1 of each link is checked and
-			// followed.
-			var links = await obj.Links.GetAllByDirection(TechObjectsTypesLinkDirection.All, cancellationToken);
+			// Only the links in which the object is the child are taken; their Object1, the parent,
+			// is checked and followed, so the search climbs to the technology.
+			var links = await obj.Links.GetAllByDirection(TechObjectsTypesLinkDirection.Reverse, cancellationToken);
 			links = [.. links.Where(item => excludeLinkTypes.All(link => link.Id != item.ObjectsTypesLink.LinkType.Id))];
 
 			// The search is depth-first and returns the first match; there is no visited set, so a
