@@ -14,7 +14,6 @@ namespace Welletec.Vertical.Tests.WebServer;
 public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
     private const string Consists = "Состоит из ...";
-    private const string UserGuid = "8eb728a8-4b0b-4832-aa32-5c4d3b00182e";
     private const string PostGuid = "624486f7-870e-4000-9f2f-76c81ee1a46e";
 
     private static readonly ConditionalWeakTable<ServerFixture, Task> Models = new();
@@ -219,10 +218,10 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
 
         // The user is found by the organization server, the unknown subject comes back as a warning.
         var unknown = Guid.NewGuid().ToString();
-        var warnings = (await PostAsync(admin, $"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = UserGuid, value = 3 }, new { key = unknown, value = 1 } }, context)).Body;
+        var warnings = (await PostAsync(admin, $"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = ServerFixture.UserGuid, value = 3 }, new { key = unknown, value = 1 } }, context)).Body;
         Assert.Equal([unknown], warnings.EnumerateArray().Select(item => item.GetProperty("owner").GetProperty("id").GetString()));
         Assert.Equal(HttpStatusCode.OK, (await PostAsync(admin, $"api/objects/{technology}/permissions/update-by-entities", new[] { new { owner = new { id = PostGuid, type = 2 }, permissions = 1 } }, context)).Status);
-        Assert.Equal([("9aa19f1a-a588-4559-8428-f2c2c52698a9", 3, 1024), (UserGuid, 3, 3), (PostGuid, 2, 1)], await PermissionsAsync());
+        Assert.Equal([("9aa19f1a-a588-4559-8428-f2c2c52698a9", 3, 1024), (ServerFixture.UserGuid, 3, 3), (PostGuid, 2, 1)], await PermissionsAsync());
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync(admin, "api/objects/999999/permissions/get-all")).Status);
 
         async Task<IEnumerable<(string?, int, int)>> PermissionsAsync() =>
@@ -234,7 +233,7 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
     public async Task ReadOnlyRightsShowTheObjectReadOnlyToTheUser()
     {
         var (admin, context, technology, checkout) = await TechnologyInCheckoutAsync("П-Ч");
-        await PostAsync(admin, $"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = UserGuid, value = 1 } }, context);
+        await PostAsync(admin, $"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = ServerFixture.UserGuid, value = 1 } }, context);
         using (var pdm = await PdmAsync(admin))
             (await pdm.PostAsJsonAsync("api/v4/CheckOut/check-in-2", new { checkOutName = checkout.ToString() })).EnsureSuccessStatusCode();
 

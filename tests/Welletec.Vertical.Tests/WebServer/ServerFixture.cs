@@ -24,6 +24,9 @@ public sealed class ServerFixture : IAsyncLifetime
     public const string RestoreSettingsAction = "D0F1C2A9-6E54-4F39-A9E1-274A98472D4D";
     public const string ImportModelAction = "5324be54-42d4-4e19-b6b4-6967a0f57c15";
 
+    /// <summary>The guid of the seed's `user`, to whom rights are granted.</summary>
+    public const string UserGuid = "8eb728a8-4b0b-4832-aa32-5c4d3b00182e";
+
     private WebApplication _StandIn = null!;
     private IHost _Host = null!;
 

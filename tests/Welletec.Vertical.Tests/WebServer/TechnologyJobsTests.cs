@@ -208,8 +208,7 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
         var operation = await CreateAsync("Операция", "Оп-Коллектив");
         await LinkAsync(technology, "Состоит из ...", operation);
         await LinkAsync(operation, "Состоит из ...", await CreateAsync("Материал", "М-Коллектив"));
-        // Read rights (1) for the seed's `user`, by his guid.
-        await PostAsync($"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = "8eb728a8-4b0b-4832-aa32-5c4d3b00182e", value = 1 } });
+        await PostAsync($"api/objects/{technology}/permissions/update-by-guids", new[] { new { key = ServerFixture.UserGuid, value = 1 } });
         using var user = await server.LoginAsync("user", "user");
         var checkout = await CheckOutAsync("?typeName=Операция&productName=Оп-Коллектив&versionNumber=1", user);
 
