@@ -44,10 +44,9 @@ public class AngleToleranceData
 
     private static IReadOnlyList<ReferenceDataTemplate<AngleTolerance>> GetAngleTolerancesData()
     {
-        // The path is relative to the process working directory. OpenOrCreate creates an empty
-        // file when none exists, and deserializing an empty stream throws a JsonException rather
-        // than returning null.
-        using var fs = new FileStream("DataFiles/AngleTolerances.json", FileMode.OpenOrCreate);
+        // The path is relative to the process working directory. The file is opened for reading
+        // only, and deserializing an empty stream throws a JsonException rather than returning null.
+        using var fs = new FileStream("DataFiles/AngleTolerances.json", FileMode.Open, FileAccess.Read);
         // A JSON literal null yields null here, so it is turned into an empty list.
         var data = JsonSerializer.Deserialize<List<ReferenceDataTemplate<AngleToleranceDto>>>(fs) ??
                    new List<ReferenceDataTemplate<AngleToleranceDto>>();
@@ -65,9 +64,8 @@ public class AngleToleranceData
 
     private static IReadOnlyList<ReferenceDataTemplate<double>> GetAnglePreferredRows()
     {
-        // Same behaviour as the tolerance file: a missing file is created empty and then fails to
-        // deserialize.
-        using var fs = new FileStream("DataFiles/AnglePreferredRows.json", FileMode.OpenOrCreate);
+        // Same behaviour as the tolerance file: the file is opened for reading only.
+        using var fs = new FileStream("DataFiles/AnglePreferredRows.json", FileMode.Open, FileAccess.Read);
         return JsonSerializer.Deserialize<List<ReferenceDataTemplate<double>>>(fs) ??
                new List<ReferenceDataTemplate<double>>();
     }
