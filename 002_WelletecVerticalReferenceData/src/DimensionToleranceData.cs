@@ -43,9 +43,9 @@ public class DimensionToleranceData
 
     private static IReadOnlyList<DimensionReferenceDataTemplate<DimensionTolerance>> GetDimensionTolerancesData()
     {
-        // The path is relative to the working directory. A missing file is created empty, which
-        // makes deserialization throw instead of yielding an empty list.
-        using var fs = new FileStream("DataFiles/DimensionTolerances.json", FileMode.OpenOrCreate);
+        // The path is relative to the working directory. The file is opened for reading only, and
+        // deserializing an empty stream throws instead of yielding an empty list.
+        using var fs = new FileStream("DataFiles/DimensionTolerances.json", FileMode.Open, FileAccess.Read);
         var data = JsonSerializer.Deserialize<List<DimensionReferenceDataTemplate<DimensionToleranceDto>>>(fs) ??
                    new List<DimensionReferenceDataTemplate<DimensionToleranceDto>>();
 
@@ -66,8 +66,8 @@ public class DimensionToleranceData
 
     private static IReadOnlyList<ReferenceDataTemplate<double>> GetDimensionPreferredRows()
     {
-        // Same behaviour as the tolerance file when the file is missing or empty.
-        using var fs = new FileStream("DataFiles/DimensionPreferredRows.json", FileMode.OpenOrCreate);
+        // Same behaviour as the tolerance file: the file is opened for reading only.
+        using var fs = new FileStream("DataFiles/DimensionPreferredRows.json", FileMode.Open, FileAccess.Read);
         return JsonSerializer.Deserialize<List<ReferenceDataTemplate<double>>>(fs) ??
                new List<ReferenceDataTemplate<double>>();
     }
