@@ -18,11 +18,15 @@ namespace Welletec.Vertical
     /// <returns>Элементы с уникальными ключами.</returns>
     public static IEnumerable<TSource> DistinctBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, IEqualityComparer<TKey> comparer)
     {
-      // The set is created once per call and filled lazily as the result is read. The first
+      // The set is created once per enumeration and filled lazily as the result is read. The first
       // element for each key is kept and later ones are dropped. A second enumeration of the same
-      // result returns nothing, because every key is already known.
+      // result starts with an empty set and returns the same elements again.
       var knownKeys = new HashSet<TKey>(comparer);
-      return source.Where(element => knownKeys.Add(keySelector(element)));
+      foreach (var element in source)
+      {
+        if (knownKeys.Add(keySelector(element)))
+          yield return element;
+      }
     }
   }
 }
