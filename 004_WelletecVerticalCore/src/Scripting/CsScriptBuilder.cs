@@ -390,8 +390,8 @@ namespace Welletec.Vertical.Core.Scripting
             lineNumber = 0;
             columnNumber = position;
             foreach (var line in lines) {
-                // A column equal to the line length counts as being on the next line.
-                if (line.Length > columnNumber) {
+                // A column equal to the line length stays on that line.
+                if (line.Length >= columnNumber) {
                     break;
                 }
                 columnNumber -= line.Length + Environment.NewLine.Length;

@@ -178,6 +178,11 @@ public class ModelAndSettingsJobsTests(ServerFixture server) : IClassFixture<Ser
         stored = (await PostAsync(admin, "api/model/types/get-all")).AsArray().Single(type => (string?)type!["name"] == "Технология")!;
         Assert.Equal(Rename, (string?)stored["functions"]![0]!["body"]);
 
+        // A missing semicolon is reported where it is missing: at the end of the body's first line.
+        mark["body"] = Rename.TrimEnd(';');
+        error = Assert.Single((await PostAsync(admin, "api/model/compile-scripts", model)).AsArray())!;
+        Assert.Equal(("CS1002", 0, Rename.Length - 1), ((string?)error["code"], (int)error["startLine"]!, (int)error["startColumn"]!));
+
         // Everyone reads the model; only administrators change or compile it.
         using var user = await server.LoginAsync("user", "user");
         Assert.Equal(model["types"]!.AsArray().Count, (await PostAsync(user, "api/model/get-all"))["types"]!.AsArray().Count);
