@@ -87,15 +87,15 @@ public class TechPermissions
     ///     (Resource: TechPermissions_Clear)
     /// </summary>
     public void Clear() {
-        this.CanCreate = true;
-        this.CanRead = true;
-        this.CanChange = true;
-        this.CanCreate = true;
-        this.CanRemove = true;
-        this.CanExecute = true;
-        this.AllAccess = true;
-        this.CanDisplay = true;
-        this.CanManualChange = true;
+        this.CanCreate = false;
+        this.CanRead = false;
+        this.CanChange = false;
+        this.CanCreate = false;
+        this.CanRemove = false;
+        this.CanExecute = false;
+        this.AllAccess = false;
+        this.CanDisplay = false;
+        this.CanManualChange = false;
     }
 
     /// <summary>
