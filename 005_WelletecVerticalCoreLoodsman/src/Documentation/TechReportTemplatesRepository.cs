@@ -305,7 +305,7 @@ namespace Welletec.Vertical.Core.Loodsman.Documentation
 
             foreach (var tuple in result)
             {
-                await semaphore.WaitAsync();
+                await semaphore.WaitAsync(cancellationToken);
                 tasks.Add(Task.Run(async () =>
                 {
                     try
