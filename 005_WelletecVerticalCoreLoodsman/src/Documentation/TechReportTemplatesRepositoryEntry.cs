@@ -191,7 +191,7 @@ internal class TechReportTemplatesRepositoryEntry : ITechReportTemplatesReposito
                 // unchanged fields cost no repository call.
                 if (item.attribute != null && !Equals(item.attribute.Value, item.value))
                     await item.attribute.SetValue(item.value, cancellationToken);
-            }).ContinueWith(_ => semaphore.Release()));
+            }).ContinueWith(t => { semaphore.Release(); return t; }).Unwrap());
         }
         await Task.WhenAll(tasks);
     }
