@@ -74,9 +74,9 @@ internal class TechDataRepository : ITechDataRepository
 		ObjectsConfigurations = new TechObjectsConfigurationsSource(this);
 		DocumentationManager = new TechDocumentationManager(this);
 
-		// Blocks the constructor until the session switch ends; a failure comes out as an
-		// AggregateException.
-		ConnectToContextCheckout(CancellationToken.None).Wait();
+		// Blocks the constructor until the session switch ends; a failure comes out as the
+		// original exception.
+		Task.Run(() => ConnectToContextCheckout(CancellationToken.None)).GetAwaiter().GetResult();
 	}
 
 	/// <summary>
