@@ -17,8 +17,8 @@ namespace Welletec.Vertical.Core.Loodsman
             // _POSITION_CONTROL_LINK_ATTR, hold configured values before this object is used.
             Repository.Model.Constants.FillConstantFieldsValues(this);
             // First throws if the type id is unknown, while an unknown state id leaves State null
-            // despite the non-nullable declaration; GetStates and ToDto check for that null, but
-            // GetInfo does not.
+            // despite the non-nullable declaration; GetStates, ToDto and GetInfo check for that
+            // null.
             Type = Repository.Model.ObjectsTypes.First(item => item.Id == data.TypeId);
             Id = data.Id;
             DisplayName = data.DisplayName;
@@ -167,12 +167,12 @@ namespace Welletec.Vertical.Core.Loodsman
 
         public async Task<ITechObjectInfo> GetInfo(CancellationToken cancellationToken)
         {
-            // StateId throws here if State is null.
+            // StateId falls back to 0 if State is null, as in ToDto.
             var objInfo = new TechObjectInfoDto
             {
                 Id = this.Id,
                 Name = this.Name,
-                StateId = this.State.Id,
+                StateId = this.State?.Id ?? 0,
                 TypeId = this.Type.Id,
                 Version = this.Version,
                 AccessLevel = (int)this.AccessLevel
