@@ -113,12 +113,12 @@ namespace Welletec.Vertical.Core.Loodsman
                     isSetDisplayNameRequired = true;
                     break;
 
-                // Date and time types send nothing, so the update below goes out with an empty
-                // value.
+                // Date and time types are sent as their plain string form with no unit.
                 case ComplexValueType.Date:
                 case ComplexValueType.Time:
                 case ComplexValueType.DateTime:
                 case ComplexValueType.TimeZone:
+                    attrValue = value.ToString();
                     break;
             }
 
@@ -130,7 +130,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 IdVersion = Object.Id,
                 Delete = false
             };
-            // Delete = false with an empty AttrValue is what date and time types end up sending.
+            // Delete = false with an empty AttrValue is sent only for value types not handled above.
             await Object.Repository.LoodsmanClient.EditObject.UpAttrValueByIdAsync(input, cancellationToken);
 
             // The display value is written only after the main update succeeds; if this second
