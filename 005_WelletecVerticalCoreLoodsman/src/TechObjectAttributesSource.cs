@@ -131,9 +131,9 @@ namespace Welletec.Vertical.Core.Loodsman
                 if (accessLevel == null)
                 {
                     // With no access entry for this state, the object's own read-only flag
-                    // decides, but attributes bound to metadata permissions are never read-only
+                    // decides, but attributes bound to metadata permissions are always read-only
                     // here.
-                    attribute.IsReadOnly = _Owner.IsReadOnly && (attributeType.Binding.Type != TechAttributeTypeBindingType.MetadataPermissions);
+                    attribute.IsReadOnly = _Owner.IsReadOnly || (attributeType.Binding.Type == TechAttributeTypeBindingType.MetadataPermissions);
                 }
                 else
                 {
