@@ -19,7 +19,7 @@ namespace Welletec.Vertical.Core.Loodsman
         {
             TemplatedState = data.TemplatedState;
             ExternalChildrenStates = data.ExternalChildrenStates;
-            OriginalObjectKeyAttr = data.OriginalObjectKeyAttr;
+            OriginalObjectKeyAttr = data.OriginalObjectKeyAttr ?? string.Empty;
             OriginalObjectId = data.OriginalObjectId;
             OriginalLinkId = data.OriginalLinkId;
             VariativeObjects = data.VariativeObjects;
@@ -190,7 +190,7 @@ namespace Welletec.Vertical.Core.Loodsman
             }
 
             // BinaryWriter.Write(string) throws on null, so OriginalObjectKeyAttr must not be
-            // null. A DTO can supply null here.
+            // null. A null from a DTO is stored as an empty string.
             writer.Write(this.OriginalObjectKeyAttr);
             writer.Write(this.OriginalObjectId);
             writer.Write(this.VariativeObjects.Count);
