@@ -630,8 +630,8 @@ namespace Welletec.Vertical.Core.Loodsman
         {
             List<TechObjectDeleteResultDto> result = [];
             List<ITechObject> objectsForCut = deletableObjects.Where(link => link.DelLink).Select(item => item.Object).ToList();
-            // A cut-only entry whose object has no LinkId sends link id 0.
-            List<int> linksToDelete = objectsForCut.Select(item => item.LinkId ?? 0).ToList();
+            // A cut-only entry without a planned Link sends link id 0.
+            List<int> linksToDelete = deletableObjects.Where(link => link.DelLink).Select(item => item.Link?.Id ?? 0).ToList();
             if (linksToDelete.Count > 0)
             {
                 try
