@@ -215,7 +215,7 @@ internal partial class TechTemplateManager : ITechTemplateManager
                 // если в модели нашлись объекты какие-либо объекты иерархии, то проверяем версионные изменения для источника и назначения 
                 if (versionFromObjectFamilyId is not null && toFamilyId is not null)
                 {
-                    prototypeLink = await GetActualLink(variativeTechnology.Id, fromTechnology.FamilyId,
+                    prototypeLink = await GetActualLink(version.Id, versionFromObjectFamilyId.Value,
                         toFamilyId.Value,
                         linkType.Name, cancellationToken);
                 }
