@@ -37,9 +37,9 @@ namespace Welletec.Vertical.Core.Loodsman
                 var findChanged = await _Repository.ObjectsLinks.FindAllLinksPaths(variativeTechnology.Id, info.Item2.Object2.Id, cancellationToken);
                 if (findChanged != null && findChanged.Count > 1) // Если два пути до одного и того же объекта
                 {
-                    // Distinct compares link instances as the repository returns them. Links with
-                    // another type name are left alone.
-                    var copyLinks = findChanged.Select(list => list.Last()).Where(l => l.ObjectsTypesLink.LinkType.Name == info.Item2.ObjectsTypesLink.LinkType.Name).Distinct().ToList();
+                    // The changed link itself, already added above, is left out, and each link id
+                    // is kept once. Links with another type name are left alone.
+                    var copyLinks = findChanged.Select(list => list.Last()).Where(l => l.Id != info.Item2.Id && l.ObjectsTypesLink.LinkType.Name == info.Item2.ObjectsTypesLink.LinkType.Name).DistinctBy(l => l.Id).ToList();
                     if (copyLinks != null)
                     {
                         changesLinks.AddRange(copyLinks);
@@ -451,9 +451,9 @@ namespace Welletec.Vertical.Core.Loodsman
                     var links1 = await linksElements.Last().Object2.Links.GetAllByDirection(TechObjectsTypesLinkDirection.Reverse, cancellationToken);
 
                     // Reads the attribute synchronously through .Result, which blocks the thread
-                    // until the task ends. The first link that carries the attribute decides the
-                    // whole path.
-                    var link = links1.FirstOrDefault(link => link is not null && !(link.Attributes.GetByName(_PROTOTYPE_ORIGINAL_LINK_ATTR, cancellationToken)?.Result is null));
+                    // until the task ends. The first link whose attribute equals the original
+                    // link id decides the whole path.
+                    var link = links1.FirstOrDefault(link => link is not null && int.TryParse(link.Attributes.GetByName(_PROTOTYPE_ORIGINAL_LINK_ATTR, cancellationToken)?.Result?.Value?.ToString(), out int candidateId) && candidateId == originalLinkId);
                     var attrValue = link?.Attributes.GetByName(_PROTOTYPE_ORIGINAL_LINK_ATTR, cancellationToken).Result.Value;
                     // Parses with the current culture here, while GetOriginalLinkAttributeValue
                     // parses with the invariant culture.
