@@ -166,15 +166,8 @@ namespace Welletec.Vertical.Core.Loodsman
                 LinkId = link.Id,
                 SpecInfo = base64Encoded
             };
-            try
-            {
-                // A failure while writing the link record is swallowed, so callers go on as if it
-                // had been saved.
-                await _Repository.LoodsmanClient.EditObject.SetLinkSpecInfoAsync(string.Empty, loodsmanDTO, cancellationToken);
-            }
-            catch (Exception)
-            {
-            }
+            // A failure while writing the link record is passed on to the caller.
+            await _Repository.LoodsmanClient.EditObject.SetLinkSpecInfoAsync(string.Empty, loodsmanDTO, cancellationToken);
         }
 
         // Копирование объекта
@@ -323,7 +316,7 @@ namespace Welletec.Vertical.Core.Loodsman
                     // The object is looked up among the converted link ends by id. First throws if
                     // it is not among them.
                     await SetObjectVariativeData(childrenObjects.First(item => item.Id == data.SourceObjectId), data, cancellationToken);
-                }, cancellationToken).ContinueWith(_ => semaphore.Release()));
+                }, cancellationToken).ContinueWith(t => { semaphore.Release(); return t; }).Unwrap());
             }
             await Task.WhenAll(tasks);
         }
