@@ -390,9 +390,10 @@ internal partial class TechTemplateManager : ITechTemplateManager
                             }
                         }
                     }, cancellationToken)
-                    .ContinueWith(_ =>
+                    .ContinueWith(t =>
                     {
-                        return semaphore.Release();
+                        semaphore.Release();
+                        t.GetAwaiter().GetResult();
                     })
                 );
             }
