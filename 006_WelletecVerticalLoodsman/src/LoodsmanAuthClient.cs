@@ -20,9 +20,10 @@ namespace Welletec.Vertical.Loodsman
         {
             // The clone request sends an empty string as its body.
             var sessionId = await HttpPostAsync<string>(UrlHelpers.Concat(BaseUrl, "clone-session"), string.Empty, cancellationToken);
-            // Headers.Add appends rather than replaces, so cloning twice on one HttpClient leaves
-            // two session values in the header. The header applies to every later request on this
+            // Headers.Add appends rather than replaces, so any earlier session value is removed
+            // first. The header applies to every later request on this
             // HttpClient, including those of other clients sharing it.
+            HttpClient.DefaultRequestHeaders.Remove("web-loodsman-session");
             HttpClient.DefaultRequestHeaders.Add("web-loodsman-session", new[] { sessionId });
             return sessionId;
         }
