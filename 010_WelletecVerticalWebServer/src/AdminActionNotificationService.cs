@@ -47,7 +47,15 @@ namespace Welletec.Vertical.Web.Server
       {
         // An async void handler: an exception here is not seen by the event raiser.
         // CancellationToken.None means the send is not tied to host shutdown.
-        await _NotificationService.SendMessage(args.Data, CancellationToken.None);
+        try
+        {
+          await _NotificationService.SendMessage(args.Data, CancellationToken.None);
+        }
+        catch (Exception ex)
+        {
+          // A failed send must not end the server process.
+          System.Diagnostics.Trace.TraceError(ex.ToString());
+        }
       };
     }
 
