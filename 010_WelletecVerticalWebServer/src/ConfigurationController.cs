@@ -734,7 +734,7 @@ namespace Welletec.Vertical.Web.Server
       }
 
       // Формируем результат
-      foreach (var childNode in childNodes.OrderBy(item => item.Name))
+      foreach (var childNode in childNodes.OrderBy(item => item.Name.Length).ThenBy(item => item.Name))
       {
         var childParameters = await childNode.Parameters.GetAllAsync(cancellationToken);
         if (childParameters != null)

@@ -246,6 +246,18 @@ public class ModelAndSettingsJobsTests(ServerFixture server) : IClassFixture<Ser
     }
 
     [Fact]
+    public async Task RecentTechnologiesComeBackInTheOrderTheyWereSaved()
+    {
+        using var user = await server.LoginAsync("user", "user");
+        // Twelve entries are stored under the nodes "0" to "11", which sort as text as 0, 1, 10, 11, 2.
+        var names = Enumerable.Range(1, 12).Select(number => $"ТП-{number}").ToList();
+        var settings = new JsonObject { ["recentTechnologies"] = new JsonArray([.. names.Select(name => new JsonObject { ["displayName"] = name })]) };
+        Assert.Equal(HttpStatusCode.NoContent, (await user.PostAsync("api/configuration/user/settings/update", Text(settings.ToJsonString()))).StatusCode);
+        var recent = (await ReadTextAsync(user, "api/configuration/user/settings/get-all"))["recentTechnologies"]!.AsArray();
+        Assert.Equal(names, recent.Select(item => (string?)item!["displayName"]));
+    }
+
+    [Fact]
     public async Task SessionKeepsTheUseOfChangeGroupsInVariants()
     {
         using var admin = await server.LoginAsync();
