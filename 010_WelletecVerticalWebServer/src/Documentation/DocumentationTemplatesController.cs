@@ -368,7 +368,10 @@ internal class DocumentationTemplatesController : ControllerBase
 
             var attr = await template.Attributes.GetByName(_REPORTS_TEMPLATE_ATTRIBUTES_ATTR, cancellationToken);
             if (attr is null)
+            {
+                await checkout.RejectChanges(cancellationToken);
                 return Problem(Resources.ObjectAttributeNotFound, statusCode: StatusCodes.Status404NotFound);
+            }
 
             // The whole list is serialized and replaces the previous value, so attributes left out
             // of the request are dropped. An empty list is stored as "[]".
