@@ -106,7 +106,10 @@ internal class FillScructureByTemplateHelper
 					{
 						// mapping is written from concurrent tasks. It maps the template link id
 						// to the new link so the original order can be replayed.
-						mapping[operation.Id] = operationCopy.Link;
+						lock (mapping)
+						{
+							mapping[operation.Id] = operationCopy.Link;
+						}
 					}
 					return operationCopy;
 				}
