@@ -103,6 +103,7 @@ namespace Welletec.Vertical.Web.Server
 		{
 			return ownerType switch
 			{
+				EntityType.Organization => PermissionOwnerType.Organization,
 				EntityType.Unit => PermissionOwnerType.Unit,
 				EntityType.Post => PermissionOwnerType.Post,
 				EntityType.User => PermissionOwnerType.User,
