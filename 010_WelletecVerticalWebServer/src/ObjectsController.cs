@@ -317,15 +317,14 @@ namespace Welletec.Vertical.Web.Server
                 return BadRequest(Resources.ObjectNameMustNotBeEmpty);
             }
 
-            // The checkout is created and connected before the access check. The early Problem
-            // return below leaves it without ApplyChanges.
-            ITechCheckout newCheckout = await _Repository.Checkouts.Create(cancellationToken);
-            await newCheckout.Connect(cancellationToken);
-
+            // The access check runs before the checkout is created and connected.
             if (!_Repository.Objects.CanCreate(type))
             {
                 return Problem(Resources.NoAccessToCreateObjectOfThisTypeInDefaultState);
             }
+
+            ITechCheckout newCheckout = await _Repository.Checkouts.Create(cancellationToken);
+            await newCheckout.Connect(cancellationToken);
 
             var standaloneObject = await _Repository.Objects.Create(type, data.Name, cancellationToken);
 
@@ -522,7 +521,7 @@ namespace Welletec.Vertical.Web.Server
             var links = await obj.Links.GetAllByDirection(TechObjectsTypesLinkDirection.Reverse, cancellationToken);
             if (links.Any())
             {
-                throw new UnprocessableEntityException(string.Format(Resources.NeedLoodsmanForDelete, "<b>" + obj.Name + "</b>"));
+                throw new UnprocessableEntityException(string.Format(Resources.NeedLoodsmanForDelete, "<b>" + System.Net.WebUtility.HtmlEncode(obj.Name) + "</b>"));
             }
 
             TechObjectDeleteResultDto objDeleteResult = await _Repository.Objects.Delete(obj.Id, true, cancellationToken);
