@@ -517,7 +517,7 @@ namespace Welletec.Vertical.Web.Server
 
                             result.Add(treeItemWithEntry);
                         }
-                        else
+                        else if (entry.Link.Id == treeItem.Link.Id)
                         {
                             var newColumns = treeItem.Columns.ToList();
                             if (entry.Link.ObjectsTypesLink.IsQuantity)
