@@ -100,6 +100,9 @@ internal class ProductsKitsManager(IConfiguration configuration, IHttpClientFact
         // Записываем в поле
         _UpdateTask = updateTask;
 
+        // Очищаем поле после завершения задачи, если оно всё ещё указывает на неё
+        _ = updateTask.ContinueWith(completed => Interlocked.CompareExchange(ref _UpdateTask, null, completed));
+
         // Concurrent callers that arrive while a load is running get the same task, so only one
         // snapshot request is in flight; the check and assignment of _UpdateTask are not atomic,
         // so two callers racing past the null check can each start a load. The continuation never
