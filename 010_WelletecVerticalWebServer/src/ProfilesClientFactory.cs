@@ -10,6 +10,12 @@ namespace Welletec.Vertical.Web.Server;
 /// </summary>
 internal static class ProfilesClientFactory
 {
+    /// <summary>
+    /// Общий обработчик соединений для всех клиентов профилей.
+    /// Куки не хранятся, чтобы они не переходили между запросами разных пользователей.
+    /// </summary>
+    private static readonly SocketsHttpHandler SharedHandler = new() { UseCookies = false };
+
     #region Методы
     
     /// <summary>
@@ -38,7 +44,7 @@ internal static class ProfilesClientFactory
             throw new InvalidOperationException(Resources.FailedToGetHttpContext);
 
         // Создаём экземпляр клиента HTTP
-        var httpClient = new HttpClient();
+        var httpClient = new HttpClient(SharedHandler, disposeHandler: false);
             
         // Задаём адрес обращения
         httpClient.BaseAddress = new Uri(serverConfig.CommonServer.RemoteAddress);
