@@ -22,6 +22,7 @@ namespace Welletec.Vertical.Web.Server
         private readonly TechReportBuilderSessionRepository _ReportBuilderSessionRepository;
 
         private readonly Dictionary<Guid, ReportBuilderSession> _Sessions;
+        private readonly object _SessionsLock = new object();
 
         public ReportBuilderManager(DailyPeriodicTimer timer, ILogger<ReportBuilderManager> logger)
         {
@@ -36,7 +37,10 @@ namespace Welletec.Vertical.Web.Server
             var session = new ReportBuilderSession(sessionId, context, _ReportBuilderSessionRepository);
 
             // Add throws on a duplicate id before the new session is started.
-            _Sessions.Add(sessionId, session);
+            lock (_SessionsLock)
+            {
+                _Sessions.Add(sessionId, session);
+            }
             session.Start();
 
             return session;
@@ -45,16 +49,26 @@ namespace Welletec.Vertical.Web.Server
         public void StopSession(Guid sessionId)
         {
             // Unknown ids are ignored. The session is stopped before it is removed from the map.
-            if (!_Sessions.TryGetValue(sessionId, out var session) || session == null)
-                return;
+            lock (_SessionsLock)
+            {
+                if (!_Sessions.TryGetValue(sessionId, out var session) || session == null)
+                    return;
 
-            session.Stop();
-            _Sessions.Remove(sessionId);
+                session.Stop();
+                _Sessions.Remove(sessionId);
+            }
         }
 
         public TechProcessDto GetSessionState(Guid sessionId)
         {
-            if (_Sessions.TryGetValue(sessionId, out var session))
+            ReportBuilderSession session;
+            lock (_SessionsLock)
+            {
+                if (!_Sessions.TryGetValue(sessionId, out session))
+                    session = null;
+            }
+
+            if (session != null)
                 return session.GetState();
 
             return null;
@@ -70,7 +84,13 @@ namespace Welletec.Vertical.Web.Server
                 {
                     // Sessions started more than a day ago by the local clock are stopped,
                     // whatever their current state.
-                    foreach(var item in _Sessions.Where(item => item.Value.DateStart < DateTime.Now.AddDays(-1)).Select(item => item.Key))
+                    List<Guid> outdated;
+                    lock (_SessionsLock)
+                    {
+                        outdated = _Sessions.Where(item => item.Value.DateStart < DateTime.Now.AddDays(-1)).Select(item => item.Key).ToList();
+                    }
+
+                    foreach(var item in outdated)
                     {
                         StopSession(item);
                     }
