@@ -89,8 +89,8 @@ namespace Welletec.Vertical.Web.Server
       // is written to the profile.
       ITechModel model = TechModelFactory.Load(data);
 
-      // SaveAsync logs and swallows its own failures, so the model is cached and returned even
-      // when the profile write did not happen.
+      // SaveAsync logs and rethrows a failed profile write, so in that case the model is neither
+      // cached nor returned.
       await SaveAsync(database, data, cancellationToken);
 
       // Кешируем
@@ -181,6 +181,7 @@ namespace Welletec.Vertical.Web.Server
       catch (Exception exception)
       {
         _Logger.LogError(exception, "Не удалось записать данные модели технологических данных в профиль");
+        throw;
       }
     }
   }
