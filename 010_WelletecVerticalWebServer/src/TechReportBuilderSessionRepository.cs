@@ -34,7 +34,7 @@ internal class TechReportBuilderSessionRepository
 			throw new ArgumentException("The file name must refer to a file inside the session folder.", "name");
 		}
 		Directory.CreateDirectory(sessionPath);
-		using FileStream destination = new FileStream(filePath, FileMode.OpenOrCreate);
+		using FileStream destination = new FileStream(filePath, FileMode.Create);
 		await stream.CopyToAsync(destination);
 		// The caller's stream is closed here, so callers must not reuse it afterwards.
 		stream.Close();
@@ -202,17 +202,25 @@ internal class TechReportBuilderSessionRepository
 		{
 			throw new FileNotFoundException(string.Format(Resources.BuildReport_File_NotFound, missingReportName));
 		}
-		await using FileStream zipStream = File.Open(path, FileMode.Create);
-		using ZipArchive zip = new ZipArchive(zipStream, ZipArchiveMode.Create, leaveOpen: true);
-		foreach (string reportName in reportsNames)
+		try
 		{
-			// Entry names are the requested names as given, so duplicates in reportsNames produce
-			// duplicate entries.
-			ZipArchiveEntry entry = zip.CreateEntry(reportName);
-			Stream entryStream = entry.Open();
-			await using FileStream reportStream = File.Open(ResolveSessionFilePath(directoryPath, reportName), FileMode.Open, FileAccess.ReadWrite);
-			await reportStream.CopyToAsync(entryStream, cancellationToken);
-			entryStream.Close();
+			await using FileStream zipStream = File.Open(path, FileMode.Create);
+			using ZipArchive zip = new ZipArchive(zipStream, ZipArchiveMode.Create, leaveOpen: true);
+			foreach (string reportName in reportsNames)
+			{
+				// Entry names are the requested names as given, so duplicates in reportsNames produce
+				// duplicate entries.
+				ZipArchiveEntry entry = zip.CreateEntry(reportName);
+				Stream entryStream = entry.Open();
+				await using FileStream reportStream = File.Open(ResolveSessionFilePath(directoryPath, reportName), FileMode.Open, FileAccess.ReadWrite);
+				await reportStream.CopyToAsync(entryStream, cancellationToken);
+				entryStream.Close();
+			}
+		}
+		catch
+		{
+			File.Delete(path);
+			throw;
 		}
 	}
 }
