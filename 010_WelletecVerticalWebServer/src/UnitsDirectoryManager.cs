@@ -98,31 +98,38 @@ namespace Welletec.Vertical.Web.Server
           // Адрес внешнего веб-сервера
           string address = item.GetProductWebServer(Globals.PolynomId);
           ProductDatabaseDto storageInfo = item.GetProductDatabaseInfo(Globals.PolynomId);
-          if (!string.IsNullOrEmpty(address))
+          try
           {
-            address = address.TrimEnd('/');
-            var requestData = new { StorageConfiguration = storageInfo?.Configuration };
-
-            using StringContent requestContent = new(JsonSerializer.Serialize(requestData));
-            requestContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-
-            // Выполнение запроса к внешнему серверу
-            using HttpResponseMessage response = await httpClient.PostAsync(new Uri(address + "/api/v1/measure/get-all"), requestContent, cancellationToken);
-
-            // Обработка ответа
-            if (!response.IsSuccessStatusCode)
+            if (!string.IsNullOrEmpty(address))
             {
-              string responseContent = await response.Content.ReadAsStringAsync(cancellationToken);
-              _Logger.LogError("Не удалось получить список единиц измерения из {Address} для {Storage}.{NewLine}{Content}", address, storageInfo?.Configuration, Environment.NewLine, responseContent);
-              // A failed server is logged and the next kit is tried.
-              continue;
+              address = address.TrimEnd('/');
+              var requestData = new { StorageConfiguration = storageInfo?.Configuration };
+
+              using StringContent requestContent = new(JsonSerializer.Serialize(requestData));
+              requestContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+
+              // Выполнение запроса к внешнему серверу
+              using HttpResponseMessage response = await httpClient.PostAsync(new Uri(address + "/api/v1/measure/get-all"), requestContent, cancellationToken);
+
+              // Обработка ответа
+              if (!response.IsSuccessStatusCode)
+              {
+                string responseContent = await response.Content.ReadAsStringAsync(cancellationToken);
+                _Logger.LogError("Не удалось получить список единиц измерения из {Address} для {Storage}.{NewLine}{Content}", address, storageInfo?.Configuration, Environment.NewLine, responseContent);
+                // A failed server is logged and the next kit is tried.
+                continue;
+              }
+              else
+              {
+                responseBody = await response.Content.ReadAsStringAsync(cancellationToken);
+                // The first successful response wins; later kits are not queried.
+                break;
+              }
             }
-            else
-            {
-              responseBody = await response.Content.ReadAsStringAsync(cancellationToken);
-              // The first successful response wins; later kits are not queried.
-              break;
-            }
+          }
+          catch (Exception exception) when (!cancellationToken.IsCancellationRequested)
+          {
+            _Logger.LogError(exception, "Не удалось получить список единиц измерения из {Address}", address);
           }
         }
       }
