@@ -284,7 +284,7 @@ namespace Welletec.Vertical.Web.Server.WebApps.Client
 			var userName = HttpContext.User.GetUserName();
             var objectIdsInCheckouts = checkouts.Select(item => item.ObjectId).ToList();
 			var objects = await _Repository.Objects.GetByIds(objectIdsInCheckouts, cancellationToken);
-			var objectsInWork = objects.Where(obj => collectiveTypeIds.Contains(obj.Type.Id)).ToList();
+			var objectsInWork = objects.Where(obj => obj != null && collectiveTypeIds.Contains(obj.Type.Id)).ToList();
 
 			var objectsOwnersInfos = await _Repository.Objects.GetObjectsCreationActionInfo([.. objectsInWork.Select(item => item.Id)], cancellationToken);
 
