@@ -34,9 +34,8 @@ public class GeometricalToleranceData
 
     private static IReadOnlyList<double> GetGeometricalTolerancesData()
     {
-        // A missing file is created empty and deserialization then throws; a JSON null gives an
-        // empty list.
-        using var fs = new FileStream("DataFiles/GeometricalTolerances.json", FileMode.OpenOrCreate);
+        // The file is opened for reading only; a JSON null gives an empty list.
+        using var fs = new FileStream("DataFiles/GeometricalTolerances.json", FileMode.Open, FileAccess.Read);
         return JsonSerializer.Deserialize<List<double>>(fs) ??
                new List<double>();
     }
@@ -45,7 +44,7 @@ public class GeometricalToleranceData
     {
         // This file holds one template object, not a list of them; only its items are kept and its
         // name is dropped.
-        using var fs = new FileStream("DataFiles/GeometricalCharacteristics.json", FileMode.OpenOrCreate);
+        using var fs = new FileStream("DataFiles/GeometricalCharacteristics.json", FileMode.Open, FileAccess.Read);
         var data = JsonSerializer.Deserialize<ReferenceDataTemplate<GeometricalToleranceDto>>(fs) ??
                    new ReferenceDataTemplate<GeometricalToleranceDto>();
         return data.Items.Select(x => new GeometricalTolerance(x)).ToList();

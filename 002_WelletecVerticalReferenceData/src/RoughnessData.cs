@@ -36,9 +36,9 @@ public class RoughnessData
 
     private static IReadOnlyList<ReferenceDataTemplate<Roughness>> GetRoughnessData()
     {
-        // The path is relative to the working directory. A missing file is created empty and then
-        // fails to deserialize; a JSON null gives an empty list.
-        using var fs = new FileStream("DataFiles/Roughness.json", FileMode.OpenOrCreate);
+        // The path is relative to the working directory. The file is opened for reading only; a
+        // JSON null gives an empty list.
+        using var fs = new FileStream("DataFiles/Roughness.json", FileMode.Open, FileAccess.Read);
         var data = JsonSerializer.Deserialize<List<ReferenceDataTemplate<RoughnessDto>>>(fs) ??
                    new List<ReferenceDataTemplate<RoughnessDto>>();
         var roughnessList = new List<ReferenceDataTemplate<Roughness>>(data.Count);

@@ -77,9 +77,9 @@ namespace Welletec.Vertical.ReferenceData
         /// <returns>Стандартные резьбы ISO</returns>
         private static IReadOnlyList<Thread> GetThreadsData()
         {
-            using FileStream fs = new FileStream("DataFiles/Threads.json", FileMode.OpenOrCreate);
+            using FileStream fs = new FileStream("DataFiles/Threads.json", FileMode.Open, FileAccess.Read);
             // The path is relative to the current working directory, not the assembly folder.
-            // OpenOrCreate makes an empty file when none exists. The ?? fallback covers a file
+            // The file is opened for reading only. The ?? fallback covers a file
             // whose whole content is the JSON literal null.
             return (JsonSerializer.Deserialize<ReferenceDataTemplate<ThreadDto>>(fs) ?? new ReferenceDataTemplate<ThreadDto>()).Items
                 .Select(x => new Thread(x))
@@ -92,7 +92,7 @@ namespace Welletec.Vertical.ReferenceData
         /// <returns>Возможные варианты предельных отклонений диаметров резьб</returns>
         private static IReadOnlyList<ThreadDeviation> GetThreadDeviationsData()
         {
-            using FileStream fs = new FileStream("DataFiles/ThreadDeviations.json", FileMode.OpenOrCreate);
+            using FileStream fs = new FileStream("DataFiles/ThreadDeviations.json", FileMode.Open, FileAccess.Read);
             // Same loading pattern as the threads table. Rows are converted one to one, so file
             // order is kept.
             return (JsonSerializer.Deserialize<ReferenceDataTemplate<ThreadDeviationDto>>(fs) ?? new ReferenceDataTemplate<ThreadDeviationDto>()).Items
@@ -106,7 +106,7 @@ namespace Welletec.Vertical.ReferenceData
         /// <returns>Все возможные варианты длин свинчивания резьб</returns>
         private static IReadOnlyList<ThreadEngagementLength> GetEngagementLengthsData()
         {
-            using FileStream fs = new FileStream("DataFiles/ThreadEngagementLengths.json", FileMode.OpenOrCreate);
+            using FileStream fs = new FileStream("DataFiles/ThreadEngagementLengths.json", FileMode.Open, FileAccess.Read);
             // Same loading pattern. Each row keeps its pitch and diameter range as they are stored
             // in the file.
             return (JsonSerializer.Deserialize<ReferenceDataTemplate<ThreadEngagementLengthDto>>(fs) ?? new ReferenceDataTemplate<ThreadEngagementLengthDto>()).Items
@@ -120,7 +120,7 @@ namespace Welletec.Vertical.ReferenceData
         /// <returns>Все возможные варианты допусков резьб</returns>
         private static IReadOnlyList<ThreadTolerance> GetThreadTolerancesData()
         {
-            using FileStream fs = new FileStream("DataFiles/ThreadTolerances.json", FileMode.OpenOrCreate);
+            using FileStream fs = new FileStream("DataFiles/ThreadTolerances.json", FileMode.Open, FileAccess.Read);
             // Same loading pattern. The nullable diameter bounds and default flag stay null when
             // the file omits them.
             return (JsonSerializer.Deserialize<ReferenceDataTemplate<ThreadToleranceDto>>(fs) ?? new ReferenceDataTemplate<ThreadToleranceDto>()).Items
@@ -134,7 +134,7 @@ namespace Welletec.Vertical.ReferenceData
         /// <returns>Все маски допусков резьб</returns>
         private static IReadOnlyList<ThreadToleranceMask> GetThreadToleranceMasksData()
         {
-            using FileStream fs = new FileStream("DataFiles/ThreadToleranceMasks.json", FileMode.OpenOrCreate);
+            using FileStream fs = new FileStream("DataFiles/ThreadToleranceMasks.json", FileMode.Open, FileAccess.Read);
             // Same loading pattern, applied to the tolerance mask table.
             return (JsonSerializer.Deserialize<ReferenceDataTemplate<ThreadToleranceMaskDto>>(fs) ?? new ReferenceDataTemplate<ThreadToleranceMaskDto>()).Items
                 .Select(x => new ThreadToleranceMask(x))
