@@ -672,7 +672,7 @@ public class ObjectController : ControllerBase
         // instead of returning a 422 result.
         if ((await obj.Links.GetAllByDirection(TechObjectsTypesLinkDirection.Backward, cancellationToken)).Any())
         {
-            throw new UnprocessableEntityException(string.Format(Resources.NeedLoodsmanForDelete, "<b>" + obj.Name + "</b>"));
+            throw new UnprocessableEntityException(string.Format(Resources.NeedLoodsmanForDelete, "<b>" + System.Net.WebUtility.HtmlEncode(obj.Name) + "</b>"));
         }
 
         var result = await _Repository.Objects.Delete(obj.Id, true, cancellationToken);
