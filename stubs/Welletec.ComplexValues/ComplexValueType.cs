@@ -1,5 +1,5 @@
 // Stand-in for the maker's Welletec.ComplexValues.ComplexValueType enumeration, which no registry serves.
-// The numbers are the attribute kinds the document-management server reports (009 casts its
+// The numbers are the attribute kinds the document-management server reports (the admin actions cast its
 // AttrType to this enum): 0 is a kind it holds only as a blob, 1..6 are the kinds it holds itself
 // (ImportModelAction.IsLoodsmanType), 21..29 are the blob-backed kinds that link and link-entry
 // attributes write and read as Base64 of ToByteArray(). Other numbers are model-only kinds.

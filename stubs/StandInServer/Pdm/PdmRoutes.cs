@@ -1,10 +1,10 @@
-// Stand-in for the document-management (PDM) server that the clients of 006 call, under api/v4/...
+// Stand-in for the document-management (PDM) server that the clients of Welletec.Vertical.Loodsman call, under api/v4/...
 // The area is added here: its routes in MapPdm, its state in a partial part of StandInState filled
 // in the partial method LoadPdm from seed files in Seed/Pdm/ (see the comment at the top of Program.cs).
-// Every call carries the headers of 006's HttpClient: authorization (a token of the common
+// Every call carries the headers of that client's HttpClient: authorization (a token of the common
 // stand-in, naming the user), x-loodsman-db-name (the seeded database) and, after clone-session,
-// web-loodsman-session. Queries come as 006 writes them (bools True/False, lists comma-joined or
-// as repeated keys); bodies are JSON with the keys of 006's DTOs, which the answers use too. A
+// web-loodsman-session. Queries come as the client writes them (bools True/False, lists comma-joined or
+// as repeated keys); bodies are JSON with the keys of its DTOs, which the answers use too. A
 // failure is a 4xx/5xx with a ProblemDetails body; a list is answered [] when empty.
 // This file: the call handling and the Auth and CheckOut routes; the other areas are in
 // PdmRoutes.*.cs.

@@ -1,7 +1,7 @@
 // Stand-in for the reference-data server's routes under api/v1/... that the product calls: the
 // units of measurement, which the web server's UnitsDirectoryManager reads into
 // stubs/Welletec.Measurements' UnitsDirectory, and the classifier look-ups of PolynomClient
-// (006_WelletecVerticalLoodsman/src/Polynom). A look-up that finds nothing answers 200 with an
+// (Welletec.Vertical.Loodsman/src/Polynom). A look-up that finds nothing answers 200 with an
 // empty body, which the client reads as null.
 namespace StandInServer.ReferenceData;
 
