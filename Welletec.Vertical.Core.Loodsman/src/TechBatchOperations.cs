@@ -935,9 +935,9 @@ internal class TechBatchOperations : ITechBatchOperations
         // The parameter's name attribute comes from the COMMON_NAME_PARAM_ATTR constant. An
         // unnamed parameter gives "<$$>".
         var attrNameParamName = _Repository.Model.Constants.GetByName("COMMON_NAME_PARAM_ATTR")?.Value ?? string.Empty;
-        var currntStepParName = await parameter.Attributes.GetByName(attrNameParamName, cancellationToken);
+        var parameterNameAttribute = await parameter.Attributes.GetByName(attrNameParamName, cancellationToken);
         // The reference is written as "<$name$>". For a parameter named D1 the text is "<$D1$>".
-        var textValue = $"<${currntStepParName?.DisplayValue}$>";
+        var textValue = $"<${parameterNameAttribute?.DisplayValue}$>";
 
         var newValue = ComplexValueFactory.Create(attrType, textValue);
         await attribute.SetValue(newValue, cancellationToken);

@@ -181,8 +181,8 @@ namespace Welletec.Vertical.Core.Loodsman
             // Mode 13 supplies creation author and date plus the modification date, and mode 12
             // supplies checkout author and date; if a result is missing or of another shape, that
             // action stays unset.
-            var modeThirtheen = await Repository.LoodsmanClient.ObjectInfo.GetInfoAboutVersionAsync("", "", "", Id, 13, cancellationToken);
-            if (modeThirtheen?.FirstOrDefault() is FromLoodsman.GetInfoAboutVersionMode13OutputDto info)
+            var modeThirteen = await Repository.LoodsmanClient.ObjectInfo.GetInfoAboutVersionAsync("", "", "", Id, 13, cancellationToken);
+            if (modeThirteen?.FirstOrDefault() is FromLoodsman.GetInfoAboutVersionMode13OutputDto info)
             {
                 objInfo.CreationAction = new TechActionDto
                 {

@@ -47,16 +47,16 @@ internal class TechObjectPermissionsSource : ITechObjectPermissionsSource
         // A privilege whose subject id is not in the matching list, or whose type is not 0, 1 or
         // 2, gets a null sso id and is dropped by the Where below rather than failing.
         var result = privileges
-                    .Select(privilegy =>
+                    .Select(privilege =>
                     {
-                        int type = privilegy.Type;
-                        int id = privilegy.Id;
-                        int accessLevel = privilegy.AccessLevel;
-                        string? ssoGuid = privilegy.Type switch
+                        int type = privilege.Type;
+                        int id = privilege.Id;
+                        int accessLevel = privilege.AccessLevel;
+                        string? ssoGuid = privilege.Type switch
                                           {
-                                              TYPE_USER => usersById.GetValueOrDefault(privilegy.Id)?.SsoGuid,
-                                              TYPE_POST => postById.GetValueOrDefault(privilegy.Id)?.SsoGuid,
-                                              TYPE_UNIT => unitsById.GetValueOrDefault(privilegy.Id)?.SsoGuid,
+                                              TYPE_USER => usersById.GetValueOrDefault(privilege.Id)?.SsoGuid,
+                                              TYPE_POST => postById.GetValueOrDefault(privilege.Id)?.SsoGuid,
+                                              TYPE_UNIT => unitsById.GetValueOrDefault(privilege.Id)?.SsoGuid,
                                               _ => null
                                           };
                         return (type, id, accessLevel, ssoGuid);

@@ -66,8 +66,8 @@ namespace Welletec.Vertical.Core.Loodsman
             ExcludedChildrenObjects = new List<KeyValuePair<int, int>>();
             VariativeObjectsFamilies = new List<KeyValuePair<int, int>>();
 
-            using (MemoryStream memStrema = new MemoryStream(data))
-            using (var reader = new BinaryReader(memStrema, Encoding.UTF8))
+            using (MemoryStream memoryStream = new MemoryStream(data))
+            using (var reader = new BinaryReader(memoryStream, Encoding.UTF8))
             {
                 // The enum is read as a raw Int32 and cast, so a value outside the enum is kept
                 // without a check.

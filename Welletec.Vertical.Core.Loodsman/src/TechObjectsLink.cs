@@ -154,8 +154,8 @@ namespace Welletec.Vertical.Core.Loodsman
             }
             else
             {
-                var targerLink = links.FirstOrDefault(item => item.Id == targetLinkId);
-                var targetLinkAttribute = targerLink != null ? await targerLink.Attributes.GetByName(attributeType.Name, cancellationToken) : null;
+                var targetLink = links.FirstOrDefault(item => item.Id == targetLinkId);
+                var targetLinkAttribute = targetLink != null ? await targetLink.Attributes.GetByName(attributeType.Name, cancellationToken) : null;
                 if (targetLinkAttribute == null)
                     throw new InvalidOperationException(Resources.NotFoundLinkAttribute);
                 if (targetLinkAttribute.IsReadOnly)

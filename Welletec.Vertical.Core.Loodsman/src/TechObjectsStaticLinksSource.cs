@@ -519,9 +519,9 @@ namespace Welletec.Vertical.Core.Loodsman
 
             // An empty filter means any linked type is accepted. A filter name the model does not
             // know gives an empty result (checked below).
-            var requiedObjectType = !string.IsNullOrEmpty(linkedObjectsTypeNameFilter) ? Repository.Model.ObjectsTypes.GetByName(linkedObjectsTypeNameFilter) : null;
+            var requiredObjectType = !string.IsNullOrEmpty(linkedObjectsTypeNameFilter) ? Repository.Model.ObjectsTypes.GetByName(linkedObjectsTypeNameFilter) : null;
 
-            if (!string.IsNullOrEmpty(linkedObjectsTypeNameFilter) && requiedObjectType is null)
+            if (!string.IsNullOrEmpty(linkedObjectsTypeNameFilter) && requiredObjectType is null)
             {
                 return new List<ITechObjectsLink>();
             }
@@ -541,13 +541,13 @@ namespace Welletec.Vertical.Core.Loodsman
             {
                 tasks.Add(Task.Run<ITechObjectsLink>(() =>
                 {
-                    if (requiedObjectType is not null)
+                    if (requiredObjectType is not null)
                     {
                         var linkPart = Repository.Model.ObjectsTypes.GetByExternalId(link.TypeId);
 
                         // The filter also accepts types derived from the required type, not only
                         // the type itself.
-                        if (linkPart is null || (linkPart != requiedObjectType && !linkPart.IsDerivedFrom(requiedObjectType)))
+                        if (linkPart is null || (linkPart != requiredObjectType && !linkPart.IsDerivedFrom(requiredObjectType)))
                         {
                             return null;
                         }

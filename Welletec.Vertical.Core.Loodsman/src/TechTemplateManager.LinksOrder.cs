@@ -380,7 +380,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 return result;
             var data1 = dict.Where(data => extLinks.Select(link => link.Object1.Id).Contains(data.Key));
 
-            var extResult = await GetPreviosTemplatedStateExternalObject(extLinks.ToList(), data1.ToDictionary(), cancellationToken);
+            var extResult = await GetPreviousTemplatedStateExternalObject(extLinks.ToList(), data1.ToDictionary(), cancellationToken);
             foreach (var item in extResult)
             {
                 // Add throws if a link id already has an entry.

@@ -14,7 +14,7 @@ namespace Welletec.Vertical.Core.Loodsman
         {
             // Item1 is the current original link and must be present. Item2 is the current changed
             // link, or null when the object was not changed in the variant.
-            var info = await GetTechlonogiesActualLinksNotExternalObject(link, variativeTechnology, cancellationToken);
+            var info = await GetTechnologiesActualLinksNotExternalObject(link, variativeTechnology, cancellationToken);
 
             if (info.Item1 is null)
             {
@@ -233,7 +233,7 @@ namespace Welletec.Vertical.Core.Loodsman
             return changeObject;
         }
 
-        private async Task<Tuple<ITechObjectsLink?, ITechObjectsLink?>> GetTechlonogiesActualLinksNotExternalObject(ITechObjectsLink link, ITechObject variativeTechnology, CancellationToken cancellationToken)
+        private async Task<Tuple<ITechObjectsLink?, ITechObjectsLink?>> GetTechnologiesActualLinksNotExternalObject(ITechObjectsLink link, ITechObject variativeTechnology, CancellationToken cancellationToken)
         {
             Tuple<ITechObjectsLink?, ITechObjectsLink?> result = new(null,null);
 
@@ -245,8 +245,8 @@ namespace Welletec.Vertical.Core.Loodsman
 
             var changedObj = link.Object1;
 
-            var objVariativeDatadata = await GetObjectsVariativeData([changedObj.Id], cancellationToken);
-            var customData = objVariativeDatadata[0];
+            var objVariativeData = await GetObjectsVariativeData([changedObj.Id], cancellationToken);
+            var customData = objVariativeData[0];
             // In state Original the link passed in is already the current original link. Any other
             // state except Changed leaves the original link null, and the code below throws.
             if (customData.TemplatedState == TechObjectTemplatedStates.Original)
@@ -330,7 +330,7 @@ namespace Welletec.Vertical.Core.Loodsman
             return result;
         }
 
-        private async Task<Tuple<ITechObjectsLink?, ITechObjectsLink?>> GetTechlonogiesActualLinksExternal(ITechObjectsLink link, ITechObject variativeTechnology, CancellationToken cancellationToken)
+        private async Task<Tuple<ITechObjectsLink?, ITechObjectsLink?>> GetTechnologiesActualLinksExternal(ITechObjectsLink link, ITechObject variativeTechnology, CancellationToken cancellationToken)
         {
             Tuple<ITechObjectsLink?, ITechObjectsLink?> result = new(null, null);
 
@@ -362,8 +362,8 @@ namespace Welletec.Vertical.Core.Loodsman
 
             var changedObj = link.Object1;
 
-            var objVariativeDatadata = await GetObjectsVariativeData([changedObj.Id], cancellationToken);
-            var customData = objVariativeDatadata[0];
+            var objVariativeData = await GetObjectsVariativeData([changedObj.Id], cancellationToken);
+            var customData = objVariativeData[0];
             if (customData.TemplatedState == TechObjectTemplatedStates.Original)
             {
                 actualOriginalLink = link;

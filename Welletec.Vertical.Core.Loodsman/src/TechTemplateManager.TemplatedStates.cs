@@ -51,7 +51,7 @@ namespace Welletec.Vertical.Core.Loodsman
         /// <param name="links"></param>
         /// <param name="parentInfo"></param>
         /// <param name="cancellationToken"></param>
-        private async Task<Dictionary<int, TechObjectTemplatedStates>> GetPreviosTemplatedStateExternalObject(List<ITechObjectsLink> links, Dictionary<int, TechObjectVariativeData> parentInfo, CancellationToken cancellationToken)
+        private async Task<Dictionary<int, TechObjectTemplatedStates>> GetPreviousTemplatedStateExternalObject(List<ITechObjectsLink> links, Dictionary<int, TechObjectVariativeData> parentInfo, CancellationToken cancellationToken)
         {
             // Every link starts as STATE_UNDEF, so the result always has one entry per link, and
             // the later result[link.Id] lookups never miss. Add throws if two links share an Id.
@@ -96,7 +96,7 @@ namespace Welletec.Vertical.Core.Loodsman
                         }).ToList() },
                     cancellationToken);
 
-            List<CheckUniqueNameOutputDto> allPreviosParentsVersions = new();
+            List<CheckUniqueNameOutputDto> allPreviousParentsVersions = new();
             foreach (ITechObject parent in links.Select(link => link.Object1))
             {
                 var parentSource = parentsVersionsSource.FirstOrDefault(item => item.ProductName == parent.Name && item.TypeName == parent.Type.Name);
@@ -121,26 +121,26 @@ namespace Welletec.Vertical.Core.Loodsman
                     }
 
                     if (parentVersions.Count > 0) {
-                        allPreviosParentsVersions.AddRange(parentVersions);
+                        allPreviousParentsVersions.AddRange(parentVersions);
                     }
                 }
             }
 
-            if (allPreviosParentsVersions.Count == 0)
+            if (allPreviousParentsVersions.Count == 0)
             {
                 return result;
             }
 
-            var parentsIds = string.Join(',', allPreviosParentsVersions.Select(parent => parent.IdVersion).Distinct());
+            var parentsIds = string.Join(',', allPreviousParentsVersions.Select(parent => parent.IdVersion).Distinct());
             var linksTypesIds = string.Join(',', links.Select(link => link.ObjectsTypesLink.LinkType.ExternalId).Distinct());
             // Fetches, in one request, every link of the given link types from all earlier parent
             // versions; ids are passed as comma-separated strings.
-            var allPreviosParentsLinks = await _Repository.LoodsmanClient.ObjectInfo.GetLinkedObjectsForObjectsAsync(parentsIds, linksTypesIds, false, cancellationToken);
-            if (allPreviosParentsLinks == null)
+            var allPreviousParentsLinks = await _Repository.LoodsmanClient.ObjectInfo.GetLinkedObjectsForObjectsAsync(parentsIds, linksTypesIds, false, cancellationToken);
+            if (allPreviousParentsLinks == null)
             {
                 return result;
             }
-            var linksIds = allPreviosParentsLinks.Select(link => link.IdLink).ToList();
+            var linksIds = allPreviousParentsLinks.Select(link => link.IdLink).ToList();
             linksIds.AddRange(links.Select(link => link.Id));
             var openedLinks = string.Join(',', linksIds.Distinct());
             // Both the earlier links and the current ones are loaded before reading attribute
@@ -159,7 +159,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 // Reverse walks from the newest earlier version to the oldest, so the first match
                 // is the state closest to the current parent. Matching is by product name only,
                 // not by type name.
-                var parentsVersionsOfLink = allPreviosParentsVersions.Where(item => item.Product == link.Object1.Name).Reverse();
+                var parentsVersionsOfLink = allPreviousParentsVersions.Where(item => item.Product == link.Object1.Name).Reverse();
                 if (parentsVersionsOfLink.Any())
                 {
                     var origLinkId = attrValuesOfLinks.FirstOrDefault(item => item.IdLink == link.Id)?.Value;
@@ -167,11 +167,11 @@ namespace Welletec.Vertical.Core.Loodsman
                     {
                         foreach (var parentVersion in parentsVersionsOfLink)
                         {
-                            var previosParentsLinks = allPreviosParentsLinks.Where(item => item.IdParent == parentVersion.IdVersion).Select(item => item.IdLink);
+                            var previousParentsLinks = allPreviousParentsLinks.Where(item => item.IdParent == parentVersion.IdVersion).Select(item => item.IdLink);
                             // An earlier link is taken as the predecessor of this link when both
                             // carry the same original-link attribute value and the earlier link
                             // belongs to that parent version.
-                            var origTemplatedLinkId = attrValuesOfLinks.FirstOrDefault(item => item.Value == origLinkId && previosParentsLinks.Contains(item.IdLink))?.IdLink;
+                            var origTemplatedLinkId = attrValuesOfLinks.FirstOrDefault(item => item.Value == origLinkId && previousParentsLinks.Contains(item.IdLink))?.IdLink;
                             if (origTemplatedLinkId != null)
                             {
                                 // The state is read from the current parent's data under the

@@ -246,11 +246,11 @@ namespace Welletec.Vertical.Core.Loodsman
 
             // The technology itself is left out of the state check, so its own state cannot block
             // the operation.
-            var objectssTemplatedStates = await GetObjectsTemplatedStates(links
+            var objectsTemplatedStates = await GetObjectsTemplatedStates(links
                 .Where(item => item.Object2.Id != technology.Id)
                 .ToList(), cancellationToken);
 
-            var result = objectssTemplatedStates.Values.All(item => allowedTemplatedStates.Contains(item));
+            var result = objectsTemplatedStates.Values.All(item => allowedTemplatedStates.Contains(item));
             if (result)
             {
                 return await _Repository.Objects.CreateVersion(obj, links, versionSegmentIndexToIncrease, cancellationToken);
@@ -464,7 +464,7 @@ namespace Welletec.Vertical.Core.Loodsman
             if (originalLinkId == null)
                 throw new InvalidOperationException(Resources.NotFoundOriginalLinkForRestoreObject);
 
-            var actualLinks = await GetTechlonogiesActualLinksExternal(link, variativeTechnology, cancellationToken);
+            var actualLinks = await GetTechnologiesActualLinksExternal(link, variativeTechnology, cancellationToken);
 
             if (actualLinks?.Item1 == null)
                 throw new InvalidOperationException(Resources.NotFoundActualVersionOfOriginalObject);

@@ -228,7 +228,7 @@ internal partial class DataSourceBuilder
 	}
 	/// <summary>
 	/// Packs the int into the first 4 bytes of an otherwise zero GUID and prints it as 32 hex
-	/// digits without dashes, so a family id becomes a string SourceId; StringToIndId reverses it.
+	/// digits without dashes, so a family id becomes a string SourceId; StringToIntId reverses it.
 	/// </summary>
 	private static string IntIdToString(int id)
 	{
@@ -236,7 +236,7 @@ internal partial class DataSourceBuilder
 		BitConverter.GetBytes(id).CopyTo(bytes, 0);
 		return new Guid(bytes).ToString("N");
 	}
-	private static int StringToIndId(string id)
+	private static int StringToIntId(string id)
 	{
 		// An unparsable id falls back to Guid.Empty, so it maps to 0 and can match an object whose
 		// FamilyId is 0.
@@ -624,7 +624,7 @@ internal partial class DataSourceBuilder
 				{
 					// Finds the tree node whose SourceId decodes to the original's family id; this
 					// is a linear scan over the tree for each Different object.
-					var parent = tree.FirstOrDefault(obj => StringToIndId(obj.SourceId) == templateObject.FamilyId);
+					var parent = tree.FirstOrDefault(obj => StringToIntId(obj.SourceId) == templateObject.FamilyId);
 					if (parent != null)
 					{
 						child.Attributes.Add(new("TechTemplateOriginalSourceId", new StringValue { Value = parent.SourceId }));

@@ -194,10 +194,10 @@ namespace Welletec.Vertical.Reports.Builder
 
                     if (String.IsNullOrEmpty(baseReportName)) continue;
 
-                    var basesReportEntry = await repository.GetByName(baseReportName, cancellationToken);
-                    if (basesReportEntry is null) continue;
+                    var baseReportEntry = await repository.GetByName(baseReportName, cancellationToken);
+                    if (baseReportEntry is null) continue;
 
-                    var baseReportDocument = await GetMergedDocument(basesReportEntry, cancellationToken);
+                    var baseReportDocument = await GetMergedDocument(baseReportEntry, cancellationToken);
                     
                     // A missing base document or an out-of-range page index leaves the page
                     // unchanged.

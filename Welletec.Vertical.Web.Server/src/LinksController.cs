@@ -222,18 +222,18 @@ internal class LinksController : ControllerBase
         {
             return Problem(string.Empty, statusCode: StatusCodes.Status404NotFound);
         }
-        IReadOnlyList<ITechObjectsLinkAttribute> atrs;
+        IReadOnlyList<ITechObjectsLinkAttribute> attributes;
         // A null or empty name list means all attributes of the link are returned.
         if (attributesNames == null || attributesNames.Count == 0)
         {
-            atrs = await objLink.Attributes.GetAll(cancellationToken);
+            attributes = await objLink.Attributes.GetAll(cancellationToken);
         }
         else
         {
-            atrs = await objLink.Attributes.GetByNames(attributesNames, cancellationToken);
+            attributes = await objLink.Attributes.GetByNames(attributesNames, cancellationToken);
         }
 
-        return Ok(atrs.Select(item => item.ToDto()));
+        return Ok(attributes.Select(item => item.ToDto()));
     }
 
     [HttpPost("links/{id:int}/attributes/update-by-name")]

@@ -53,8 +53,8 @@ namespace Welletec.Vertical.Web.Server
             {
                 return Problem(detail: NotFoundLinkEntryById, statusCode: StatusCodes.Status404NotFound);
             }
-            var attribytes = await linkEntry.Attributes.GetAll(cancellationToken);
-            return Ok(attribytes.Select(item => item.ToDto()));
+            var attributes = await linkEntry.Attributes.GetAll(cancellationToken);
+            return Ok(attributes.Select(item => item.ToDto()));
         }
 
         /// <summary>

@@ -341,7 +341,7 @@ namespace Welletec.Vertical.Web.Server
                     return Problem(Resources.NotFoundObjectById, statusCode: 404);
                 }
 
-                FillScructureByTemplateHelper helper = new FillScructureByTemplateHelper(_Repository);
+                FillStructureByTemplateHelper helper = new FillStructureByTemplateHelper(_Repository);
                 try
                 {
                     // Both validations run concurrently. Any exception from either becomes a 422

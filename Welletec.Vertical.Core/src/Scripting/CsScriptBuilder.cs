@@ -98,7 +98,7 @@ namespace Welletec.Vertical.Core.Scripting
                 var classCode = CsSourceCodeTemplates.Class;
                 classCode = classCode.Replace("{Namespace}", assemblyName);
                 classCode = classCode.Replace("{ClassName}", cls.Name);
-                classCode = classCode.Replace("{ClassMemebers}", sb.ToString());
+                classCode = classCode.Replace("{ClassMembers}", sb.ToString());
                 File.WriteAllText(Path.Combine(sourcesPath, cls.Name + ".cs"), classCode);
             });
             File.WriteAllText(Path.Combine(sourcesPath, "AssemblyInfo.cs"), CsSourceCodeTemplates.ProjectAssemblyInfo);

@@ -321,7 +321,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
 
             await RunStep(10, async () =>
             {
-                await FillPolinomBindingData(model, cancellationToken);
+                await FillPolynomBindingData(model, cancellationToken);
             }, cancellationToken);
 
             await RunStep(11, async () =>
@@ -702,7 +702,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
                 if (defaultState is null)
                     continue;
 
-                var npermissionsSet = CreatePermissionsSet(await _LoodsmanClient!.ConfMetadata.GetTypeStateAclAsync(new GetTypeStateACLInputDto
+                var permissionsSet = CreatePermissionsSet(await _LoodsmanClient!.ConfMetadata.GetTypeStateAclAsync(new GetTypeStateACLInputDto
                 {
                     TypeName = loodsmanType.Name,
                     StateName = defaultState.Name,
@@ -710,14 +710,14 @@ namespace Welletec.Vertical.Web.Administration.Actions
 
                 // The other states of a type are read only when its default state gives at least
                 // one permission.
-                if (npermissionsSet.Any())
+                if (permissionsSet.Any())
                 {
                     result.Add(new TechObjectTypeStateDto
                     {
                         Id = 0,
                         ObjectTypeId = loodsmanType.Id,
                         StateTypeId = defaultState.Id,
-                        Permissions = npermissionsSet
+                        Permissions = permissionsSet
                     });
 
                     // The default state is excluded because it was already added above.
@@ -732,20 +732,20 @@ namespace Welletec.Vertical.Web.Administration.Actions
                             {
                                 try
                                 {
-                                    var npermissionsSet = CreatePermissionsSet(await _LoodsmanClient!.ConfMetadata.GetTypeStateAclAsync(new GetTypeStateACLInputDto
+                                    var permissionsSet = CreatePermissionsSet(await _LoodsmanClient!.ConfMetadata.GetTypeStateAclAsync(new GetTypeStateACLInputDto
                                     {
                                         TypeName = loodsmanType.Name,
                                         StateName = typeState.Name,
                                     }, cancellationToken), loodsmanAllRoles);
 
-                                    if (npermissionsSet.Any())
+                                    if (permissionsSet.Any())
                                     {
                                         var perm = new TechObjectTypeStateDto
                                         {
                                             Id = 0,
                                             ObjectTypeId = loodsmanType.Id,
                                             StateTypeId = typeState.Id,
-                                            Permissions = npermissionsSet
+                                            Permissions = permissionsSet
                                         };
                                         // The tasks run concurrently and all add to the same list,
                                         // so the lock serialises the additions.
@@ -855,7 +855,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
             return customData;
         }
 
-        private async Task FillPolinomBindingData(TechModelDto model, CancellationToken cancellationToken)
+        private async Task FillPolynomBindingData(TechModelDto model, CancellationToken cancellationToken)
         {
             var bindingData = await _LoodsmanClient!.ExternalObjects.GetTypesAssociationsAsync(cancellationToken);
             if (bindingData is null)

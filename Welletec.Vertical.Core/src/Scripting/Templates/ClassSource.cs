@@ -2,6 +2,6 @@ namespace {Namespace}
 {
     public static class {ClassName}
     {
-{ClassMemebers}
+{ClassMembers}
     }
 }

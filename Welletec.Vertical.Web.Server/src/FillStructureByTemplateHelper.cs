@@ -15,7 +15,7 @@ namespace Welletec.Vertical.Web.Server;
 /// Copies operations from a template technology into a target object, then records the target's
 /// dependency on the template.
 /// </summary>
-internal class FillScructureByTemplateHelper
+internal class FillStructureByTemplateHelper
 {
 	private readonly ITechDataRepository _Repository;
 
@@ -40,7 +40,7 @@ internal class FillScructureByTemplateHelper
 	[TechConstant]
 	private readonly string _COMMON_TECHNOLOGY_WORKSHOP_LINK_TYPE = string.Empty;
 
-	public FillScructureByTemplateHelper(ITechDataRepository repository)
+	public FillStructureByTemplateHelper(ITechDataRepository repository)
 	{
 		_Repository = repository;
 		// Fills the [TechConstant] fields from model constants; until then they are empty strings.
