@@ -157,18 +157,18 @@ namespace Welletec
 			result.Add(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)!);
 
 			// Вычисляем путь к каталогу установки
-			var codPath = Environment.GetEnvironmentVariable("WELLETEC_INSTALL_PATH", EnvironmentVariableTarget.Machine);
+			var installPath = Environment.GetEnvironmentVariable("WELLETEC_INSTALL_PATH", EnvironmentVariableTarget.Machine);
 			// The machine-level variable takes precedence over the process environment.
-			if (string.IsNullOrEmpty(codPath))
-				codPath = Environment.GetEnvironmentVariable("WELLETEC_INSTALL_PATH");
-			if (string.IsNullOrEmpty(codPath))
+			if (string.IsNullOrEmpty(installPath))
+				installPath = Environment.GetEnvironmentVariable("WELLETEC_INSTALL_PATH");
+			if (string.IsNullOrEmpty(installPath))
 			{
 				var thisLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				if (string.IsNullOrEmpty(thisLocation))
 					return result;
 				// Without the variable, the parent of this assembly's folder is used, e.g.
 				// C:\X\Vertical gives C:\X.
-				codPath = Path.GetFullPath(Path.Combine(thisLocation, ".."));
+				installPath = Path.GetFullPath(Path.Combine(thisLocation, ".."));
 			}
 
 			// Ищем следующие расположения:
@@ -181,29 +181,29 @@ namespace Welletec
 			// - Polynom/Bin/Client/net8.0
 			// - Polynom/Bin/Client/net8.0/{Culture};
 			// - Vertical.
-			result.Add(Path.Combine(codPath, "Commons", "net8.0"));
+			result.Add(Path.Combine(installPath, "Commons", "net8.0"));
 			// Both the full culture name and the language code are probed, e.g. ru-RU and then ru.
-			result.Add(Path.Combine(codPath, "Commons", "net8.0", CultureInfo.CurrentUICulture.Name));
-			result.Add(Path.Combine(codPath, "Commons", "net8.0", CultureInfo.CurrentUICulture.TwoLetterISOLanguageName));
+			result.Add(Path.Combine(installPath, "Commons", "net8.0", CultureInfo.CurrentUICulture.Name));
+			result.Add(Path.Combine(installPath, "Commons", "net8.0", CultureInfo.CurrentUICulture.TwoLetterISOLanguageName));
 			if (Environment.Is64BitProcess)
-				result.Add(Path.Combine(codPath, "Commons", "net8.0", "x64"));
+				result.Add(Path.Combine(installPath, "Commons", "net8.0", "x64"));
 			else
-				result.Add(Path.Combine(codPath, "Commons", "net8.0", "x86"));
+				result.Add(Path.Combine(installPath, "Commons", "net8.0", "x86"));
 			// The native folders are added only on Windows and only when the runtimes folder
 			// exists.
-			if (Directory.Exists(Path.Combine(codPath, "Commons", "net8.0", "runtimes")) && RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+			if (Directory.Exists(Path.Combine(installPath, "Commons", "net8.0", "runtimes")) && RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
 			{
 				if (Environment.Is64BitProcess)
-					result.Add(Path.Combine(codPath, "Commons", "net8.0", "runtimes", "win-x64", "native"));
+					result.Add(Path.Combine(installPath, "Commons", "net8.0", "runtimes", "win-x64", "native"));
 				else
-					result.Add(Path.Combine(codPath, "Commons", "net8.0", "runtimes", "win-x86", "native"));
+					result.Add(Path.Combine(installPath, "Commons", "net8.0", "runtimes", "win-x86", "native"));
 			}
-			result.Add(Path.Combine(codPath, @"Polynom\Bin\Client\net8.0"));
-			result.Add(Path.Combine(codPath, @"Polynom\Bin\Client\net8.0", CultureInfo.CurrentUICulture.Name));
+			result.Add(Path.Combine(installPath, @"Polynom\Bin\Client\net8.0"));
+			result.Add(Path.Combine(installPath, @"Polynom\Bin\Client\net8.0", CultureInfo.CurrentUICulture.Name));
 			// This uses the three-letter code, e.g. "rus", whereas Commons uses the two-letter
 			// code.
-			result.Add(Path.Combine(codPath, @"Polynom\Bin\Client\net8.0", CultureInfo.CurrentUICulture.ThreeLetterISOLanguageName));
-			result.Add(Path.Combine(codPath, @"Vertical"));
+			result.Add(Path.Combine(installPath, @"Polynom\Bin\Client\net8.0", CultureInfo.CurrentUICulture.ThreeLetterISOLanguageName));
+			result.Add(Path.Combine(installPath, @"Vertical"));
 
 			return result;
 		}

@@ -118,8 +118,8 @@ internal class TechBatchOperations : ITechBatchOperations
         bool isCheckAttributeCanChange = false;
         if (rootObject.IsInstanceOf(_COMMON_TECHNOLOGY_TYPE))
         {
-            var by = (await rootObject.Repository.TemplateManager.GetTechnologiesTemplatedTypes([rootObject], cancellationToken)).FirstOrDefault();
-            isCheckAttributeCanChange = by == TechTemplatedType.AttributesFields;
+            var templatedType = (await rootObject.Repository.TemplateManager.GetTechnologiesTemplatedTypes([rootObject], cancellationToken)).FirstOrDefault();
+            isCheckAttributeCanChange = templatedType == TechTemplatedType.AttributesFields;
         }
 
         // Numerators that are passed in but not enabled on the root object are skipped without any

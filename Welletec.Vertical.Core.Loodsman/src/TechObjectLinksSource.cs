@@ -116,8 +116,8 @@ internal class TechObjectLinksSource : ITechObjectLinksSource
                 double? maxQuantity = objectsTypeLink.IsQuantity
                                       ? generalDataSource?.FirstOrDefault(item => item.Id == id)?.MaxQuantity
                                       : null;
-                bool quantityIsSet = false;
-                result.Add(new TechObjectsLink(item.IdLink, linkObject, linkSubject, objectsTypeLink, quantityIsSet, maxQuantity, _Repository));
+                bool isExternal = false;
+                result.Add(new TechObjectsLink(item.IdLink, linkObject, linkSubject, objectsTypeLink, isExternal, maxQuantity, _Repository));
             }
         }
 
@@ -146,11 +146,10 @@ internal class TechObjectLinksSource : ITechObjectLinksSource
         // link has already been created on the server.
         var objectsTypeLink = _Repository.Model.ObjectsTypesLinks.Find(object1.Type, object2.Type, linkType, TechObjectsTypesLinkDirection.HierarchyDown).First();
         double? maxQuantity = null;
-        bool quantityIsSet = false;
+        bool isExternal = false;
 
-        // A freshly created link always starts with no maximum quantity and with its quantity
-        // marked as not set.
-        return new TechObjectsLink(id, new TechObject(object1.ToDto(), null, _Repository), new TechObject(object2.ToDto(), id, _Repository), objectsTypeLink, quantityIsSet, maxQuantity, _Repository);
+        // A freshly created link always starts with no maximum quantity and as not external.
+        return new TechObjectsLink(id, new TechObject(object1.ToDto(), null, _Repository), new TechObject(object2.ToDto(), id, _Repository), objectsTypeLink, isExternal, maxQuantity, _Repository);
     }
 
     public async Task<IReadOnlyList<ITechObjectsLink>> GetAllRecursive(CancellationToken cancellationToken)

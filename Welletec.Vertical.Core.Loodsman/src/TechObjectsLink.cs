@@ -221,13 +221,13 @@ namespace Welletec.Vertical.Core.Loodsman
             await Repository.BatchOperations.UpdateLinksAttributes(newAttributes, cancellationToken);
 
             // Links are sorted by their new positions and passed in that order to renumbering.
-            var tasks = links.Where(item => attributeDict.ContainsKey(item.Id)).Select(item => (link:item, attributeValue: attributeDict[item.Id])).OrderBy(tuple => tuple.attributeValue).ToList();
+            var orderedLinks = links.Where(item => attributeDict.ContainsKey(item.Id)).Select(item => (link:item, attributeValue: attributeDict[item.Id])).OrderBy(tuple => tuple.attributeValue).ToList();
             // links[0] is reached only after curLinkAttribute was found in these links'
             // attributes, so the list is not empty here.
             var numerators = Repository.Model.Numerators.GetSuitableNumerators(links[0].Object1.Type);
             if (numerators != null && numerators.Count > 0)
             {
-                await Repository.BatchOperations.RenumerateLinks(tasks.Select(item => item.link)
+                await Repository.BatchOperations.RenumerateLinks(orderedLinks.Select(item => item.link)
                     .ToList(), numerators, cancellationToken);
             }
 

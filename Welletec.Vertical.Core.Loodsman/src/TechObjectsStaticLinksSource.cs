@@ -131,14 +131,14 @@ namespace Welletec.Vertical.Core.Loodsman
 
             var loodsmanDirections = ConvertDirectionToList(direction);
             var ids = string.Join(",", objects.Select(item => item.Id));
-            var lnks = string.Join(",", linkTypes.Select(item => item.ExternalId.ToString()));
+            var linkTypeIds = string.Join(",", linkTypes.Select(item => item.ExternalId.ToString()));
 
             var tasks = new List<Task<TechObjectsLink>>();
             foreach (var directionInverse in loodsmanDirections)
             {
                 // The directions are queried one after another. Only the per-link conversion below
                 // runs in parallel.
-                var linkedObjects = await Repository.LoodsmanClient.ObjectInfo.GetLinkedObjectsForObjectsAsync(ids, lnks, directionInverse, cancellationToken);
+                var linkedObjects = await Repository.LoodsmanClient.ObjectInfo.GetLinkedObjectsForObjectsAsync(ids, linkTypeIds, directionInverse, cancellationToken);
 
                 if (linkedObjects is null)
                 {
@@ -251,13 +251,13 @@ namespace Welletec.Vertical.Core.Loodsman
             return (await Task.WhenAll(loodsmanDirections.Select(async (loodsmanDirection) =>
                 {
                     var linkedObjects = await loodsmanClient.ObjectInfo.GetLinkedObjects2Async(techObject.Id, linkName, loodsmanDirection, false, false, cancellationToken);
-                    var linksIds = linkedObjects.Where(item => item.LinkId > 0).Select(item => item.TypeId).ToList();
+                    var typeIds = linkedObjects.Where(item => item.LinkId > 0).Select(item => item.TypeId).ToList();
 
-                    // This matches model link types by Id against the TypeId values of the
-                    // returned rows.
-                    var links = Repository.Model.ObjectsTypes.Where(link => linksIds.Contains(link.ExternalId)).ToList();
+                    // This matches model object types by ExternalId against the TypeId values of
+                    // the returned rows.
+                    var linkedObjectTypes = Repository.Model.ObjectsTypes.Where(type => typeIds.Contains(type.ExternalId)).ToList();
 
-                    return links.Any(link => IsInstanceOf(link.Id, typeName));
+                    return linkedObjectTypes.Any(type => IsInstanceOf(type.Id, typeName));
                 })))
                 .Any(hasMatchingLinks => hasMatchingLinks);
         }

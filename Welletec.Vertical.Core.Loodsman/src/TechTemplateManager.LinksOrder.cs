@@ -222,14 +222,13 @@ namespace Welletec.Vertical.Core.Loodsman
 
         private static bool DeleteDataInListByKey(List<KeyValuePair<int, int>> targetList, int key)
         {
-            // Despite its name, removed holds the pairs that remain; a shorter list means at least
-            // one pair with the key was found.
-            var removed = targetList.Where(pair => pair.Key != key).ToList();
+            // A shorter list of remaining pairs means at least one pair with the key was found.
+            var remaining = targetList.Where(pair => pair.Key != key).ToList();
 
-            if (removed.Count < targetList.Count)
+            if (remaining.Count < targetList.Count)
             {
                 targetList.Clear();
-                targetList.AddRange(removed);
+                targetList.AddRange(remaining);
                 return true;
             }
 

@@ -94,12 +94,12 @@ namespace Welletec.Vertical.Core.Loodsman
 
             if (basePath != null)
             {
-                foreach (var add in paths.Where(item => item != basePath))
+                foreach (var otherPath in paths.Where(item => item != basePath))
                 {
                     // Other paths reaching the same child through the same link type are relinked
                     // to the copy as well. Otherwise the other occurrences would keep pointing at
                     // the unchanged object.
-                    var changeLink = add.FirstOrDefault(item => item.Object2.Id == link.Object2.Id);
+                    var changeLink = otherPath.FirstOrDefault(item => item.Object2.Id == link.Object2.Id);
                     if (changeLink != null && changeLink.Id != link.Id && changeLink.ObjectsTypesLink.LinkType.Id == link.ObjectsTypesLink.LinkType.Id)
                     {
                         //Создаем связь с родителем
@@ -166,9 +166,9 @@ namespace Welletec.Vertical.Core.Loodsman
 
                 if (basePath != null)
                 {
-                    foreach (var act in paths.Where(item => item != basePath))
+                    foreach (var otherPath in paths.Where(item => item != basePath))
                     {
-                        var excludeLink = act.FirstOrDefault(item => item.Object2.Id == link.Object2.Id);
+                        var excludeLink = otherPath.FirstOrDefault(item => item.Object2.Id == link.Object2.Id);
                         if (excludeLink != null && excludeLink.Id != link.Id && excludeLink.ObjectsTypesLink.LinkType.Id == link.ObjectsTypesLink.LinkType.Id)
                         {
                             //Устанавливаем данные в исключаемые дочерние объекты в карточке

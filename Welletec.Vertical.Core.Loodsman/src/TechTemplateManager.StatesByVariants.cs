@@ -31,14 +31,14 @@ namespace Welletec.Vertical.Core.Loodsman
                 });
             }
 
-            // The first requested variant is loaded as the prototype; with an empty list
+            // The first requested variant is loaded and its prototype found; with an empty list
             // FirstOrDefault yields 0, and every early return hands back the all-Undefined defaults.
-            ITechObject? prototypeTechnology = await _Repository.Objects.GetById(variantsIds.FirstOrDefault(), cancellationToken);
+            ITechObject? variativeTechnology = await _Repository.Objects.GetById(variantsIds.FirstOrDefault(), cancellationToken);
+            if (variativeTechnology == null) { return result; }
+
+            var prototypeTechnology = await GetPrototypeTechnology(variativeTechnology, cancellationToken);
+
             if (prototypeTechnology == null) { return result; }
-
-            var currentVariantTechnology = await GetPrototypeTechnology(prototypeTechnology, cancellationToken);
-
-            if (currentVariantTechnology == null) { return result; }
 
             ICollection<GetFullTreeOutputDto>? fullTree = null;
             string? loodsmanCheckout = null;
@@ -63,7 +63,7 @@ namespace Welletec.Vertical.Core.Loodsman
                 // Runs inside the temporary checkout when one was made, so the tree reflects that
                 // checkout; the checkout is cancelled in the finally block whether or not this
                 // call succeeds.
-                fullTree = await _Repository.LoodsmanClient.ObjectInfo.GetFullTreeAsync(currentVariantTechnology.Id.ToString(), 0, cancellationToken);
+                fullTree = await _Repository.LoodsmanClient.ObjectInfo.GetFullTreeAsync(prototypeTechnology.Id.ToString(), 0, cancellationToken);
             }
             finally
             {

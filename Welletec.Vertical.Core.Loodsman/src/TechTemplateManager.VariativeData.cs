@@ -266,25 +266,25 @@ namespace Welletec.Vertical.Core.Loodsman
             }
 
 
-            var listIds = new List<GetFullTreeOutputDto>();
+            var subtreeNodes = new List<GetFullTreeOutputDto>();
             // The walk starts at the node whose child id equals the external id of the original,
             // which must parse as an int.
             var root = allNodes.FirstOrDefault(item => item.IdChild == originalChildObj.Id);
             if (root != null)
-                listIds.Add(root);
+                subtreeNodes.Add(root);
 
-            // Breadth-first walk: listIds grows while it is being iterated, so every descendant
+            // Breadth-first walk: subtreeNodes grows while it is being iterated, so every descendant
             // reachable from the root is collected. Nodes set to -1 above have no parent match and
             // are not reached through their own id.
-            for (int i = 0; i < listIds.Count; i++)
+            for (int i = 0; i < subtreeNodes.Count; i++)
             {
-                var node = listIds[i];
+                var node = subtreeNodes[i];
                 var subnodes = allNodes.Where(item => item.IdParent == node.IdChild);
                 if (subnodes.Any())
-                    listIds.AddRange(subnodes);
+                    subtreeNodes.AddRange(subnodes);
             }
 
-            var dataListN = await GetObjectsVariativeData(listIds.Select(item => item.IdChild).ToList(), cancellationToken);
+            var dataListN = await GetObjectsVariativeData(subtreeNodes.Select(item => item.IdChild).ToList(), cancellationToken);
             if (dataListN == null)
                 return;
 

@@ -56,15 +56,15 @@ namespace Welletec.Vertical.Core.Loodsman
 
                     foreach (var confObjs in confVariant)
                     {
-                        var tst = variativeLinks
+                        var variativeLink = variativeLinks
                             .FirstOrDefault(item => item.Object2.Id == confObjs.VersionId);
 
-                        if (tst != null)
+                        if (variativeLink != null)
                         {
                             await _Repository.LoodsmanClient.ObjectConfiguration.AddMemberToChangeVariantAsync(new AddMemberToChangeVariantInputDto
                             {
                                 ChangeVariantId = changeVariantId,
-                                LinkId = tst.Id
+                                LinkId = variativeLink.Id
                             }, cancellationToken);
                         }
                     }

@@ -95,9 +95,9 @@ internal partial class TechTemplateManager : ITechTemplateManager
     {
         var result = await GetOriginalObjects(new List<ITechObject> { variativeObj }, cancellationToken);
 
-        if (result != null && result.TryGetValue(variativeObj.Id, out var companion))
+        if (result != null && result.TryGetValue(variativeObj.Id, out var originalObject))
         {
-            return companion;
+            return originalObject;
         }
 
         return null;
@@ -128,10 +128,10 @@ internal partial class TechTemplateManager : ITechTemplateManager
             // original.
             if (data.Value.TemplatedState == TechObjectTemplatedStates.None)
             {
-                var by = variativeObjects.FirstOrDefault(item => item.Id == data.Key);
-                if (by != null)
+                var variativeObject = variativeObjects.FirstOrDefault(item => item.Id == data.Key);
+                if (variativeObject != null)
                 {
-                    result.Add(data.Key, by);
+                    result.Add(data.Key, variativeObject);
                 }
             }
         }
@@ -258,9 +258,9 @@ internal partial class TechTemplateManager : ITechTemplateManager
         }
 
         var linksIds = new List<int>();
-        foreach (var fed in await GetObjectsVariativeData(affectedObjects.Select(item => item.Id).ToList(), cancellationToken))
+        foreach (var variativeData in await GetObjectsVariativeData(affectedObjects.Select(item => item.Id).ToList(), cancellationToken))
         {
-            var ids = fed.ExternalChildrenStates
+            var ids = variativeData.ExternalChildrenStates
                          .Where(item => item.Value == TechObjectTemplatedStates.VariativeChild)
                          .Select(item => item.Key);
 

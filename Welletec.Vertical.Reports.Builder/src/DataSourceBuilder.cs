@@ -253,11 +253,11 @@ internal partial class DataSourceBuilder
 		if (!links.Any())
 			return Array.Empty<ITechObjectsLink>();
 		// Only the first element of each filter result is used as the link.
-		var v = repository.BatchOperations.FilterLinks(links, new[] { filter });
-		if (!v.Any())
+		var filteredLinks = repository.BatchOperations.FilterLinks(links, new[] { filter });
+		if (!filteredLinks.Any())
 			return Array.Empty<ITechObjectsLink>();
 
-		links = v.Select(item => item.Item1).ToList();
+		links = filteredLinks.Select(item => item.Item1).ToList();
 
 		if (await _Context.Repository.ObjectsConfigurations.GetUseCurrentConfiguration(cancellationToken))
 		{
@@ -624,11 +624,11 @@ internal partial class DataSourceBuilder
 				{
 					// Finds the tree node whose SourceId decodes to the original's family id; this
 					// is a linear scan over the tree for each Different object.
-					var parent = tree.FirstOrDefault(obj => StringToIntId(obj.SourceId) == templateObject.FamilyId);
-					if (parent != null)
+					var originalNode = tree.FirstOrDefault(obj => StringToIntId(obj.SourceId) == templateObject.FamilyId);
+					if (originalNode != null)
 					{
-						child.Attributes.Add(new("TechTemplateOriginalSourceId", new StringValue { Value = parent.SourceId }));
-						child.Attributes.Add(new("TechTemplateOriginalId", new StringValue { Value = parent.Id.ToString() }));
+						child.Attributes.Add(new("TechTemplateOriginalSourceId", new StringValue { Value = originalNode.SourceId }));
+						child.Attributes.Add(new("TechTemplateOriginalId", new StringValue { Value = originalNode.Id.ToString() }));
 					}
 				}
 			}

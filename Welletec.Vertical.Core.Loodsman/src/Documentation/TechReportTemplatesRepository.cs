@@ -105,8 +105,8 @@ namespace Welletec.Vertical.Core.Loodsman.Documentation
                 {
                     try
                     {
-                        var templateDto = await TechReportTemplatesRepositoryEntry.Load(template, cancellationToken);
-                        result.Add(templateDto);
+                        var entry = await TechReportTemplatesRepositoryEntry.Load(template, cancellationToken);
+                        result.Add(entry);
                     }
                     catch
                     {

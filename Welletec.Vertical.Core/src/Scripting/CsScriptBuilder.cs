@@ -311,14 +311,14 @@ namespace Welletec.Vertical.Core.Scripting
             if (string.IsNullOrEmpty(fileContent)) {
                 throw new ArgumentNullException(nameof(fileContent));
             }
-            var funcName = string.Empty;
+            var className = string.Empty;
             var ownerName = string.Empty;
             var objectName = string.Empty;
-            var objectAttribute = string.Empty;
-            var srcLine = 0;
-            var srcColumn = 0;
-            var mbLine = 0;
-            var mbColumn = 0;
+            var functionName = string.Empty;
+            var startLine = 0;
+            var startColumn = 0;
+            var endLine = 0;
+            var endColumn = 0;
             var codeFileLen = 0;
             // Ищем описание функции
             var descriptionClose = fileContent.LastIndexOf(END_DESCRIPTION, entry.StartPosition, StringComparison.Ordinal);
@@ -335,31 +335,31 @@ namespace Welletec.Vertical.Core.Scripting
                     var descriptionTokens = fileContent.Substring(descriptionOpen, descriptionClose - descriptionOpen).Trim().Split([Environment.NewLine], StringSplitOptions.None);
                     
                     if (descriptionTokens.Any()) {
-                        // The first written token goes to funcName, the second to objectName and
-                        // the third to objectAttribute.
-                        funcName = descriptionTokens[0];
+                        // The first written token goes to className, the second to objectName and
+                        // the third to functionName.
+                        className = descriptionTokens[0];
                     }
                     if (descriptionTokens.Length > 2) {
                         objectName = descriptionTokens[1];
-                        objectAttribute = descriptionTokens[2];
+                        functionName = descriptionTokens[2];
                         // A third token prefixed with the second plus "_" has that prefix removed.
                         // For example, with "type_5" and "type_5_x", the result is "x".
-                        if (!string.IsNullOrEmpty(objectName) && objectAttribute.StartsWith(objectName + "_")) {
-                            objectAttribute = objectAttribute.Substring(objectName.Length + 1);
+                        if (!string.IsNullOrEmpty(objectName) && functionName.StartsWith(objectName + "_")) {
+                            functionName = functionName.Substring(objectName.Length + 1);
                         }
                         // The owner is left empty when the two first tokens are equal.
-                        if (objectName != funcName) {
+                        if (objectName != className) {
                             ownerName = objectName;
                         }
                     }
                 }
                 var bodyLines = fileContent.Substring(codeFileLen).Split([Environment.NewLine], StringSplitOptions.None);
-                ConvertSymbolPosition(entry.StartPosition - codeFileLen, bodyLines, out srcLine, out srcColumn);
-                ConvertSymbolPosition(entry.EndPosition - codeFileLen, bodyLines, out mbLine, out mbColumn);
+                ConvertSymbolPosition(entry.StartPosition - codeFileLen, bodyLines, out startLine, out startColumn);
+                ConvertSymbolPosition(entry.EndPosition - codeFileLen, bodyLines, out endLine, out endColumn);
             }
             // Если так и не нашли, то далее ищем первую найденную функцию в файле
-            if (string.IsNullOrEmpty(funcName)) {
-                objectAttribute = fileContent.Substring(entry.StartPosition, entry.EndPosition - entry.StartPosition);
+            if (string.IsNullOrEmpty(className)) {
+                functionName = fileContent.Substring(entry.StartPosition, entry.EndPosition - entry.StartPosition);
                 var dsIdx = fileContent.IndexOf(START_DESCRIPTION);
                 if (dsIdx >= 0) {
                     dsIdx += START_DESCRIPTION.Length;
@@ -367,17 +367,17 @@ namespace Welletec.Vertical.Core.Scripting
                     // START_DESCRIPTION.
                     var descriptionTokens = fileContent.Substring(dsIdx, fileContent.IndexOf(END_DESCRIPTION) - dsIdx).Trim().Split([Environment.NewLine], StringSplitOptions.None); 
                     if (descriptionTokens.Any()) {
-                        funcName = descriptionTokens[0];
+                        className = descriptionTokens[0];
                     }
                     if (descriptionTokens.Length > 2) {
                         objectName = descriptionTokens[1];
-                        if (objectName != funcName) {
+                        if (objectName != className) {
                             ownerName = objectName;
                         }
                     }
                 }
             }  
-            return new ScriptCompilationLogEntry(entry.Code, funcName, ownerName, objectAttribute, srcLine, srcColumn, mbLine, mbColumn, entry.Message);
+            return new ScriptCompilationLogEntry(entry.Code, className, ownerName, functionName, startLine, startColumn, endLine, endColumn, entry.Message);
         }
 
         /// <summary>

@@ -61,11 +61,11 @@ namespace Welletec.Vertical.Core.Scripting
                 if (string.IsNullOrEmpty(name))
                     throw new InvalidOperationException("Не удалось определить наименование сборки со скриптами.");
 
-                // Everything after the first underscore becomes the namespace suffix, e.g.
-                // "Scripts_ru" gives "Welletec.Vertical.Scripts_ru"; with no underscore IndexOf
-                // returns -1 and the whole name is used.
-                var localizationName = name.Substring(name.IndexOf('_') + 1);
-                _Namespace = $"Welletec.Vertical.Scripts_{localizationName}";
+                // Everything after the first underscore, the build id the builder put into the
+                // assembly name, becomes the namespace suffix; with no underscore IndexOf returns -1
+                // and the whole name is used.
+                var buildId = name.Substring(name.IndexOf('_') + 1);
+                _Namespace = $"Welletec.Vertical.Scripts_{buildId}";
             }
             catch (Exception ex)
             {
