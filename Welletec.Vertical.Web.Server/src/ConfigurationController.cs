@@ -772,7 +772,7 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // Читаем произвольные данные
-            var result_customData = new Dictionary<string, string>();
+            var customData = new Dictionary<string, string>();
             parameter = childParameters.FirstOrDefault(item => item.Name == "CustomData");
             if (parameter != null && parameter.ValueType == ProfileParameterValueType.String)
             {
@@ -781,7 +781,7 @@ namespace Welletec.Vertical.Web.Server
               var data = JsonSerializer.Deserialize<Dictionary<string, string>>(parameter.GetValueAs<string>());
               if (data != null)
               {
-                result_customData = data;
+                customData = data;
               }
             }
 
@@ -792,7 +792,7 @@ namespace Welletec.Vertical.Web.Server
                          Location = location,
                          Thumbnail = thumbnail,
                          IsPinned = isPinned,
-                         CustomData = result_customData
+                         CustomData = customData
                        });
           }
         }

@@ -242,8 +242,8 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // The id comes from the JSON body as a bare number, not from the route.
-            var dto = model.ObjectsTypes.GetById(id);
-            if (dto == null)
+            var objectType = model.ObjectsTypes.GetById(id);
+            if (objectType == null)
             {
                 // An unknown id gives 404 with an empty detail, which is distinct from the 404 for
                 // a missing model.
@@ -251,7 +251,7 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // The DTO converts implicitly to an action result, which gives 200 just as Ok would.
-            return dto.ToDto();
+            return objectType.ToDto();
         }
 
         /// <summary>
@@ -281,14 +281,14 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // The type must exist. Unlike the link listing, an unknown id here gives 404.
-            var dto = model.ObjectsTypes.GetById(id);
-            if (dto == null)
+            var objectType = model.ObjectsTypes.GetById(id);
+            if (objectType == null)
             {
                 return Problem(detail: string.Empty, statusCode: StatusCodes.Status404NotFound);
             }
 
             // Only the attributes declared on this type are returned, in their stored order.
-            return Ok(dto.Attributes.Select(item => item.ToDto()).ToList());
+            return Ok(objectType.Attributes.Select(item => item.ToDto()).ToList());
         }
 
         /// <summary>
@@ -388,13 +388,13 @@ namespace Welletec.Vertical.Web.Server
 
             // The attribute id comes from the JSON body. An unknown id gives 404 with an empty
             // detail.
-            var dto = model.AttributesTypes.GetById(id);
-            if (dto == null)
+            var attributeType = model.AttributesTypes.GetById(id);
+            if (attributeType == null)
             {
                 return Problem(detail: string.Empty, statusCode: StatusCodes.Status404NotFound);
             }
 
-            return Ok(dto.ToDto());
+            return Ok(attributeType.ToDto());
         }
 
         #endregion
@@ -460,13 +460,13 @@ namespace Welletec.Vertical.Web.Server
 
             // The link type id comes from the JSON body. An unknown id gives 404 with an empty
             // detail.
-            var dto = model.LinksTypes.GetById(id);
-            if (dto == null)
+            var linkType = model.LinksTypes.GetById(id);
+            if (linkType == null)
             {
                 return Problem(detail: string.Empty, statusCode: StatusCodes.Status404NotFound);
             }
 
-            return Ok(dto.ToDto());
+            return Ok(linkType.ToDto());
         }
 
         #endregion
@@ -499,8 +499,8 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // Every link between object types in the model is returned, whichever types it joins.
-            var attributes = model.ObjectsTypesLinks.Select(item => item.ToDto()).ToList();
-            return Ok(attributes);
+            var typesLinks = model.ObjectsTypesLinks.Select(item => item.ToDto()).ToList();
+            return Ok(typesLinks);
         }
 
         /// <summary>
@@ -562,9 +562,9 @@ namespace Welletec.Vertical.Web.Server
             // The match depends on direction: "7:3:2" does not find a link stored with ObjectType1
             // = 3 and ObjectType2 = 7. If several links share all three ids, only the first in
             // model order is used.
-            var dto = model.ObjectsTypesLinks.FirstOrDefault(item => item.ObjectType1.Id == typeId1
+            var typesLink = model.ObjectsTypesLinks.FirstOrDefault(item => item.ObjectType1.Id == typeId1
                 && item.ObjectType2.Id == typeId2 && item.LinkType.Id == linkId);
-            if (dto == null)
+            if (typesLink == null)
             {
                 // All three numbers parsed, but no link matches them. This gives 404 with an empty
                 // detail.
@@ -572,7 +572,7 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // Only the attributes of the matched link are returned, in their stored order.
-            return Ok(dto.Attributes.Select(item => item.ToDto()).ToList());
+            return Ok(typesLink.Attributes.Select(item => item.ToDto()).ToList());
         }
 
         #endregion

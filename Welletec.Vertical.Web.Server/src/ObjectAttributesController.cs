@@ -297,10 +297,10 @@ public class ObjectAttributesController : ControllerBase
         if (!attributesTypes.Any())
             return Problem(Resources.ObjectDoesNotContainsExternalAttributes, statusCode: 404);
 
-        var filesResult = await obj.Attributes.FillExternalData(attributesTypes.Select(item => item.AttributeType.Name).ToList(), 
+        var fillResults = await obj.Attributes.FillExternalData(attributesTypes.Select(item => item.AttributeType.Name).ToList(), 
             data.Location, cancellationToken);
 
-        return Ok(filesResult.Select(ConvertDto));
+        return Ok(fillResults.Select(ConvertDto));
     }
 
 

@@ -481,8 +481,8 @@ public class ObjectChildrenController : ControllerBase
                 var child = link.Object2;
                 // The copy gets a link of the same link type as the source, and that link type
                 // must also join the new parent's type to the child's type.
-                var linkType = _Repository.Model.ObjectsTypesLinks.Find(parentObj.Type.Id, child.Type.Id, link.ObjectsTypesLink.LinkType.Id, TechObjectsTypesLinkDirection.ParentToChild)?.FirstOrDefault();
-                if (linkType is null)
+                var typesLink = _Repository.Model.ObjectsTypesLinks.Find(parentObj.Type.Id, child.Type.Id, link.ObjectsTypesLink.LinkType.Id, TechObjectsTypesLinkDirection.ParentToChild)?.FirstOrDefault();
+                if (typesLink is null)
                 {
                     resultDto.Link = null;
                     resultDto.ErrorsMessages.Add(string.Format(Resources.FailedToCreateObjectCopy, Resources.CannotAddLinkByThisTypeToObjects));
@@ -490,7 +490,7 @@ public class ObjectChildrenController : ControllerBase
                 }
                 else
                 {
-                    if (await CheckLinkedOperationForMarker(parentObj, linkType, cancellationToken))
+                    if (await CheckLinkedOperationForMarker(parentObj, typesLink, cancellationToken))
                     {
                         return Problem(Resources.CopyObjectRestrictedByModelSettings, statusCode: StatusCodes.Status422UnprocessableEntity);
                     }
@@ -607,13 +607,13 @@ public class ObjectChildrenController : ControllerBase
             return Problem(Resources.ThisLinkNotApplyToMovingObject, statusCode: StatusCodes.Status422UnprocessableEntity);
         }
 
-        var linkType = _Repository.Model.ObjectsTypesLinks.Find(parentObj.Type.Id, movingObj.Type.Id, oldLink.ObjectsTypesLink.LinkType.Id, TechObjectsTypesLinkDirection.ParentToChild)?.FirstOrDefault();
-        if (linkType is null)
+        var typesLink = _Repository.Model.ObjectsTypesLinks.Find(parentObj.Type.Id, movingObj.Type.Id, oldLink.ObjectsTypesLink.LinkType.Id, TechObjectsTypesLinkDirection.ParentToChild)?.FirstOrDefault();
+        if (typesLink is null)
         {
             return Problem(Resources.CannotAddLinkByThisTypeToObjects, statusCode: StatusCodes.Status422UnprocessableEntity);
         }
 
-        if (await CheckLinkedOperationForMarker(parentObj, linkType, cancellationToken))
+        if (await CheckLinkedOperationForMarker(parentObj, typesLink, cancellationToken))
         {
             return Problem(Resources.MoveObjectRestrictedByModelSettings, statusCode: StatusCodes.Status422UnprocessableEntity);
         }
@@ -621,7 +621,7 @@ public class ObjectChildrenController : ControllerBase
         var attributes = await oldLink.Attributes.GetAll(cancellationToken);
         // The new link is created before the old one is removed, so the object always has a parent
         // even if a later step fails.
-        var newLink = await parentObj.Links.Create(movingObj, linkType.LinkType, cancellationToken);
+        var newLink = await parentObj.Links.Create(movingObj, typesLink.LinkType, cancellationToken);
 
         try
         {
@@ -795,7 +795,7 @@ public class ObjectChildrenController : ControllerBase
 
         // Links whose id is not in the group map fall into a null group. Inside each group the
         // order is kept, and unset or non-positive orders go last.
-        result = result.GroupBy(group => groupDictionary.ContainsKey(group.LinkId) ? groupDictionary[group.LinkId] : null)
+        result = result.GroupBy(item => groupDictionary.ContainsKey(item.LinkId) ? groupDictionary[item.LinkId] : null)
             .SelectMany(group => group.OrderBy(item => item.Order > 0 ? item.Order : int.MaxValue)).ToList();
 
         // i is the next position to give out and runs across all groups together: an entry that
@@ -849,8 +849,8 @@ public class ObjectChildrenController : ControllerBase
             var filterLinksDictionary = filterLinks.ToDictionary(tuple => tuple.Item1.Id, tuple => tuple.Item1);
             // Links are renumbered in the new order of result, not in the order in which they were
             // stored.
-            var renumerateLinks = result.Where(tuple => filterLinksDictionary.ContainsKey(tuple.LinkId))
-                .Select(tuple => filterLinksDictionary[tuple.LinkId]).ToList();
+            var renumerateLinks = result.Where(item => filterLinksDictionary.ContainsKey(item.LinkId))
+                .Select(item => filterLinksDictionary[item.LinkId]).ToList();
 
             try
             {
@@ -890,9 +890,9 @@ public class ObjectChildrenController : ControllerBase
     /// <summary>
     /// Проверяет наличие у типа связи маркера блокировки связи ТТП с операцией.
     /// </summary>
-    private static bool CheckExistingTtpOperLinkLockMarker(ITechObjectsTypesLink linkType)
+    private static bool CheckExistingTtpOperLinkLockMarker(ITechObjectsTypesLink typesLink)
     {
-        return linkType.Markers.Any(t => t.Type.Name == "ttpOperLinkLock");
+        return typesLink.Markers.Any(t => t.Type.Name == "ttpOperLinkLock");
     }
 
     /// <summary>
@@ -913,7 +913,7 @@ public class ObjectChildrenController : ControllerBase
     /// <summary>
     /// Проверяет нужно ли блокировать создание (копирование/перемещение) объекта связанного с ПТО
     /// </summary>
-    private async Task<bool> CheckLinkedOperationForMarker(ITechObject parentObj, ITechObjectsTypesLink linkType, CancellationToken cancellationToken)
+    private async Task<bool> CheckLinkedOperationForMarker(ITechObject parentObj, ITechObjectsTypesLink typesLink, CancellationToken cancellationToken)
     {
         // The lock applies only when the parent is an operation that has template operation links
         // to other operations, and the link type carries the ttpOperLinkLock marker; with no
@@ -928,7 +928,7 @@ public class ObjectChildrenController : ControllerBase
                     .ToList();
 
             if (linkedOperationIds.Any() &&
-                CheckExistingTtpOperLinkLockMarker(linkType))
+                CheckExistingTtpOperLinkLockMarker(typesLink))
             {
                 return true;
             }

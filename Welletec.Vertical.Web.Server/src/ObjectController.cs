@@ -238,11 +238,11 @@ public class ObjectController : ControllerBase
 
                 result.SourceObject.TemplatedState = documentState;
 
-                var info = await link.Object2.ToStringAsync();
+                var displayName = await link.Object2.ToStringAsync();
                 // The object's own DTO name is kept when the string form is null or empty.
-                if (!string.IsNullOrEmpty(info))
+                if (!string.IsNullOrEmpty(displayName))
                 {
-                    result.SourceObject.DisplayName = info;
+                    result.SourceObject.DisplayName = displayName;
                 }
 
                 dtos.Add(result);
@@ -755,12 +755,12 @@ public class ObjectController : ControllerBase
             throw new InvalidOperationException(Resources.WrongDefaultVersionSegmentIndex);
         }
 
-        var modelIndex = await _Repository.CustomDataManager.GetModelCustomDataDictionary<int>(Guid.Parse("{9e9542a7-44ca-4237-8a98-38d2c655b240}"), cancellationToken);
+        var versionSegmentsQuantity = await _Repository.CustomDataManager.GetModelCustomDataDictionary<int>(Guid.Parse("{9e9542a7-44ca-4237-8a98-38d2c655b240}"), cancellationToken);
 
         // The requested default is used only when it does not exceed the model's limit; otherwise
         // the result stays 1. Example: default 3 with limit 2 gives 1, and default 2 with limit 2
         // gives 2.
-        if (defaultVersionSegmentIndex <= modelIndex)
+        if (defaultVersionSegmentIndex <= versionSegmentsQuantity)
         {
             result = defaultVersionSegmentIndex;
         }

@@ -274,20 +274,20 @@ namespace Welletec.Vertical.Web.Server
         {
             ModelStateDictionary validationErrors = new();
 
-            var parentType = _Repository.Model.ObjectsTypes.GetById(data.TypeId);
+            var objectType = _Repository.Model.ObjectsTypes.GetById(data.TypeId);
 
-            if (parentType is null)
+            if (objectType is null)
             {
                 validationErrors.AddModelError(nameof(data.TypeId), Resources.NotFoundTypeById);
                 return ValidationProblem(validationErrors);
             }
-            else if (!_Repository.Objects.CanCreate(parentType))
+            else if (!_Repository.Objects.CanCreate(objectType))
             {
                 validationErrors.AddModelError(nameof(data.TypeId), Resources.NoAccessToCreateObjectOfThisTypeInDefaultState);
                 return ValidationProblem(validationErrors);
             }
 
-            if (await _Repository.Objects.Exists(parentType, data.Name, cancellationToken))
+            if (await _Repository.Objects.Exists(objectType, data.Name, cancellationToken))
             {
                 validationErrors.AddModelError(nameof(data.Name), Resources.SimilarObjectAlreadyExistsInDatabase);
                 return ValidationProblem(validationErrors);

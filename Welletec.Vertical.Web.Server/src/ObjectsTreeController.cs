@@ -672,13 +672,13 @@ namespace Welletec.Vertical.Web.Server
         private async Task<Dictionary<int, int>> GetOrderValues(List<ITechObjectsLink> links, CancellationToken cancellationToken)
         {
             var order = new Dictionary<int, int>();
-            var value = _Repository.Model.AttributesTypes.GetByName(_POSITION_CONTROL_LINK_ATTR);
-            if (value is not null)
+            var positionAttributeType = _Repository.Model.AttributesTypes.GetByName(_POSITION_CONTROL_LINK_ATTR);
+            if (positionAttributeType is not null)
             {
-                var result = await _Repository.BatchOperations.GetLinksAttributesValues(links.Distinct().ToList(), value, cancellationToken);
-                if (result.Any())
+                var positionAttributes = await _Repository.BatchOperations.GetLinksAttributesValues(links.Distinct().ToList(), positionAttributeType, cancellationToken);
+                if (positionAttributes.Any())
                 {
-                    foreach (var item in result)
+                    foreach (var item in positionAttributes)
                         order.Add(item.Link.Id, (item.Value as IntegerValue)?.Value ?? 0);
                 }
             }

@@ -166,9 +166,9 @@ namespace Welletec.Vertical.Web.Server
 
             // The dictionary is keyed by object id. A non-string value maps to an empty string.
             // ToDictionary throws if the same object id appears twice.
-            var reportsAttrInt = await _Repository.BatchOperations.GetObjectsAttributesValues(reports, attrType, cancellationToken);
+            var reportsAttributeValues = await _Repository.BatchOperations.GetObjectsAttributesValues(reports, attrType, cancellationToken);
 
-            return reportsAttrInt.Select(attr => new KeyValuePair<int, string>(attr.Object.Id, attr.Value is ComplexValues.StringValue strValue
+            return reportsAttributeValues.Select(attr => new KeyValuePair<int, string>(attr.Object.Id, attr.Value is ComplexValues.StringValue strValue
                 ? strValue.Value : string.Empty)).ToDictionary();
         }
 

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.IdentityModel.Tokens;
 using Welletec.ComplexValues;
 using Welletec.Vertical.Core;
-using S = System.Collections.Generic;
 
 namespace Welletec.Vertical.Web.Server
 {
@@ -215,13 +214,13 @@ namespace Welletec.Vertical.Web.Server
                 return Problem(string.Empty, statusCode: 404);
             }
 
-            var objectType = await _Repository.Objects.GetById(id, cancellationToken);
-            if (objectType == null)
+            var technology = await _Repository.Objects.GetById(id, cancellationToken);
+            if (technology == null)
             {
                 return Problem(string.Empty, statusCode: 404);
             }
 
-            if (objectType.IsInstanceOf(_COMMON_TECHNOLOGY_TYPE) == false)
+            if (technology.IsInstanceOf(_COMMON_TECHNOLOGY_TYPE) == false)
             {
                 return Problem(Resources.ThisObjectIsNotTechnology, statusCode: 400);
             }
@@ -229,7 +228,7 @@ namespace Welletec.Vertical.Web.Server
             List<TechnologyDto> result = new List<TechnologyDto>();
 
             List<TechnologyDto> dtoList = await GetTechnologies(
-                new List<ITechObject> { objectType },
+                new List<ITechObject> { technology },
                 cancellationToken
             );
             TechnologyDto dto = dtoList[0];
@@ -240,13 +239,13 @@ namespace Welletec.Vertical.Web.Server
                 return result;
             }
 
-            ITechObject? techObject = objectType;
+            ITechObject? techObject = technology;
 
             // A single-templated technology is replaced by its prototype, so the parts listed are
             // those of the template it came from.
             if (dto.TemplatedType == TechTemplatedType.Single)
             {
-                techObject = await _Repository.TemplateManager.GetPrototypeTechnology(objectType, cancellationToken);
+                techObject = await _Repository.TemplateManager.GetPrototypeTechnology(technology, cancellationToken);
                 if (techObject == null)
                 {
                     return result;
@@ -380,7 +379,7 @@ namespace Welletec.Vertical.Web.Server
         [ProducesResponseType(typeof(ProblemDetails), 400)]
         [ProducesResponseType(typeof(ProblemDetails), 404)]
         [ProducesResponseType(typeof(ProblemDetails), 422)]
-        public async Task<ActionResult<S.IReadOnlyList<DeleteObjectResponseDto>>> UnlinkFromTemplate([FromRoute][Required]int id,
+        public async Task<ActionResult<IReadOnlyList<DeleteObjectResponseDto>>> UnlinkFromTemplate([FromRoute][Required]int id,
             [FromBody] bool deleteObjects, CancellationToken cancellationToken)
         {
             var obj = await _Repository.Objects.GetById(id, cancellationToken);
@@ -403,7 +402,7 @@ namespace Welletec.Vertical.Web.Server
             }
 
             List<int> linksIds = new List<int>();
-            List<int> technologiesIds = new List<int>();
+            List<int> templateLinkIds = new List<int>();
             var technologyOperationsLinks = new List<ITechObjectsLink>();
             var operations = await obj.Repository.ObjectsStaticLinks.Find(
                 obj,
@@ -433,7 +432,7 @@ namespace Welletec.Vertical.Web.Server
             }
 
             // These are the ids of the link records to the template, not the template objects.
-            technologiesIds.AddRange(objLinks.Select(link => link.Id));
+            templateLinkIds.AddRange(objLinks.Select(link => link.Id));
 
             var result = new List<DeleteObjectResponseDto>();
             // The steps run in this order: operation template links are removed first, then the
@@ -455,9 +454,9 @@ namespace Welletec.Vertical.Web.Server
                     ErrorsMessages = item.ErrorsMessages,
                 }).ToList();
             }
-            if (technologiesIds.Any())
+            if (templateLinkIds.Any())
             {
-                await _Repository.ObjectsLinks.DeleteByIds(technologiesIds, cancellationToken);
+                await _Repository.ObjectsLinks.DeleteByIds(templateLinkIds, cancellationToken);
             }
 
             return Ok(result);
@@ -670,10 +669,10 @@ namespace Welletec.Vertical.Web.Server
         {
             List<ITechObject> result = new List<ITechObject>();
 
-            var children = await parent.Links.GetAllByDirection(TechObjectsTypesLinkDirection.TargetObject, cancellationToken);
+            var childLinks = await parent.Links.GetAllByDirection(TechObjectsTypesLinkDirection.TargetObject, cancellationToken);
             // Only technology-to-operation and technology-to-workshop links count as structure.
             // Other outgoing links are ignored.
-            var allChildrenLinks = children
+            var allChildrenLinks = childLinks
                 .Where(item => item.IsInstanceOfAny(new[]
                 {
                     _COMMON_TECHNOLOGY_OPER_LINK_TYPE,
@@ -712,8 +711,8 @@ namespace Welletec.Vertical.Web.Server
                 .ThenBy(link => typesPriority.TryGetValue(link.Object2.Type.Id, out var priority) ? priority : int.MaxValue)
                 .ToList();
 
-            var children2 = sortedChildrenLinks.Select(link => link.Object2);
-            foreach (var child in children2)
+            var sortedChildren = sortedChildrenLinks.Select(link => link.Object2);
+            foreach (var child in sortedChildren)
             {
                 // Workshops and group operations are expanded depth-first in place, so their
                 // operations appear at the parent's position in the list.

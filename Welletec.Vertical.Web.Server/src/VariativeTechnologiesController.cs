@@ -383,8 +383,8 @@ namespace Welletec.Vertical.Web.Server
             }
             if (IsExternal(link.Object2))
             {
-                var indexes = await _Repository.TemplateManager.GetChangedExternalObjectsLinksId(link, cancellationToken);
-                if (indexes == null)
+                var changedLinkIds = await _Repository.TemplateManager.GetChangedExternalObjectsLinksId(link, cancellationToken);
+                if (changedLinkIds == null)
                 {
                     // An empty list is returned, not a 404, when there are no changed external
                     // links.
@@ -396,7 +396,7 @@ namespace Welletec.Vertical.Web.Server
                 {
                     SourceObject = link.Object2.ToDto()
                 };
-                return Ok(indexes.Select(item =>
+                return Ok(changedLinkIds.Select(item =>
                          {
                              treeItem.LinkId = item;
                              treeItem.Link = link.ToDto();
@@ -463,11 +463,10 @@ namespace Welletec.Vertical.Web.Server
             {
                 throw new UnprocessableEntityException(Resources.ThisObjectIsNotTechnology);
             }
-            // Casting -1 to the direction enum passes a value that is not a named member. The
-            // technology counts as a variant only when it has at least one link of the variant
-            // link type.
-            var templates = await technology.Links.Any(_PROTOTYPE_VARIATIVE_LINK_TYPE, (TechObjectsTypesLinkDirection)(-1), cancellationToken);
-            if (!templates)
+            // The technology counts as a variant only when it has at least one link of the variant
+            // link type in which it is the child.
+            var hasVariativeLinks = await technology.Links.Any(_PROTOTYPE_VARIATIVE_LINK_TYPE, TechObjectsTypesLinkDirection.Reverse, cancellationToken);
+            if (!hasVariativeLinks)
             {
                 throw new UnprocessableEntityException(Resources.TechnologyIsNotSingle);
             }
@@ -666,24 +665,24 @@ namespace Welletec.Vertical.Web.Server
             IReadOnlyList<ITechObjectsLink>? basePath = null;
             if (IsExternal(link.Object2))
             {
-                var _link = await _Repository.ObjectsLinks.FindLinksPath(technologyId, link, cancellationToken);
-                if (_link != null)
+                var linksPath = await _Repository.ObjectsLinks.FindLinksPath(technologyId, link, cancellationToken);
+                if (linksPath != null)
                 {
-                    basePath = _link.ToList();
+                    basePath = linksPath.ToList();
                     paths = new List<IReadOnlyList<ITechObjectsLink>> { basePath.ToList() };
                 }
                 return paths;
             }
-            var temppaths = await _Repository.ObjectsLinks.FindAllLinksPaths(technologyId, link.Object2.Id, cancellationToken);
+            var allPaths = await _Repository.ObjectsLinks.FindAllLinksPaths(technologyId, link.Object2.Id, cancellationToken);
             // With zero or one path there is nothing to trim, so the repository result is returned
             // unchanged. This may be null.
-            if (temppaths == null || temppaths.Count <= 1)
+            if (allPaths == null || allPaths.Count <= 1)
             {
-                return temppaths;
+                return allPaths;
             }
             // The base path is the one that contains the requested link. If no path contains it,
             // null is returned, and callers answer 404.
-            basePath = temppaths.FirstOrDefault(path => path.Select(item => item.Id).Contains(link.Id));
+            basePath = allPaths.FirstOrDefault(path => path.Select(item => item.Id).Contains(link.Id));
             if (basePath == null)
             {
                 return paths;
@@ -691,7 +690,7 @@ namespace Welletec.Vertical.Web.Server
             // Other paths come first and the base path goes last. The callers rely on this order:
             // ExcludeObject only drops the final link of the last path, and the result of the last
             // iteration is the one that reaches the response.
-            paths = temppaths?.Where(item => item != basePath).ToList();
+            paths = allPaths?.Where(item => item != basePath).ToList();
             paths?.Add(basePath);
             // Each other path is cut where it first meets an object that is also on the base path.
             // If the shared object is reached through the same link type as the requested link,
@@ -699,13 +698,13 @@ namespace Welletec.Vertical.Web.Server
             for (int i = 0; i < paths?.Count; i++)
             {
                 var newPath = new List<ITechObjectsLink>();
-                foreach (var _link in paths[i])
+                foreach (var pathLink in paths[i])
                 {
                     if (paths[i] != basePath)
                     {
-                        if (basePath.Select(item => item.Object2.Id).Contains(_link.Object2.Id))
+                        if (basePath.Select(item => item.Object2.Id).Contains(pathLink.Object2.Id))
                         {
-                            if (_link.ObjectsTypesLink.LinkType.Id == link.ObjectsTypesLink.LinkType.Id)
+                            if (pathLink.ObjectsTypesLink.LinkType.Id == link.ObjectsTypesLink.LinkType.Id)
                             {
                                 break;
                             }
@@ -713,7 +712,7 @@ namespace Welletec.Vertical.Web.Server
                             break;
                         }
                     }
-                    newPath.Add(_link);
+                    newPath.Add(pathLink);
                 }
                 paths[i] = newPath;
             }

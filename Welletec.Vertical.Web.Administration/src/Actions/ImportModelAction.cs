@@ -369,8 +369,8 @@ namespace Welletec.Vertical.Web.Administration.Actions
             var session = await SessionHelper.GetSessionDescriptionAsync(context, cancellationToken);
             // The database configuration must be present because it is the first segment of the
             // parameter path.
-            if (session?.ProductsKit?.Products?.FirstOrDefault(item => item.Id == Globals.LoodsmanId) is not { } currentModel || 
-                string.IsNullOrEmpty(currentModel.Database?.Configuration) || session is null)
+            if (session?.ProductsKit?.Products?.FirstOrDefault(item => item.Id == Globals.LoodsmanId) is not { } loodsmanProduct || 
+                string.IsNullOrEmpty(loodsmanProduct.Database?.Configuration) || session is null)
                 throw new InvalidDataException(Resources.CantImportModel);
 
             var client = new ProfilesClient(_Context.CreateHttpClient(cancellationToken));
@@ -379,7 +379,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
                 throw new InvalidOperationException(Resources.FailedToWriteVerticalGlobalSettings);
             var profileParameter = await profile.GetParameterAsync(new List<string>
             {
-                currentModel.Database.Configuration,
+                loodsmanProduct.Database.Configuration,
                 "Models",
                 "Default"
             }, cancellationToken);
@@ -917,14 +917,14 @@ namespace Welletec.Vertical.Web.Administration.Actions
                         // on synchronization having run. When the link or the parent is not found,
                         // no type link matches.
                         var typeLink = model.TypesLinks.FirstOrDefault(item => item.LinkTypeId == link?.Id && item.ObjectTypeId1 == parent?.Id && item.ObjectTypeId2 == child.Id);
-                        var attainment = typeLink?.Attributes.FirstOrDefault(item => item.AttributeTypeId == model.Attributes.FirstOrDefault(attr => attr.Name == attrLinkAssociation.Name)?.Id);
+                        var linkAttribute = typeLink?.Attributes.FirstOrDefault(item => item.AttributeTypeId == model.Attributes.FirstOrDefault(attr => attr.Name == attrLinkAssociation.Name)?.Id);
 
-                        if (attainment is not null)
+                        if (linkAttribute is not null)
                         {
-                            attainment.Binding = new TechObjectsTypesLinkAttributeBindingDto();
-                            attainment.Binding.Type = TechAttributeTypeBindingType.Dependent;
+                            linkAttribute.Binding = new TechObjectsTypesLinkAttributeBindingDto();
+                            linkAttribute.Binding.Type = TechAttributeTypeBindingType.Dependent;
                             if (attrLinkAssociation.AllowEdit)
-                                attainment.Binding.Type = TechAttributeTypeBindingType.AttributeOverride;
+                                linkAttribute.Binding.Type = TechAttributeTypeBindingType.AttributeOverride;
                         }
                     }
                 }
@@ -960,20 +960,20 @@ namespace Welletec.Vertical.Web.Administration.Actions
                         var link = model.Links.FirstOrDefault(item => item.Name == attrLinkAssociations.LinkName);
 
                         var typeLink = model.TypesLinks.FirstOrDefault(item => item.LinkTypeId == link?.Id && item.ObjectTypeId1 == parent?.Id && item.ObjectTypeId2 == child.Id);
-                        var attainment = typeLink?.Attributes.FirstOrDefault(item => item.AttributeTypeId == model.Attributes.FirstOrDefault(attr => attr.Name == attrLinkAssociations.Name)?.Id);
-                        if (attainment is null)
+                        var linkAttribute = typeLink?.Attributes.FirstOrDefault(item => item.AttributeTypeId == model.Attributes.FirstOrDefault(attr => attr.Name == attrLinkAssociations.Name)?.Id);
+                        if (linkAttribute is null)
                             continue;
 
-                        attainment.Binding = new TechObjectsTypesLinkAttributeBindingDto();
+                        linkAttribute.Binding = new TechObjectsTypesLinkAttributeBindingDto();
                         if (!hasBindingRules)
                         {
-                            attainment.Binding.Type = TechAttributeTypeBindingType.None;
+                            linkAttribute.Binding.Type = TechAttributeTypeBindingType.None;
                             continue;
                         }
 
-                        attainment.Binding.Type = TechAttributeTypeBindingType.Dependent;
+                        linkAttribute.Binding.Type = TechAttributeTypeBindingType.Dependent;
                         if (attrLinkAssociations.AllowEdit)
-                            attainment.Binding.Type = TechAttributeTypeBindingType.AttributeOverride;
+                            linkAttribute.Binding.Type = TechAttributeTypeBindingType.AttributeOverride;
                     }
                 }
             }
@@ -1033,8 +1033,8 @@ namespace Welletec.Vertical.Web.Administration.Actions
                             // Until this point AttributeTypeId holds the external attribute id
                             // from the import. It becomes the model id, or 0 when no imported
                             // attribute has that external id.
-                            var model2 = model.Attributes.FirstOrDefault(item => item.ExternalId == attr.AttributeTypeId);
-                            attr.AttributeTypeId = model2?.Id ?? 0;
+                            var attributeType = model.Attributes.FirstOrDefault(item => item.ExternalId == attr.AttributeTypeId);
+                            attr.AttributeTypeId = attributeType?.Id ?? 0;
                         }
                     }
                     else
@@ -1115,8 +1115,8 @@ namespace Welletec.Vertical.Web.Administration.Actions
                 {
                     // BaseId is the external parent id, or -1 when there is no parent. It stays
                     // unchanged when no imported type has that external id.
-                    var model2 = typeDic.GetValueOrDefault(type.BaseId);
-                    type.BaseId = model2?.Id ?? type.BaseId;
+                    var baseType = typeDic.GetValueOrDefault(type.BaseId);
+                    type.BaseId = baseType?.Id ?? type.BaseId;
                 }
 
                 var linkId = currentModel.LinksTypes.Max(item => item.Id);

@@ -119,7 +119,7 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 		ActionStep step = AddStep(Resources.DownloadModelFromFile);
 		TechModelDto backup = null;
 		Profile profile = null;
-		ProductsKitProductDto loodsmanMongo = null;
+		ProductsKitProductDto loodsmanProduct = null;
 		try
 		{
 			string jsonPath = Path.Combine(_FilePath, "Model", "Model.json");
@@ -160,8 +160,8 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 			var session = await SessionHelper.GetSessionDescriptionAsync(context, cancellationToken);
 			// Both the server address and the configuration name are required. The configuration
 			// name is the first element of the storage path for the model.
-			loodsmanMongo = session?.ProductsKit?.Products?.FirstOrDefault(item => item.Id == Globals.LoodsmanId);
-			if (string.IsNullOrEmpty(loodsmanMongo?.Server?.RemoteAddress) || string.IsNullOrEmpty(loodsmanMongo.Database?.Configuration))
+			loodsmanProduct = session?.ProductsKit?.Products?.FirstOrDefault(item => item.Id == Globals.LoodsmanId);
+			if (string.IsNullOrEmpty(loodsmanProduct?.Server?.RemoteAddress) || string.IsNullOrEmpty(loodsmanProduct.Database?.Configuration))
   				throw new InvalidDataException(Resources.CantRestoreSettings);
 
 			step.State = TechProcessState.Completed;
@@ -172,9 +172,9 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 			// The current stored model is kept before anything is overwritten. It stays null when
 			// nothing is stored or the stored bytes are empty, and then a later failure restores
 			// nothing.
-			backup = await LoadAsync(profile, loodsmanMongo.Database.Configuration, cancellationToken);
+			backup = await LoadAsync(profile, loodsmanProduct.Database.Configuration, cancellationToken);
 
-			await AddModelAsync(profile, loodsmanMongo.Database.Configuration, data, cancellationToken);
+			await AddModelAsync(profile, loodsmanProduct.Database.Configuration, data, cancellationToken);
 
 			step = AddStep(Resources.ProcessingImportModel);
 			// The import runs to completion inside this step. Its failure falls into the catch
@@ -183,11 +183,11 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 
 			step.State = TechProcessState.Completed;
 			// Получаем обновленную конфигурацию
-			backup = await LoadAsync(profile, loodsmanMongo.Database.Configuration, cancellationToken);
+			backup = await LoadAsync(profile, loodsmanProduct.Database.Configuration, cancellationToken);
 			if (backup != null)
 			{
                 ITechModel techModel = TechModelFactory.Load(backup);
-                TechModelSaved?.Invoke(new TechModelSaveEventArgs(loodsmanMongo.Database.Configuration, techModel));
+                TechModelSaved?.Invoke(new TechModelSaveEventArgs(loodsmanProduct.Database.Configuration, techModel));
             }
 		}
 		catch (Exception ex)
@@ -196,9 +196,9 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 			// Rollback writes back the model read before the new one was stored. After a
 			// successful import, backup holds the updated model instead, so a failure from there
 			// on (loading or notifying) stores that one again.
-			if (backup != null && profile != null && !string.IsNullOrEmpty(loodsmanMongo?.Database?.Configuration))
+			if (backup != null && profile != null && !string.IsNullOrEmpty(loodsmanProduct?.Database?.Configuration))
 			{
-				await AddModelAsync(profile, loodsmanMongo.Database.Configuration, backup, CancellationToken.None);
+				await AddModelAsync(profile, loodsmanProduct.Database.Configuration, backup, CancellationToken.None);
 			}
 			// The original exception is wrapped so callers always see a single restore-failure
 			// message.

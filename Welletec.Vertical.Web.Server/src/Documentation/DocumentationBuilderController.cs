@@ -399,14 +399,14 @@ namespace Welletec.Vertical.Web.Server.Documentation
                 return Problem(Resources.ReportBuilderSessionIsNotCompleted, null, 500);
 
             //Загрузку комплекта выпускной делаем здесь, чтобы вывести пользователю сообщение, что комплекта не нашли
-            var documentsDocumentsPackage = await _Repository.Objects.GetById(saveParams.PackageId, cancellationToken);
-            if (documentsDocumentsPackage == null
-                || !documentsDocumentsPackage.IsInstanceOf(_REPORTS_TD_SET_TYPE))
+            var packageObject = await _Repository.Objects.GetById(saveParams.PackageId, cancellationToken);
+            if (packageObject == null
+                || !packageObject.IsInstanceOf(_REPORTS_TD_SET_TYPE))
                 return Problem(Resources.NotFoundObjectById, null, 404);
 
             try
             {
-                var package = await DocumentsPackage.Load(documentsDocumentsPackage, cancellationToken);
+                var package = await DocumentsPackage.Load(packageObject, cancellationToken);
                 // The writer reads the session files by session id from the same session
                 // repository that previews use. The formats to write come from the request.
                 var resultWriter = new ReportBuilderResultsWriter(session.Id, _ReportBuilderSessionRepository, package);

@@ -75,8 +75,8 @@ internal class DocumentationTemplatesController : ControllerBase
         {
             // Any repository failure is reported as 500 with the exception message. No partial
             // list is returned.
-            var dtos = await _Repository.DocumentationManager.TemplatesRepository.GetAll(cancellationToken);
-            return Ok(dtos.Select(item => item.ToDto()).ToList());
+            var entries = await _Repository.DocumentationManager.TemplatesRepository.GetAll(cancellationToken);
+            return Ok(entries.Select(item => item.ToDto()).ToList());
         }
         catch (Exception ex)
         {

@@ -77,8 +77,8 @@ namespace Welletec.Vertical.Web.Server.WebApps.Client
 
 			// Keyed by checkout id; ToDictionary throws if two checkouts share an id.
 			var checkoutsDictionary = checkouts.ToDictionary(item => item.Id);
-			var checkoutIds = checkouts.Select(item => item.ObjectId).ToList();
-            var currentObjects = (await _Repository.Objects.GetByIds(checkoutIds, cancellationToken)).ToList();
+			var checkedOutObjectIds = checkouts.Select(item => item.ObjectId).ToList();
+            var currentObjects = (await _Repository.Objects.GetByIds(checkedOutObjectIds, cancellationToken)).ToList();
             // Null entries are skipped because GetByIds may return fewer or null items; only
             // objects derived from the common technology type count as in work.
             var technologiesInWork = currentObjects.Where(item => item != null && item.Type.IsDerivedFrom(type)).ToList();
