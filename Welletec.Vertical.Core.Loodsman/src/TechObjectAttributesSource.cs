@@ -111,7 +111,6 @@ namespace Welletec.Vertical.Core.Loodsman
         {
             var attrMaps = (await _Owner.Repository.LoodsmanClient.Metadata.GetInfoAboutTypeAsync(
                     _Owner.Type.Name, 13, cancellationToken))
-                .Select(item => item)
                 .Cast<GetInfoAboutTypeMode13OutputDto>()
                 .ToList();
 

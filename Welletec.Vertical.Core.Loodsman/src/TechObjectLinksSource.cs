@@ -69,7 +69,7 @@ internal class TechObjectLinksSource : ITechObjectLinksSource
         // Mode 2 gives the parent, child and link name of each link; mode 1, fetched next, carries
         // the general data such as the maximum quantity.
         var data = (await _Repository.LoodsmanClient.ObjectInfo
-                                     .GetInfoAboutLinksByIdsAsync(ids, 2, cancellationToken))
+                                     .GetInfoAboutLinksByIdsAsync(ids, GetInfoAboutLinkMode.Parents, cancellationToken))
                                      .OfType<GetInfoAboutLinkMode2OutputDto>()
                                      .ToList();
         // When no link comes back, the mode 1 request and the object load are skipped and an empty
@@ -79,7 +79,7 @@ internal class TechObjectLinksSource : ITechObjectLinksSource
             return result;
         }
         var generalDataSource = (await _Repository.LoodsmanClient.ObjectInfo
-                                                  .GetInfoAboutLinksByIdsAsync(ids, 1, cancellationToken))
+                                                  .GetInfoAboutLinksByIdsAsync(ids, GetInfoAboutLinkMode.ParentsAndAttributes, cancellationToken))
                                                   .OfType<GetInfoAboutLinkMode1OutputDto>()
                                                   .ToList();
         // Parent and child ids are gathered from every returned link and deduplicated, so all

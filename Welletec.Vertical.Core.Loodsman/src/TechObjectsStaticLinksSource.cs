@@ -104,7 +104,7 @@ namespace Welletec.Vertical.Core.Loodsman
                         linkDirection).First();
 
                 var techLink = new TechObjectsLink(link.IdLink, object1, object2, objectsTypesLink, false, null, Repository);
-                result.Add((ITechObjectsLink)techLink);
+                result.Add(techLink);
             }
             return result;
         }
@@ -463,7 +463,7 @@ namespace Welletec.Vertical.Core.Loodsman
             }
 
             // У редактируемого объекта нет Redact-доступа.
-            if (accessLevel < 2)
+            if (accessLevel < (int)TechObjectAccessLevel.ReadWrite)
             {
                 return true;
             }

@@ -387,10 +387,10 @@ namespace Welletec.Vertical.Core.Loodsman
             var result = new List<TechObjectStatesByVariantsDto>();
             foreach (var variantId in variantsIds)
             {
-                // A state of -1 marks "not yet resolved". Each entry keeps -1 until it is set to
+                // Undefined marks "not yet resolved". Each entry keeps it until it is set to
                 // Excluded or to the stored state of its link. LinkId 0 stays in place for
                 // variants where no node is found.
-                result.Add(new TechObjectStatesByVariantsDto { VariantId = variantId, TemplatedState = (TechObjectTemplatedStates)(-1), LinkId = 0 });
+                result.Add(new TechObjectStatesByVariantsDto { VariantId = variantId, TemplatedState = TechObjectTemplatedStates.Undefined, LinkId = 0 });
             }
 
             // The first variant id is used to find the prototype. All variants are assumed to
@@ -456,13 +456,13 @@ namespace Welletec.Vertical.Core.Loodsman
             await _Repository.LoodsmanClient.ObjectInfo.LoadIdsAsync(new LoadsIdsInputDto()
             {
                 Ids = string.Join(',', nodesChildCurObj.Select(item => item.IdLink)),
-                Mode = 2
+                Mode = (int)Internals.EObjectsType.LINKS
             }, cancellationToken);
 
             var originalLinkAttrType = _Repository.Model.AttributesTypes.GetByName(_PROTOTYPE_ORIGINAL_LINK_ATTR);
 
             //Берем связи, у которых значение прототипной ссылки = EntityId
-            var attributes = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(originalLinkAttrType?.ExternalId.ToString() ?? "-1", 2,
+            var attributes = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(originalLinkAttrType?.ExternalId.ToString() ?? "-1", (int)Internals.EObjectsType.LINKS,
                                                                                                     0, cancellationToken);
             // Keeps only tree nodes whose link carries this link's original-link id. When the link
             // has no such value, originalLinkId stays -1, so normally no node survives and every
@@ -499,17 +499,17 @@ namespace Welletec.Vertical.Core.Loodsman
                 }
             }
 
-            if (!result.Any(item => (int)item.TemplatedState == -1))
+            if (!result.Any(item => item.TemplatedState == TechObjectTemplatedStates.Undefined))
             {
                 return result;
             }
 
             // Only unresolved entries are loaded. Distinct keeps a link shared by several variants
             // from being fetched twice.
-            var links = await _Repository.ObjectsLinks.GetByIds(result.Where(item => (int)item.TemplatedState == (int)(-1)).Select(item => item.LinkId).Distinct().ToList(), cancellationToken);
+            var links = await _Repository.ObjectsLinks.GetByIds(result.Where(item => item.TemplatedState == TechObjectTemplatedStates.Undefined).Select(item => item.LinkId).Distinct().ToList(), cancellationToken);
 
             var statesDict = await GetObjectsTemplatedStates(links.ToList(), cancellationToken);
-            foreach (var res in result.Where(item => (int)item.TemplatedState == (int)(-1)))
+            foreach (var res in result.Where(item => item.TemplatedState == TechObjectTemplatedStates.Undefined))
             {
                 if (statesDict.TryGetValue(res.LinkId, out var variantState))
                 {

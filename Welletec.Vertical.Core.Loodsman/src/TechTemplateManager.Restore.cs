@@ -51,9 +51,7 @@ namespace Welletec.Vertical.Core.Loodsman
             {
                 // The object has no changed copy. If the original still has a path inside the
                 // variant, it is already present there, so there is nothing to restore.
-                var info2 = _Repository.LoodsmanClient.ObjectInfo;
-
-                var dataPath = await info2.FindPathAsync(
+                var dataPath = await _Repository.LoodsmanClient.ObjectInfo.FindPathAsync(
                         new FindPathInputDto
                         {
                             IdVersion = actualOriginalObj?.Id ?? -1,

@@ -146,14 +146,14 @@ namespace Welletec.Vertical.Core.Loodsman
             // Both the earlier links and the current ones are loaded before reading attribute
             // values, because the attribute values below are read for the loaded links in one
             // call.
-            await _Repository.LoodsmanClient.ObjectInfo.LoadIdsAsync(new LoadsIdsInputDto() { Ids = openedLinks, Mode = 2 }, cancellationToken);
+            await _Repository.LoodsmanClient.ObjectInfo.LoadIdsAsync(new LoadsIdsInputDto() { Ids = openedLinks, Mode = (int)Internals.EObjectsType.LINKS }, cancellationToken);
             var attrType = _Repository.Model.AttributesTypes.GetByName(_PROTOTYPE_ORIGINAL_LINK_ATTR);
             if (attrType == null)
             {
                 return result;
             }
             var attrValuesOfLinks = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(
-                attrType.ExternalId.ToString(), 2, 0, cancellationToken);
+                attrType.ExternalId.ToString(), (int)Internals.EObjectsType.LINKS, 0, cancellationToken);
             foreach (var link in links)
             {
                 // Reverse walks from the newest earlier version to the oldest, so the first match

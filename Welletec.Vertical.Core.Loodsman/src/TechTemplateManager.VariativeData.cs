@@ -237,12 +237,12 @@ namespace Welletec.Vertical.Core.Loodsman
             if (allNodes?.Count == 0)
                 return;
 
-            var links = await _Repository.LoodsmanClient.ObjectInfo.GetInfoAboutLinksByIdsAsync(allNodes.Select(node => node.IdLink), 1, cancellationToken);
+            var links = await _Repository.LoodsmanClient.ObjectInfo.GetInfoAboutLinksByIdsAsync(allNodes.Select(node => node.IdLink), GetInfoAboutLinkMode.ParentsAndAttributes, cancellationToken);
             var linksInfo = links.OfType<GetInfoAboutLinkMode1OutputDto>();
 
             // The same links are fetched twice: mode 1 gives link names, and mode 2 gives parent
             // and child details.
-            var childrenQuery = await _Repository.LoodsmanClient.ObjectInfo.GetInfoAboutLinksByIdsAsync(allNodes.Select(node => node.IdLink), 2, cancellationToken);
+            var childrenQuery = await _Repository.LoodsmanClient.ObjectInfo.GetInfoAboutLinksByIdsAsync(allNodes.Select(node => node.IdLink), GetInfoAboutLinkMode.Parents, cancellationToken);
             var children = childrenQuery.OfType<GetInfoAboutLinkMode2OutputDto>();
             var childrenObjects = ConvertListDto(children);
 

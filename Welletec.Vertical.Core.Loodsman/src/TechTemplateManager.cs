@@ -272,9 +272,9 @@ internal partial class TechTemplateManager : ITechTemplateManager
 
         // The ids are sent as a comma-separated list in mode 2 and are then read by the attribute
         // query that follows, so the two calls must stay in this order.
-        await _Repository.LoodsmanClient.ObjectInfo.LoadIdsAsync(new LoadsIdsInputDto() { Ids = string.Join(",", linksIds), Mode = 2 }, cancellationToken);
+        await _Repository.LoodsmanClient.ObjectInfo.LoadIdsAsync(new LoadsIdsInputDto() { Ids = string.Join(",", linksIds), Mode = (int)Internals.EObjectsType.LINKS }, cancellationToken);
 
-        var dto = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(attributeType.ExternalId.ToString(), 2, 0, cancellationToken);
+        var dto = await _Repository.LoodsmanClient.ObjectInfo.GetAttributesValuesGETAsync(attributeType.ExternalId.ToString(), (int)Internals.EObjectsType.LINKS, 0, cancellationToken);
 
         // Only links whose original-link attribute equals this link's id are kept; a null reply
         // yields an empty list.

@@ -29,8 +29,6 @@ public class AngleToleranceData
         foreach (var item in AnglesList)
         {
             var dtoItem = new ReferenceDataTemplate<AngleToleranceDto> { Name = item.Name };
-            // This preallocated list is replaced by the next line's assignment.
-            dtoItem.Items = new List<AngleToleranceDto>(item.Items.Count);
             dtoItem.Items = item.Items.Select(x => x.ToDto()).ToList();
             anglesList.Add(dtoItem);
         }
@@ -54,7 +52,6 @@ public class AngleToleranceData
         foreach (var item in data)
         {
             var angleTolerance = new ReferenceDataTemplate<AngleTolerance> { Name = item.Name };
-            angleTolerance.Items = new List<AngleTolerance>(item.Items.Count);
             angleTolerance.Items = item.Items.Select(x => new AngleTolerance(x)).ToList();
             anglesList.Add(angleTolerance);
         }

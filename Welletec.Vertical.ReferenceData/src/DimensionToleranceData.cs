@@ -55,8 +55,6 @@ public class DimensionToleranceData
             // All three flags must be copied here or they are lost for every later reader.
             var dimension = new DimensionReferenceDataTemplate<DimensionTolerance>
                 { Name = item.Name, IsBasic = item.IsBasic, IsFavourite = item.IsFavourite, IsUsedForLanding = item.IsUsedForLanding };
-            // This preallocated list is replaced by the next line's assignment.
-            dimension.Items = new List<DimensionTolerance>(item.Items.Count);
             dimension.Items = item.Items.Select(x => new DimensionTolerance(x)).ToList();
             dimensions.Add(dimension);
         }

@@ -280,7 +280,7 @@ internal partial class DataSourceBuilder
 
 		var resultIndexes = attributesByLinkId.Any()
 			? links.Where(item => attributesByLinkId.ContainsKey(item.Id))
-				.ToDictionary(item => item.Id, item => (int?)((attributesByLinkId[item.Id].Value as IntegerValue)?.Value))
+				.ToDictionary(item => item.Id, item => (attributesByLinkId[item.Id].Value as IntegerValue)?.Value)
 			: new Dictionary<int, int?>();
 
 		return repository.BatchOperations.SortLinks(links, filter, resultIndexes).ToList();

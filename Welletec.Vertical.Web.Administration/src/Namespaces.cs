@@ -1,2 +1,2 @@
-// Namespaces that usings of the first commit name and that hold no type of their own.
+// Namespaces that using directives name and that hold no type of their own.
 namespace Welletec.Vertical.Web.Shared.Models { internal static class NamespaceMarker { } }

@@ -70,7 +70,7 @@ internal static class ApplicationBuilderExtensions
         var root = env.ContentRootPath;
         var appsPath = Path.Combine(root, "apps");
 
-        // VRT-18214 Client уже index
+        // The root address leads to the client application.
         app.Use(async (context, next) =>
         {
             if (context.Request.Path == "/")

@@ -1,7 +1,7 @@
-// The presentation model item that the first commit names here is the core's tree model item.
+// The presentation model item named here is the core's tree model item.
 global using PresentationModelItemDto = Welletec.Vertical.Core.DataModels.TechObjectsTreeModelItemDto;
 
-// Namespaces that usings of the first commit name and that hold no type of their own.
+// Namespaces that using directives name and that hold no type of their own.
 namespace Welletec.Vertical.Web.Administration.Identity { internal static class NamespaceMarker { } }
 
 namespace Welletec.Vertical.Web.Administration.Extensions { internal static class NamespaceMarker { } }

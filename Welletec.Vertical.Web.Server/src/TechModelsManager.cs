@@ -72,7 +72,7 @@ namespace Welletec.Vertical.Web.Server
       // Кешируем
       _Cache.Set(cacheKey, techModel);
 
-      return await Task.FromResult(techModel);
+      return techModel;
 
     }
 

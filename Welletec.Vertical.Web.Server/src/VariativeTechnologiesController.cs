@@ -94,7 +94,7 @@ namespace Welletec.Vertical.Web.Server
             // Every requested DseId must resolve to an object. One missing id fails the whole
             // request with 404 before any variant is created.
             var dses = await _Repository.Objects.GetByIds(data.Select(item => item.DseId), cancellationToken);
-            if (dses == null || data.Exists(item => !dses.Select(dse => (int?)dse?.Id).Contains(item.DseId)))
+            if (dses == null || data.Exists(item => !dses.Select(dse => dse?.Id).Contains(item.DseId)))
             {
                 return Problem(Resources.NotFoundDseById, null, 404);
             }

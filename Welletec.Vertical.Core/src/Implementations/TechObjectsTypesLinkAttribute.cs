@@ -22,9 +22,7 @@ internal class TechObjectsTypesLinkAttribute : ITechObjectsTypesLinkAttribute, I
         Markers = new TechMarkerEnumeration(data.Markers
             .Select(markerData => new TechMarker(markerData, this, owner.Model.MarkersTypes.GetById(markerData.MarkerTypeId) ?? throw new IntegrityCorruptedException())));
         VariativeTechnologyOptions = new TechObjectTypeAttributeVariativeTechnologyOptions(data.VariativeTechnologyOptions);
-        // The owner is cast to ITechModelElement. An owner that does not implement it throws
-        // InvalidCastException here.
-        Permissions = new TechPermissionsSet(data.Permissions, (ITechModelElement)owner);
+        Permissions = new TechPermissionsSet(data.Permissions, owner);
     }
 
     public ITechObjectsTypesLink ObjectsTypesLink { get; }

@@ -179,7 +179,7 @@ internal class RestoreModelAction : IAction, IDisposable, ITechModelSavedNotifie
 			step = AddStep(Resources.ProcessingImportModel);
 			// The import runs to completion inside this step. Its failure falls into the catch
 			// below and triggers the rollback.
-			await ((IAction)new ImportModelAction()).Start(context);
+			await new ImportModelAction().Start(context);
 
 			step.State = TechProcessState.Completed;
 			// Получаем обновленную конфигурацию
