@@ -24,6 +24,13 @@ namespace Welletec.Vertical.Web.Server
 
         public static readonly int BatchSize = 10;
 
+        /// <summary>
+        /// Общий обработчик соединений клиентов, создаваемых на каждый запрос (Loodsman, Полином,
+        /// профили, Организация). Куки не хранятся, чтобы они не переходили между запросами разных
+        /// пользователей.
+        /// </summary>
+        public static readonly SocketsHttpHandler RequestClientsHandler = new() { UseCookies = false };
+
         public static readonly JsonSerializerOptions DefaultJsonSerializerOptions = new()
         {
             Encoder = JavaScriptEncoder.Create(UnicodeRanges.BasicLatin, UnicodeRanges.Cyrillic),

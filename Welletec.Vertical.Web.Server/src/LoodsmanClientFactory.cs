@@ -8,12 +8,6 @@ namespace Welletec.Vertical.Web.Server;
 /// </summary>
 internal static class LoodsmanClientFactory
 {
-    /// <summary>
-    /// Общий обработчик соединений для всех клиентов Loodsman.
-    /// Куки не хранятся, чтобы они не переходили между запросами разных пользователей.
-    /// </summary>
-    private static readonly SocketsHttpHandler SharedHandler = new() { UseCookies = false };
-
     #region Методы
 
     /// <summary>
@@ -72,7 +66,7 @@ internal static class LoodsmanClientFactory
         var database = httpContextAccessor.HttpContext.GetDatabaseName();
         
         // Создаём и возвращаем клиент
-        return new LoodsmanClient(new HttpClient(SharedHandler, disposeHandler: false)
+        return new LoodsmanClient(new HttpClient(Globals.RequestClientsHandler, disposeHandler: false)
         {
             DefaultRequestHeaders =
             {

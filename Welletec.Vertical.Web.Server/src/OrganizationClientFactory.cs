@@ -11,12 +11,6 @@ namespace Welletec.Vertical.Web.Server;
 /// </summary>
 public class OrganizationClientFactory
 {
-    /// <summary>
-    /// Общий обработчик соединений для всех клиентов Организации.
-    /// Куки не хранятся, чтобы они не переходили между запросами разных пользователей.
-    /// </summary>
-    private static readonly SocketsHttpHandler SharedHandler = new() { UseCookies = false };
-
     #region Методы
 
     /// <summary>
@@ -45,7 +39,7 @@ public class OrganizationClientFactory
             throw new InvalidOperationException(Resources.FailedToGetHttpContext);
 
         // Создаём экземпляр клиента HTTP
-        var httpClient = new HttpClient(SharedHandler, disposeHandler: false);
+        var httpClient = new HttpClient(Globals.RequestClientsHandler, disposeHandler: false);
             
         // Задаём адрес обращения
         httpClient.BaseAddress = new Uri(serverConfig.CommonServer.RemoteAddress);

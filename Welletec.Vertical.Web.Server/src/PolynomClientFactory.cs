@@ -10,12 +10,6 @@ namespace Welletec.Vertical.Web.Server;
 /// </summary>
 internal static class PolynomClientFactory
 {
-    /// <summary>
-    /// Общий обработчик соединений для всех клиентов Полинома.
-    /// Куки не хранятся, чтобы они не переходили между запросами разных пользователей.
-    /// </summary>
-    private static readonly SocketsHttpHandler SharedHandler = new() { UseCookies = false };
-
     #region Методы
 
     /// <summary>
@@ -71,7 +65,7 @@ internal static class PolynomClientFactory
         var authorization = httpContextAccessor.HttpContext.GetAuthorization();
          
         // Создаём и возвращаем клиент
-        return new PolynomClient(new HttpClient(SharedHandler, disposeHandler: false)
+        return new PolynomClient(new HttpClient(Globals.RequestClientsHandler, disposeHandler: false)
         {
             DefaultRequestHeaders =
             {

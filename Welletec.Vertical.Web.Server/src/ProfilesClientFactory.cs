@@ -10,12 +10,6 @@ namespace Welletec.Vertical.Web.Server;
 /// </summary>
 internal static class ProfilesClientFactory
 {
-    /// <summary>
-    /// Общий обработчик соединений для всех клиентов профилей.
-    /// Куки не хранятся, чтобы они не переходили между запросами разных пользователей.
-    /// </summary>
-    private static readonly SocketsHttpHandler SharedHandler = new() { UseCookies = false };
-
     #region Методы
     
     /// <summary>
@@ -44,7 +38,7 @@ internal static class ProfilesClientFactory
             throw new InvalidOperationException(Resources.FailedToGetHttpContext);
 
         // Создаём экземпляр клиента HTTP
-        var httpClient = new HttpClient(SharedHandler, disposeHandler: false);
+        var httpClient = new HttpClient(Globals.RequestClientsHandler, disposeHandler: false);
             
         // Задаём адрес обращения
         httpClient.BaseAddress = new Uri(serverConfig.CommonServer.RemoteAddress);
