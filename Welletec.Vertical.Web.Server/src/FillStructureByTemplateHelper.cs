@@ -106,10 +106,7 @@ internal class FillStructureByTemplateHelper
 					{
 						// mapping is written from concurrent tasks. It maps the template link id
 						// to the new link so the original order can be replayed.
-						lock (mapping)
-						{
-							mapping[operation.Id] = operationCopy.Link;
-						}
+						mapping[operation.Id] = operationCopy.Link;
 					}
 					return operationCopy;
 				}
