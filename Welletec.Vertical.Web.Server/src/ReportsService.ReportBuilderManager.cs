@@ -61,17 +61,13 @@ namespace Welletec.Vertical.Web.Server
 
         public TechProcessDto GetSessionState(Guid sessionId)
         {
-            ReportBuilderSession session;
+            ReportBuilderSession? session;
             lock (_SessionsLock)
             {
-                if (!_Sessions.TryGetValue(sessionId, out session))
-                    session = null;
+                _Sessions.TryGetValue(sessionId, out session);
             }
 
-            if (session != null)
-                return session.GetState();
-
-            return null;
+            return session?.GetState();
         }
 
         public async Task DeleteOutdatedSessions(CancellationToken cancellationToken)
