@@ -7,6 +7,7 @@ using Welletec.Vertical.Loodsman;
 using Welletec.Vertical.Web.Administration;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 
 namespace Welletec.Vertical.Web.Server
 {
@@ -35,9 +36,11 @@ namespace Welletec.Vertical.Web.Server
     /// </summary>
     /// <param name="actionsManager">Менеджер действий под данными производства</param>
     /// <param name="notificationService">Сервис для отправки уведомлений клиентам</param>
+    /// <param name="logger">Журнал</param>
     public AdminActionNotificationService(
       ActionsManager actionsManager,
-      ClientsNotificationService notificationService)
+      ClientsNotificationService notificationService,
+      ILogger<AdminActionNotificationService> logger)
     {
       _ActionsManager = actionsManager;
       _NotificationService = notificationService;
@@ -54,7 +57,7 @@ namespace Welletec.Vertical.Web.Server
         catch (Exception ex)
         {
           // A failed send must not end the server process.
-          System.Diagnostics.Trace.TraceError(ex.ToString());
+          logger.LogError(ex, "Не удалось отправить клиентам уведомление об административном действии");
         }
       };
     }
