@@ -68,9 +68,7 @@ public class DocumentationJobsTests(ServerFixture server) : IClassFixture<Server
     /// <summary>A checkout of the stand-in holding the technology (as the client opens it) and the context naming it.</summary>
     private async Task<object> CheckOutAsync(HttpClient admin, int technology, string name)
     {
-        using var pdm = new HttpClient { BaseAddress = server.StandInAddress };
-        pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
-        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        using var pdm = server.PdmClient(admin);
         var checkout = int.Parse((await pdm.GetStringAsync($"api/v4/CheckOut/check-out?typeName=Технология&productName={name}&versionNumber=1")).Trim('"'));
         return new { checkoutId = checkout, objectId = technology, typeId = TechnologyType };
     }
@@ -146,9 +144,7 @@ public class DocumentationJobsTests(ServerFixture server) : IClassFixture<Server
 
         // The technologist may not delete; a template locked in a checkout is not written.
         Assert.Equal(HttpStatusCode.BadRequest, await Status(await server.LoginAsync("user", "user"), $"api/documentation/templates/{id}/delete"));
-        using var pdm = new HttpClient { BaseAddress = server.StandInAddress };
-        pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
-        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        using var pdm = server.PdmClient(admin);
         await pdm.GetStringAsync("api/v4/CheckOut/check-out?typeName=Шаблон ТД&productName=ОК&versionNumber=1");
         Assert.Equal(HttpStatusCode.InternalServerError, await Status(admin, $"api/documentation/templates/{id}/update-content", TemplateContent("ОК")));
         Assert.Empty(await (await Post(admin, $"api/documentation/templates/{id}/get-content")).Content.ReadAsByteArrayAsync());

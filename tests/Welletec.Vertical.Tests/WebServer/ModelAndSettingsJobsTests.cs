@@ -150,9 +150,7 @@ public class ModelAndSettingsJobsTests(ServerFixture server) : IClassFixture<Ser
 
         // The scripts run on a technology in a checkout of the stand-in: the Verify script's message, the function's new name.
         var id = (int)(await PostAsync(admin, "api/objects/create", new { typeId = 1, name = "М-Т" }))["id"]!;
-        using var pdm = new HttpClient { BaseAddress = server.StandInAddress };
-        pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
-        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        using var pdm = server.PdmClient(admin);
         var context = JsonSerializer.Serialize(new { checkoutId = int.Parse((await pdm.GetStringAsync("api/v4/CheckOut/check-out?typeName=Технология&productName=М-Т&versionNumber=1")).Trim('"')), objectId = id, typeId = 1 });
         async Task<HttpResponseMessage> InContextAsync(string path, object? body)
         {

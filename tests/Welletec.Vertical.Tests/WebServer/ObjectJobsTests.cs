@@ -313,9 +313,7 @@ public class ObjectJobsTests(ServerFixture server) : IClassFixture<ServerFixture
     /// <summary>A client of the stand-in's document-management server in a session of its own (as the desktop client has).</summary>
     private async Task<HttpClient> PdmAsync(HttpClient admin)
     {
-        var pdm = new HttpClient { BaseAddress = server.StandInAddress };
-        pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
-        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        var pdm = server.PdmClient(admin);
         pdm.DefaultRequestHeaders.Add("web-loodsman-session", await (await pdm.PostAsync("api/v4/Auth/clone-session", null)).Content.ReadFromJsonAsync<string>());
         return pdm;
     }

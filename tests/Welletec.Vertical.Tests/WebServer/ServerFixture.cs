@@ -74,6 +74,15 @@ public sealed class ServerFixture : IAsyncLifetime
         return client;
     }
 
+    /// <summary>A client of the stand-in's document-management server, on the seeded database, carrying the token of the given client.</summary>
+    public HttpClient PdmClient(HttpClient client)
+    {
+        var pdm = new HttpClient { BaseAddress = StandInAddress };
+        pdm.DefaultRequestHeaders.Authorization = client.DefaultRequestHeaders.Authorization;
+        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        return pdm;
+    }
+
     /// <summary>Starts an admin action and waits for its end; returns its last state.</summary>
     public static async Task<JsonElement> RunActionAsync(HttpClient admin, string actionId)
     {

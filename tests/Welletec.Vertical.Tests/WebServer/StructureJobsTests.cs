@@ -326,9 +326,7 @@ public class StructureJobsTests(ServerFixture server) : IClassFixture<ServerFixt
         var other = (await PostAsync(admin, "api/objects/create", new { typeId = 1, name = name + "-2" })).Body.GetProperty("id").GetInt32();
         var material = (await PostAsync(admin, "api/objects/create", new { typeId = 4, name = name + "-М" })).Body.GetProperty("id").GetInt32();
 
-        var pdm = new HttpClient { BaseAddress = server.StandInAddress };
-        pdm.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
-        pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        var pdm = server.PdmClient(admin);
         var checkout = await pdm.GetFromJsonAsync<string>($"api/v4/CheckOut/check-out?typeName=Технология&productName={Uri.EscapeDataString(name)}&versionNumber=1");
         var session = await (await pdm.PostAsync("api/v4/Auth/clone-session", null)).Content.ReadFromJsonAsync<string>();
         pdm.DefaultRequestHeaders.Add("web-loodsman-session", session);

@@ -59,9 +59,7 @@ public class TechnologyJobsTests(ServerFixture server) : IClassFixture<ServerFix
     /// <summary>A checkout of the document-management server (holding the named version, if any), as its clients make it.</summary>
     private async Task<int> CheckOutAsync(string query = "", HttpClient? client = null)
     {
-        using var standIn = new HttpClient { BaseAddress = server.StandInAddress };
-        standIn.DefaultRequestHeaders.Authorization = (client ?? _Admin).DefaultRequestHeaders.Authorization;
-        standIn.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
+        using var standIn = server.PdmClient(client ?? _Admin);
         return int.Parse((await standIn.GetStringAsync("api/v4/CheckOut/check-out" + query)).Trim('"'));
     }
 
