@@ -159,12 +159,17 @@ namespace Welletec.Vertical.Web.Administration.Actions
                 return;
 
             _CancellationTokenSource.Cancel();
-            Steps.Clear();
-            _LoodsmanClient = null;
-            _CurrentStep = null;
-            _Context = null;
-            // Progress and context are dropped before the token source is disposed.
-            Dispose();
+            // The running import still reads the steps, the client, the context, the current step
+            // and the token, so they are dropped once it has ended.
+            _Task.ContinueWith(_ =>
+            {
+                Steps.Clear();
+                _LoodsmanClient = null;
+                _CurrentStep = null;
+                _Context = null;
+                // Progress and context are dropped before the token source is disposed.
+                Dispose();
+            }, TaskContinuationOptions.ExecuteSynchronously);
         }
 
 
@@ -222,10 +227,11 @@ namespace Welletec.Vertical.Web.Administration.Actions
 
                 await ImportAndSaveModelAsync(cancellationToken);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (ex is not OperationCanceledException || !cancellationToken.IsCancellationRequested)
             {
                 // The step that was running when the exception escaped is marked failed, and the
-                // exception is wrapped with the import error message.
+                // exception is wrapped with the import error message. A stop's cancellation passes
+                // through, so the task ends cancelled.
                 _CurrentStep!.State = TechProcessState.Failed;
                 throw new InvalidDataException(Resources.CantImportModel, ex);
             }

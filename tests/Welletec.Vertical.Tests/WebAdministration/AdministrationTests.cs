@@ -11,6 +11,7 @@ using Welletec.Vertical.Core.DataModels;
 using Welletec.Vertical.Core.Implementations;
 using Welletec.Vertical.Core.Scripting;
 using Welletec.Vertical.Web;
+using Welletec.Vertical.Tests.WebServer;
 using Welletec.Vertical.Web.Administration;
 using AdministrationResources = Welletec.Vertical.Web.Administration.Resources;
 
@@ -111,6 +112,7 @@ public class ActionsManagerTests
 {
     private static readonly Guid RestoreSettingsId = Guid.Parse("D0F1C2A9-6E54-4F39-A9E1-274A98472D4D");
     private static readonly Guid RestoreTreeConfigurationsId = Guid.Parse("7f3c1c4e-8b7c-4a1e-9d57-2e32c8f0ac91");
+    private static readonly Guid ImportModelId = Guid.Parse(ServerFixture.ImportModelAction);
 
     [Fact]
     public async Task RunsOneActionAtATime()
@@ -142,6 +144,12 @@ public class ActionsManagerTests
         var second = await StartAndWaitInProgress(manager, context, RestoreTreeConfigurationsId);
         manager.Stop(RestoreTreeConfigurationsId);
         await second.WaitAsync(TimeSpan.FromSeconds(30));
+
+        // A stopped import ends stopped, not failed.
+        var import = await StartAndWaitInProgress(manager, context, ImportModelId);
+        manager.Stop(ImportModelId);
+        await import.WaitAsync(TimeSpan.FromSeconds(30));
+        Assert.Equal(TechProcessState.Stopped, manager.GetState(ImportModelId)!.State);
         silentServer.Stop();
         connections.ForEach(item => item.Dispose());
     }
