@@ -461,7 +461,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
                             if (UnitsDirectory.Instance.FindUnit(measurement.MeasureId) is { } unit)
                                 attr.Restrictions.MeasurementUnits.Add(unit.Id);
                         }
-                }, cancellationToken).ContinueWith(_ => semaphore.Release(), cancellationToken));
+                }, cancellationToken).ContinueWith(task => { semaphore.Release(); return task; }, cancellationToken).Unwrap());
             }
 
             await Task.WhenAll(tasks);
@@ -592,7 +592,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
                             if (UnitsDirectory.Instance.FindUnit(measurement.MeasureGuid) is { } unit)
                                 overrideAttributeInfo.Item1.Restrictions.MeasurementUnits.Add(unit.Id);
                         }
-                }).ContinueWith(_ => semaphore.Release(), cancellationToken));
+                }).ContinueWith(task => { semaphore.Release(); return task; }, cancellationToken).Unwrap());
             }
 
             await Task.WhenAll(tasks);
@@ -819,7 +819,7 @@ namespace Welletec.Vertical.Web.Administration.Actions
                             if (UnitsDirectory.Instance.FindUnit(measurement.MeasureGuid) is { } unit)
                                 overrideAttributeInfo.Item1.Restrictions.MeasurementUnits.Add(unit.Id);
                         }
-                }).ContinueWith(_ => semaphore.Release(), cancellationToken));
+                }).ContinueWith(task => { semaphore.Release(); return task; }, cancellationToken).Unwrap());
             }
 
             await Task.WhenAll(tasks);

@@ -11,8 +11,10 @@ using Welletec.Vertical.Core.DataModels;
 using Welletec.Vertical.Core.Implementations;
 using Welletec.Vertical.Core.Scripting;
 using Welletec.Vertical.Web;
+using Welletec.Vertical.Loodsman;
 using Welletec.Vertical.Tests.WebServer;
 using Welletec.Vertical.Web.Administration;
+using Welletec.Vertical.Web.Administration.Actions;
 using AdministrationResources = Welletec.Vertical.Web.Administration.Resources;
 
 namespace Welletec.Vertical.Tests.WebAdministration;
@@ -162,5 +164,33 @@ public class ActionsManagerTests
         Assert.Equal(TechProcessState.InProgress, manager.GetState()?.State);
         Assert.Equal(actionId, manager.GetState()!.Id);
         return run;
+    }
+}
+
+/// <summary>
+/// The import, through the entry the configurator calls, against the stand-in's document-management
+/// server with one of its routes failing.
+/// </summary>
+public class ImportModelActionTests(ServerFixture server) : IClassFixture<ServerFixture>
+{
+    /// <summary>Answers 500 to the requests whose path ends with the route and passes the others on.</summary>
+    private sealed class FailingRoute(string route) : DelegatingHandler(new HttpClientHandler())
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            request.RequestUri!.AbsolutePath.EndsWith(route) ? Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
+    }
+
+    [Fact]
+    public async Task AFailedUnitsRequestFailsTheImport()
+    {
+        var admin = await server.LoginAsync();
+        var stored = JsonSerializer.Deserialize<TechModelDto>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RestoreFiles", "Model", "Model.json")))!;
+        stored.Assembly = CsScriptBuilder.Build(stored).Assembly!;
+        Task<TechModelDto> Import(string route) => new ImportModelAction(new LoodsmanClient(server.PdmClient(admin, new FailingRoute(route)))).ImportModelAsync(stored, CancellationToken.None);
+
+        Assert.NotEmpty((await Import("no-such-route")).Types);
+        // The units of the attribute types, and the overridden units of a type's and of a type link's attributes.
+        foreach (var route in new[] { "get-attr-entitys", "override-type-attribute-measurement", "override-type-type-link-attr-measurement" })
+            Assert.IsType<LoodsmanClientException>((await Record.ExceptionAsync(() => Import(route)))?.GetBaseException());
     }
 }

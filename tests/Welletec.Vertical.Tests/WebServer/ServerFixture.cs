@@ -75,9 +75,9 @@ public sealed class ServerFixture : IAsyncLifetime
     }
 
     /// <summary>A client of the stand-in's document-management server, on the seeded database, carrying the token of the given client.</summary>
-    public HttpClient PdmClient(HttpClient client)
+    public HttpClient PdmClient(HttpClient client, HttpMessageHandler? handler = null)
     {
-        var pdm = new HttpClient { BaseAddress = StandInAddress };
+        var pdm = new HttpClient(handler ?? new HttpClientHandler()) { BaseAddress = StandInAddress };
         pdm.DefaultRequestHeaders.Authorization = client.DefaultRequestHeaders.Authorization;
         pdm.DefaultRequestHeaders.Add("x-loodsman-db-name", "Vertical");
         return pdm;
