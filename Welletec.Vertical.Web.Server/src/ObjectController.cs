@@ -247,7 +247,7 @@ public class ObjectController : ControllerBase
 
                 dtos.Add(result);
                 return;
-            }, cancellationToken).ContinueWith(_ => semaphore.Release()));
+            }, cancellationToken).ContinueWith(task => { semaphore.Release(); return task; }).Unwrap());
         }
 
         await Task.WhenAll(tasks);
