@@ -622,6 +622,7 @@ public class ObjectChildrenController : ControllerBase
         // The new link is created before the old one is removed, so the object always has a parent
         // even if a later step fails.
         var newLink = await parentObj.Links.Create(movingObj, typesLink.LinkType, cancellationToken);
+        var oldLinkDeleted = false;
 
         try
         {
@@ -633,13 +634,15 @@ public class ObjectChildrenController : ControllerBase
 
             await newLink.SetOrder(null, cancellationToken);
             await _Repository.ObjectsLinks.DeleteById(oldLink.Id, cancellationToken);
+            oldLinkDeleted = true;
             await parentObj.RenumerateChildren(movingObject.Filter, cancellationToken);
         }
         catch (Exception exp)
         {
-            // On failure only the new link is removed. If the old link was already deleted before
-            // the error, the object is left without either link.
-            await _Repository.ObjectsLinks.DeleteById(newLink.Id, cancellationToken);
+            // On failure the new link is removed only while the old one still stands, so the
+            // object always keeps one of them.
+            if (!oldLinkDeleted)
+                await _Repository.ObjectsLinks.DeleteById(newLink.Id, cancellationToken);
             return Problem(exp.Message, statusCode: StatusCodes.Status422UnprocessableEntity);
         }
 
