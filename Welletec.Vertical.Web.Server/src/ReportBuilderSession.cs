@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -73,7 +74,17 @@ internal class ReportBuilderSession : IDisposable, ITechProcess
 					}
 
 					// сохраняем результаты построения в сессию
-					await SaveBuilderResults(reportBuilder);
+					try
+					{
+						await SaveBuilderResults(reportBuilder);
+					}
+					catch
+					{
+						// Results that could not be cached fail the session.
+						_TaskState = TechProcessState.Failed;
+
+						return;
+					}
 
 					// успешное завершение
 					_TaskState = TechProcessState.Completed;
@@ -87,7 +98,7 @@ internal class ReportBuilderSession : IDisposable, ITechProcess
 
 	private void OnLoggerEntryAdded(object sender, LogEntryAddedEventArgs e)
 	{
-		_TaskLogEntries.Add(e.Entry);
+		_TaskLogEntries.Enqueue(e.Entry);
 	}
 
 	private LogEntryDto Convert(LogEntry source)
@@ -235,5 +246,6 @@ internal class ReportBuilderSession : IDisposable, ITechProcess
 	private readonly CancellationTokenSource _CancellationTokenSource;
 	private Task _Task;
 	private TechProcessState _TaskState;
-	private List<LogEntry> _TaskLogEntries = [];
+	// The builder's thread adds entries while GetState reads them.
+	private ConcurrentQueue<LogEntry> _TaskLogEntries = new();
 }
