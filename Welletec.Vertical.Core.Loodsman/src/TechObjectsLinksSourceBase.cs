@@ -241,7 +241,7 @@ namespace Welletec.Vertical.Core.Loodsman;
                         CheckOutName = checkoutId,
                         DbName = Repository.LoodsmanClient.Database,
                     };
-                    await Repository.LoodsmanClient.CheckOut.CancelCheckOut2Async(checkOutDbInputDto, cancellationToken);
+                    await Repository.LoodsmanClient.CheckOut.CancelCheckOut2Async(checkOutDbInputDto, CancellationToken.None);
                 }
             }
 

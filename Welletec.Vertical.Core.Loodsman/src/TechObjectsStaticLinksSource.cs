@@ -325,8 +325,8 @@ namespace Welletec.Vertical.Core.Loodsman
             finally
             {
                 // The temporary checkout is cancelled even if connecting or reading the tree
-                // throws, so it is not left open. The repository's own checkout is never cancelled
-                // here.
+                // throws or is cancelled, so it is not left open. The repository's own checkout is
+                // never cancelled here.
                 if (!string.IsNullOrEmpty(checkoutId))
                 {
                     var input = new CheckOutInDbInputDto()
@@ -335,7 +335,7 @@ namespace Welletec.Vertical.Core.Loodsman
                         DbName = Repository.LoodsmanClient.Database
                     };
 
-                    await Repository.LoodsmanClient.CheckOut.CancelCheckOut2Async(input, cancellationToken);
+                    await Repository.LoodsmanClient.CheckOut.CancelCheckOut2Async(input, CancellationToken.None);
                 }
             }
 

@@ -441,7 +441,7 @@ namespace Welletec.Vertical.Core.Loodsman
                         CheckOutName = checkoutId,
                         DbName = _Repository.LoodsmanClient.Database
                     };
-                    await _Repository.LoodsmanClient.CheckOut.CancelCheckOut2Async(input, cancellationToken);
+                    await _Repository.LoodsmanClient.CheckOut.CancelCheckOut2Async(input, CancellationToken.None);
                 }
             }
 

@@ -73,7 +73,7 @@ namespace Welletec.Vertical.Core.Loodsman
                     {
                         CheckOutName = loodsmanCheckout,
                         DbName = _Repository.LoodsmanClient.Database,
-                    }, cancellationToken);
+                    }, CancellationToken.None);
                 }
             }
 
