@@ -508,9 +508,7 @@ namespace Welletec.Vertical.Core.Loodsman
 
             foreach (var link in links)
             {
-                // Compares the child id with objFamilyId, so it matches only when that id equals
-                // the child's own id.
-                if (link.Object2.Id == objFamilyId &&
+                if (link.Object2.FamilyId == objFamilyId &&
                     link.ObjectsTypesLink.LinkType.Name == linkTypeName)
                 {
                     return link;
