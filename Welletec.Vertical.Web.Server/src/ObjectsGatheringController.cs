@@ -50,7 +50,7 @@ namespace Welletec.Vertical.Web.Server
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status422UnprocessableEntity)]
-        public async Task<ActionResult<List<AddObjectsGatheringResponseDto>>> AddGathering([FromHeader(Name = "tech-data-context")] TechDataContextDto context, [FromRoute] int id, [FromBody] AddObjectsGatheringRequestDto data, CancellationToken cancellationToken)
+        public async Task<ActionResult<List<int>>> AddGathering([FromHeader(Name = "tech-data-context")] TechDataContextDto context, [FromRoute] int id, [FromBody] AddObjectsGatheringRequestDto data, CancellationToken cancellationToken)
         {
 
             // Проверка на правильность переданного типа сборки.
@@ -129,8 +129,7 @@ namespace Welletec.Vertical.Web.Server
             {
                 var newLinks = await AddGatheringItemsToObject(obj, links, entries, linkType, (GatheringActionType)data.GatheringAction, attributesTypes, cancellationToken);
 
-                // Returns only link ids, so the response body is a list of integers rather than
-                // full response objects.
+                // The response body is the list of the new links' ids.
                 return Ok(newLinks.Select(item => item.Id).ToList());
             }
             catch (Exception error)

@@ -153,7 +153,8 @@ internal class ReportBuilderResultsWriter
 	private async Task<ITechObjectsLink> FindPreviousComplect()
 	{
 		// A previous package document is one in the technology's family with no template key.
-		// FirstOrDefault on no match gives null, and reading .Link from that null throws.
+		// On no match FirstOrDefault gives the default tuple, whose link is null, so the caller
+		// creates a new document.
 		return _Target.PreviousReports.FirstOrDefault(link => link.mainDocId == _Target.Technology?.FamilyId && string.IsNullOrEmpty(link.templateKey)).reportObjectLink;
 	}
 
