@@ -10,9 +10,9 @@ using Welletec.Vertical.Core;
 using Welletec.Vertical.Core.DataModels;
 using Welletec.Vertical.Core.Implementations;
 using Welletec.Vertical.Core.Scripting;
-using Welletec.Vertical.Web;
 using Welletec.Vertical.Loodsman;
 using Welletec.Vertical.Tests.WebServer;
+using Welletec.Vertical.Web;
 using Welletec.Vertical.Web.Administration;
 using Welletec.Vertical.Web.Administration.Actions;
 using AdministrationResources = Welletec.Vertical.Web.Administration.Resources;
@@ -33,7 +33,7 @@ public class RestoreFilesTests
             Environment.SetEnvironmentVariable("WELLETEC_INSTALL_PATH", AppContext.BaseDirectory);
     }
 
-    private static string Read(string path) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RestoreFiles", path));
+    internal static string Read(string path) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RestoreFiles", path));
 
     [Fact]
     public void ModelBuildsLoadsAndNamesWhatTheConstantFieldsExpect()
@@ -184,7 +184,7 @@ public class ImportModelActionTests(ServerFixture server) : IClassFixture<Server
     public async Task AFailedUnitsRequestFailsTheImport()
     {
         var admin = await server.LoginAsync();
-        var stored = JsonSerializer.Deserialize<TechModelDto>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RestoreFiles", "Model", "Model.json")))!;
+        var stored = JsonSerializer.Deserialize<TechModelDto>(RestoreFilesTests.Read("Model/Model.json"))!;
         stored.Assembly = CsScriptBuilder.Build(stored).Assembly!;
         Task<TechModelDto> Import(string route) => new ImportModelAction(new LoodsmanClient(server.PdmClient(admin, new FailingRoute(route)))).ImportModelAsync(stored, CancellationToken.None);
 
